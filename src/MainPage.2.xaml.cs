@@ -1,4 +1,3 @@
-using Azure.Core;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics.Text;
 using AldeNor.Clases;
@@ -9,13 +8,9 @@ using static Microsoft.Maui.ApplicationModel.Permissions;
 using static System.Net.Mime.MediaTypeNames;
 using static System.Reflection.Metadata.BlobBuilder;
 using static Microsoft.Maui.ApplicationModel.AppAction;
-using AldeNor.Services.Sg;
 using Microsoft.Maui.Controls;
-using static Microsoft.Extensions.Logging.EventSource.LoggingEventSource;
 using System.Text.Json.Serialization;
 using static AldeNor.Clases.AppGlobals;
-using AldeNor.Views.Zakazai;
-using AldeNor.Views.Smenschiki;
 
 namespace AldeNor
 {

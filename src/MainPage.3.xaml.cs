@@ -1,5 +1,7 @@
+#if ANDROID
 using Android.App;
 using Android.OS;
+#endif
 using Color = Microsoft.Maui.Graphics.Color;
 using System.Data;
 using System.Data.Common;
@@ -13,7 +15,9 @@ using System.Net.Http.Json;
 using Scheduler.Models;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 using System.Net.Security;
+#if ANDROID
 using Android.OS.Storage;
+#endif
 using static AldeNor.Clases.AppGlobals;
 using AldeNor.Clases;
 using System.Collections.Generic;

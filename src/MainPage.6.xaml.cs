@@ -1,5 +1,4 @@
 using AldeNor.Clases;
-using AldeNor.Db;
 using Scheduler.Models;
 
 namespace AldeNor;

@@ -1,5 +1,4 @@
 using AldeNor.Clases;
-using AldeNor.Clases.Migrate;
 using Microsoft.Maui.Controls.Shapes;
 using Scheduler.Models;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using Azure.Core;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Scheduler.Models;
 using static System.Collections.Specialized.BitVector32;

@@ -1,7 +1,5 @@
 using AldeNor.Clases;
-using AldeNor.Converters;
 using Scheduler.Models;
-using AldeNor.PageDopolnitelnnoe;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -18,7 +18,7 @@ using System.Collections.ObjectModel;
 using System.Security.Cryptography;
 using System.Linq;
 using System.ComponentModel.Design;
-using ShiftScheduler;
+using AldeNor;
 
 
 namespace Scheduler.Models;
