@@ -1,0 +1,10 @@
+// Стенд телефона (stand-in for the phone): starts the app as the phone would and reads the user's actions,
+// one a line, from standard input. Usage: dotnet run --project stubs/Phone -- <data folder> [<server address>]
+using AldeNor.Phone;
+
+PhoneHost phone = new PhoneHost(Console.Out);
+phone.InstallPlatform(Path.GetFullPath(args.Length > 0 ? args[0] : "phone-data"), args.Length > 1 ? args[1] : null);
+phone.Start();
+string? line;
+while ((line = Console.ReadLine()) != null)
+    phone.Do(line);
