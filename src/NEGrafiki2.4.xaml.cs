@@ -135,7 +135,7 @@ public partial class NEGrafiki2 : ContentPage
                 NewG.Izmenen = DateTime.Now.ToString(RuDateFormat);
                 NewG.Nazvanie = GrafikNazvanie.Text;
                 NewG.Opisanie = GrafikOpisanie.Text;
-                NewG.Otschet = datePickerNachaloNew.Date.ToString(RuDateFormat);
+                NewG.Otschet = datePickerNachaloNew.Date.Value.ToString(RuDateFormat);
                 NewG.IsOwn = 1;
                 NewG.DenPoShab = int.Parse(PickerDenPoShabNew.SelectedItem.ToString());
                 App.BModelRepo.AddG(NewG);
@@ -214,7 +214,7 @@ public partial class NEGrafiki2 : ContentPage
                 }
                 EditG.Nazvanie = GrafikNazvanie.Text;
                 EditG.Opisanie = GrafikOpisanie.Text;
-                EditG.Otschet = datePickerNachaloNew.Date.ToString(RuDateFormat);
+                EditG.Otschet = datePickerNachaloNew.Date.Value.ToString(RuDateFormat);
                 EditG.DenPoShab = int.Parse(PickerDenPoShabNew.SelectedItem.ToString());
                 EditG.Izmenen = DateTime.Now.ToString(RuDateFormat);
                 App.BModelRepo.EditGOb(EditG);

@@ -7,6 +7,30 @@ namespace AldeNor
 {
     public partial class NEGrafiki2 : ContentPage
     {
+        ToolbarItem SpravkaToolbarItem;
+        VerticalStackLayout PerevodGrafik;
+        Button GrafikButtonAdd;
+        Label PerevodGrafikiLabel;
+        Picker PerevodGrafikiPicker;
+        VerticalStackLayout PerevodTipPerevodNew;
+        Entry GrafikNazvanie;
+        DatePicker datePickerNachaloNew;
+        Label PerevodGrafikLabelNew;
+        Picker PerevodGrafikPickerNew;
+        Label OpisanieGrafikLabelNew;
+        Label ShablonGrafikLabelNew;
+        Button ShablonButtonAdd;
+        Picker PickerDenPoShabNew;
+        VerticalStackLayout PerevodTipPerevodStandart;
+        Picker PerevodGrafikPickerStandart;
+        Label OpisanieStandartLabel;
+        Picker PickerDenPoShabStandart;
+        AbsoluteLayout ShablonGrafikAbsoluteLayout2;
+        GraphicsView ShablonGrafikCanvas;
+        GraphicsView SmeniGrafikCanvas;
+        GraphicsView VichodnieGrafikCanvas;
+        Editor GrafikOpisanie;
+
         private void InitializeComponent()
         {
             Appearing += ContentPage_Appearing;

@@ -38,7 +38,7 @@ public partial class NEGrafiki2 : ContentPage
     ObservableCollection<WorkGroup> Schedules = new ObservableCollection<WorkGroup>();
     ObservableCollection<Brigade> B_O = new ObservableCollection<Brigade>();
 
-    public NEGrafiki2(WorkGroup GEditSave)
+    public NEGrafiki2(WorkGroup GEditSave = null)
 	{
         InitializeComponent();
         PerevodGrafikiItemsSource();

@@ -26,9 +26,9 @@ namespace AldeNor.Drawables
 
             if (PlanData.ShablonGrafik == null) { return; }
 
-            TriGada = new int[PlanData.ShablonGrafik.KDnei, PlanData.ShablonGrafik.KBrigad];
+            TriGada = new int[PlanData.ShablonGrafik.DayCount, PlanData.ShablonGrafik.KBrigad];
             int KDnei1 = 0;
-            for (int i = 0; i < PlanData.ShablonGrafik.KDnei; i++)
+            for (int i = 0; i < PlanData.ShablonGrafik.DayCount; i++)
             {
                 for (int n = 0; n < PlanData.ShablonGrafik.KBrigad; n++)
                 {
@@ -39,20 +39,20 @@ namespace AldeNor.Drawables
 
 
             Clases.ColorByte CB1 = new Clases.ColorByte(Preferences.Get("Tema", "RoyalBlue"));
-            canvas.FillColor = Color.FromRgba(CB1.RedChannel, CB1.GreenChannel, CB1.BlueChannel, 255); //цвет заливки
+            canvas.FillColor = Color.FromRgba(CB1.RedChannel, CB1.GreenChannel, CB1.BlueChannel, (byte)255); //цвет заливки
 
             canvas.FillRoundedRectangle(0, 0, 400, (PlanData.ShablonGrafik.KBrigad + 1) * (VisotaStrokGrafik + 3) + 3, 10);
-            int ShirinaShaga = ((400 - (VisotaStrokGrafik * 3)) + 3) / PlanData.ShablonGrafik.KDnei - 3;
+            int ShirinaShaga = ((400 - (VisotaStrokGrafik * 3)) + 3) / PlanData.ShablonGrafik.DayCount - 3;
             int s = 0; int sOld = 1;
             DateTime nowTime = DateTime.Now; // пробуем твсатить отображение как в реальном времени сопоставить правильность расстановки  
-            for (double n = 0; n <= PlanData.ShablonGrafik.KDnei; n++)
+            for (double n = 0; n <= PlanData.ShablonGrafik.DayCount; n++)
             {
                 if (n == 0)
                 {
                     canvas.FontColor = Colors.White;
                     canvas.FontSize = 12;
-                    if (PlanData.ShablonGrafik.IdSht == 1 || PlanData.ShablonGrafik.IdSht == 2) { canvas.DrawString("Сутки", 0, 3, VisotaStrokGrafik * 3, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center); }
-                    if (PlanData.ShablonGrafik.IdSht == 3) { canvas.DrawString("Недели", 0, 3, VisotaStrokGrafik * 3, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center); }
+                    if (PlanData.ShablonGrafik.ShiftKindId == 1 || PlanData.ShablonGrafik.ShiftKindId == 2) { canvas.DrawString("Сутки", 0, 3, VisotaStrokGrafik * 3, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center); }
+                    if (PlanData.ShablonGrafik.ShiftKindId == 3) { canvas.DrawString("Недели", 0, 3, VisotaStrokGrafik * 3, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center); }
                 }
                 else
                 {
@@ -66,7 +66,7 @@ namespace AldeNor.Drawables
 
             for (int m = 1; m <= PlanData.ShablonGrafik.KBrigad; m++)
             {
-                for (int n = 0; n <= PlanData.ShablonGrafik.KDnei; n++)
+                for (int n = 0; n <= PlanData.ShablonGrafik.DayCount; n++)
                 {
                     // обрабатываем массив и отображаем время
                     s = n - 1;
@@ -81,19 +81,19 @@ namespace AldeNor.Drawables
                     else
                     {
                         int k = s;
-                        if (PlanData.ShablonGrafik.IdSht == 1)
+                        if (PlanData.ShablonGrafik.ShiftKindId == 1)
                         {
 
-                            k = (int)((nowTime.Ticks / TimeSpan.TicksPerDay) % PlanData.ShablonGrafik.KDnei);
+                            k = (int)((nowTime.Ticks / TimeSpan.TicksPerDay) % PlanData.ShablonGrafik.DayCount);
                         }
-                        if (PlanData.ShablonGrafik.IdSht == 2)
+                        if (PlanData.ShablonGrafik.ShiftKindId == 2)
                         {
-                            k = (sOld - 1) % PlanData.ShablonGrafik.KDnei;  // главное - ВАЛЯЕМ ОТ НАЧАЛА 1 число =0, а не + 1
+                            k = (sOld - 1) % PlanData.ShablonGrafik.DayCount;  // главное - ВАЛЯЕМ ОТ НАЧАЛА 1 число =0, а не + 1
                         }
-                        if (PlanData.ShablonGrafik.IdSht == 3)
+                        if (PlanData.ShablonGrafik.ShiftKindId == 3)
                         {
 
-                            k = (int)(nowTime.Ticks / TimeSpan.TicksPerDay / 7) % PlanData.ShablonGrafik.KDnei;  // отматываем дни и * на неделю т.е. порядковый день отстает от 
+                            k = (int)(nowTime.Ticks / TimeSpan.TicksPerDay / 7) % PlanData.ShablonGrafik.DayCount;  // отматываем дни и * на неделю т.е. порядковый день отстает от 
                                                                                                               // порядкового дня недели в 7 раз т. к. дни в неделе  7
                         }
 
@@ -106,7 +106,7 @@ namespace AldeNor.Drawables
                             {
 
                                 Clases.ColorByte CB = new Clases.ColorByte(PlanData.SmMassivGrafik[(TriGada[k, m - 1] - 1), 0].Tsvet);
-                                canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                                canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                                 canvas.FillRoundedRectangle(VisotaStrokGrafik * 3 + 3 + (n - 1) * (ShirinaShaga + 3), m * (VisotaStrokGrafik + 3) + 3, ShirinaShaga, VisotaStrokGrafik, 3);
                                 canvas.FontColor = Colors.White;
                                 canvas.FontSize = 12;
@@ -117,7 +117,7 @@ namespace AldeNor.Drawables
                                 if (TriGada[k, m - 1] == 1)
                                 {
                                     Clases.ColorByte CB = new Clases.ColorByte("blue");
-                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                                     canvas.FillRoundedRectangle(VisotaStrokGrafik * 3 + 3 + (n - 1) * (ShirinaShaga + 3), m * (VisotaStrokGrafik + 3) + 3, ShirinaShaga, VisotaStrokGrafik, 3);
                                     canvas.FontColor = Colors.White;
                                     canvas.FontSize = 12;
@@ -126,7 +126,7 @@ namespace AldeNor.Drawables
                                 if (TriGada[k, m - 1] == 2)
                                 {
                                     Clases.ColorByte CB = new Clases.ColorByte("green");
-                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                                     canvas.FillRoundedRectangle(VisotaStrokGrafik * 3 + 3 + (n - 1) * (ShirinaShaga + 3), m * (VisotaStrokGrafik + 3) + 3, ShirinaShaga, VisotaStrokGrafik, 3);
                                     canvas.FontColor = Colors.White;
                                     canvas.FontSize = 12;
@@ -135,7 +135,7 @@ namespace AldeNor.Drawables
                                 if (TriGada[k, m - 1] == 3)
                                 {
                                     Clases.ColorByte CB = new Clases.ColorByte("orange");
-                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                                     canvas.FillRoundedRectangle(VisotaStrokGrafik * 3 + 3 + (n - 1) * (ShirinaShaga + 3), m * (VisotaStrokGrafik + 3) + 3, ShirinaShaga, VisotaStrokGrafik, 3);
                                     canvas.FontColor = Colors.White;
                                     canvas.FontSize = 12;
@@ -144,7 +144,7 @@ namespace AldeNor.Drawables
                                 if (TriGada[k, m - 1] == 4)
                                 {
                                     Clases.ColorByte CB = new Clases.ColorByte("red");
-                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                                    canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                                     canvas.FillRoundedRectangle(VisotaStrokGrafik * 3 + 3 + (n - 1) * (ShirinaShaga + 3), m * (VisotaStrokGrafik + 3) + 3, ShirinaShaga, VisotaStrokGrafik, 3);
                                     canvas.FontColor = Colors.White;
                                     canvas.FontSize = 12;
@@ -154,8 +154,8 @@ namespace AldeNor.Drawables
                         }
 
 
-                        if (PlanData.ShablonGrafik.IdSht == 1 || PlanData.ShablonGrafik.IdSht == 2) { nowTime = nowTime.AddDays(1); }
-                        if (PlanData.ShablonGrafik.IdSht == 3) { nowTime = nowTime.AddDays(7); }
+                        if (PlanData.ShablonGrafik.ShiftKindId == 1 || PlanData.ShablonGrafik.ShiftKindId == 2) { nowTime = nowTime.AddDays(1); }
+                        if (PlanData.ShablonGrafik.ShiftKindId == 3) { nowTime = nowTime.AddDays(7); }
                         sOld = sOld + 1;
                     }
                 }
@@ -175,7 +175,7 @@ namespace AldeNor.Drawables
             {
                 canvas.StrokeColor = Colors.Lime;
                 canvas.StrokeSize = 3;
-                canvas.DrawRoundedRectangle(0, VisotaStrokGrafik + 3 + ((int)(PlanData.BrigadaShablon - 1) * (VisotaStrokGrafik + 3)), VisotaStrokGrafik * 3 + PlanData.ShablonGrafik.KDnei * (ShirinaShaga + 3), VisotaStrokGrafik + 3, 3);
+                canvas.DrawRoundedRectangle(0, VisotaStrokGrafik + 3 + ((int)(PlanData.BrigadaShablon - 1) * (VisotaStrokGrafik + 3)), VisotaStrokGrafik * 3 + PlanData.ShablonGrafik.DayCount * (ShirinaShaga + 3), VisotaStrokGrafik + 3, 3);
             }
         }
     }

@@ -29,7 +29,7 @@ namespace AldeNor.Drawables
             if (PlanData.SmMassivGrafik == null) { return; }
 
             Clases.ColorByte CB1 = new Clases.ColorByte(Preferences.Get("Tema", "RoyalBlue"));
-            canvas.FillColor = Color.FromRgba(CB1.RedChannel, CB1.GreenChannel, CB1.BlueChannel, 255); //цвет заливки
+            canvas.FillColor = Color.FromRgba(CB1.RedChannel, CB1.GreenChannel, CB1.BlueChannel, (byte)255); //цвет заливки
             canvas.FillRoundedRectangle(0, 0, 400, ((PlanData.SmMassivGrafik.GetLength(0) + 1) * (VisotaStrokGrafik + 3) + 3), 10);
 
             for (int n = 0; n < PlanData.SmMassivGrafik.GetLength(0); n++)
@@ -42,7 +42,7 @@ namespace AldeNor.Drawables
                         TimeSpan Konets = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru).Date;
                         //1 
                         Clases.ColorByte CB = new Clases.ColorByte(PlanData.SmMassivGrafik[n, 0].Tsvet);
-                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                         canvas.FillRoundedRectangle(0, VisotaOtstupa, (int)Math.Ceiling(Konets.TotalMinutes * KoefVremia), VisotaStrokGrafik, 6);
                         canvas.FontColor = Colors.White;
                         canvas.FontSize = 14;
@@ -50,7 +50,7 @@ namespace AldeNor.Drawables
 
                         //2
                         Clases.ColorByte CB2 = new Clases.ColorByte(PlanData.SmMassivGrafik[n, 0].Tsvet);
-                        canvas.FillColor = Color.FromRgba(CB2.RedChannel, CB2.GreenChannel, CB2.BlueChannel, 255); //цвет заливки
+                        canvas.FillColor = Color.FromRgba(CB2.RedChannel, CB2.GreenChannel, CB2.BlueChannel, (byte)255); //цвет заливки
                         TimeSpan Nachalo = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru).Date;
                         TimeSpan Konets1 = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru).Date.AddDays(1) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru).Date;
                         canvas.FillRoundedRectangle((int)Math.Ceiling(Nachalo.TotalMinutes * KoefVremia), VisotaOtstupa, (int)Math.Ceiling(Konets1.TotalMinutes * KoefVremia) - (int)Math.Ceiling(Nachalo.TotalMinutes * KoefVremia), VisotaStrokGrafik, 6);
@@ -67,7 +67,7 @@ namespace AldeNor.Drawables
                         TimeSpan Konets = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru).Date;
                         //1
                         Clases.ColorByte CB = new Clases.ColorByte(PlanData.SmMassivGrafik[n, 0].Tsvet);
-                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                         canvas.FillRoundedRectangle((int)Math.Ceiling(Nachalo.TotalMinutes * KoefVremia), VisotaOtstupa, (int)Math.Ceiling(Konets.TotalMinutes * KoefVremia) - (int)Math.Ceiling(Nachalo.TotalMinutes * KoefVremia), VisotaStrokGrafik, 6);
                         canvas.FontColor = Colors.White;
                         canvas.FontSize = 14;
@@ -84,7 +84,7 @@ namespace AldeNor.Drawables
                         TimeSpan Konets = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru).Date;
                         //1
                         Clases.ColorByte CB = new Clases.ColorByte(PlanData.SmMassivGrafik[n, 0].Tsvet);
-                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                         canvas.FillRoundedRectangle(0, VisotaOtstupa, (int)Math.Ceiling(Konets.TotalMinutes * KoefVremia), VisotaStrokGrafik, 6);
                         canvas.FontColor = Colors.White;
                         canvas.FontSize = 14;
@@ -92,7 +92,7 @@ namespace AldeNor.Drawables
 
                         //2 
                         Clases.ColorByte CB2 = new Clases.ColorByte(PlanData.SmMassivGrafik[n, 0].Tsvet);
-                        canvas.FillColor = Color.FromRgba(CB2.RedChannel, CB2.GreenChannel, CB2.BlueChannel, 255); //цвет заливки
+                        canvas.FillColor = Color.FromRgba(CB2.RedChannel, CB2.GreenChannel, CB2.BlueChannel, (byte)255); //цвет заливки
                         TimeSpan Nachalo = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru).Date;
                         TimeSpan Konets1 = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru).Date.AddDays(1) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru).Date;
                         canvas.FillRoundedRectangle((int)Math.Ceiling(Nachalo.TotalMinutes * KoefVremia), VisotaOtstupa, (int)Math.Ceiling(Konets1.TotalMinutes * KoefVremia) - (int)Math.Ceiling(Nachalo.TotalMinutes * KoefVremia), VisotaStrokGrafik, 6);
@@ -107,7 +107,7 @@ namespace AldeNor.Drawables
                         TimeSpan Nachalo = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Nachalo, my_ru_Ru).Date;
                         TimeSpan Konets = DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru) - DateTime.Parse(PlanData.SmMassivGrafik[n, 0].Konets, my_ru_Ru).Date;
                         Clases.ColorByte CB = new Clases.ColorByte(PlanData.SmMassivGrafik[n, 0].Tsvet);
-                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, 255); //цвет заливки
+                        canvas.FillColor = Color.FromRgba(CB.RedChannel, CB.GreenChannel, CB.BlueChannel, (byte)255); //цвет заливки
                         canvas.FillRoundedRectangle(0, VisotaOtstupa, 400, VisotaStrokGrafik, 6);
                         canvas.FontColor = Colors.White;
                         canvas.FontSize = 14;

@@ -24,7 +24,7 @@ public class VichodnieGrafikDrawable : IDrawable
         }
 
         ColorByte color_back = new(Microsoft.Maui.Storage.Preferences.Default.Get("Tema", "RoyalBlue"));
-        canvas.FillColor = Color.FromRgba(color_back.RedChannel, color_back.GreenChannel, color_back.BlueChannel, 255);
+        canvas.FillColor = Color.FromRgba(color_back.RedChannel, color_back.GreenChannel, color_back.BlueChannel, (byte)255);
         canvas.FillRoundedRectangle(0, 0, 400, 60, 10);
 
         for (int i = 0; i < 7; i++)
@@ -71,13 +71,13 @@ public class VichodnieGrafikDrawable : IDrawable
             if (CalendarState.VMassivGrafik[i] == null)
             {
                 ColorByte color = new("green");
-                canvas.FillColor = Color.FromRgba(color.RedChannel, color.GreenChannel, color.BlueChannel, 255);
+                canvas.FillColor = Color.FromRgba(color.RedChannel, color.GreenChannel, color.BlueChannel, (byte)255);
                 canvas.FillRoundedRectangle(10 + NomerDayOfWeek * (VisotaStrokGrafik + 20), 5, VisotaStrokGrafik, VisotaStrokGrafik, 3);
             }
             else
             {
                 ColorByte color = new("red");
-                canvas.FillColor = Color.FromRgba(color.RedChannel, color.GreenChannel, color.BlueChannel, 255);
+                canvas.FillColor = Color.FromRgba(color.RedChannel, color.GreenChannel, color.BlueChannel, (byte)255);
                 canvas.FillRoundedRectangle(10 + NomerDayOfWeek * (VisotaStrokGrafik + 20), 5, VisotaStrokGrafik, VisotaStrokGrafik, 3);
             }
             canvas.FontColor = Colors.White;
