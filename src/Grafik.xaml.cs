@@ -34,12 +34,12 @@ public partial class Grafik : ContentPage
     #region Событи
     private void NazadGrafik_Clicked(object sender, EventArgs e)
     {
-        datePicker2.Date = datePicker2.Date.AddDays(-7);
+        datePicker2.Date = datePicker2.Date.Value.AddDays(-7);
     }
 
     private void VperedGrafik_Clicked(object sender, EventArgs e)
     {
-        datePicker2.Date = datePicker2.Date.AddDays(+7);
+        datePicker2.Date = datePicker2.Date.Value.AddDays(+7);
     }
 
     private async void SwipeGrafikdrawable(object sender, SwipedEventArgs e)
@@ -47,16 +47,16 @@ public partial class Grafik : ContentPage
         switch (e.Direction)
         {
             case SwipeDirection.Up:
-                datePicker2.Date = datePicker2.Date.AddDays(+7);
+                datePicker2.Date = datePicker2.Date.Value.AddDays(+7);
                 break;
             case SwipeDirection.Down:
-                datePicker2.Date = datePicker2.Date.AddDays(-7);
+                datePicker2.Date = datePicker2.Date.Value.AddDays(-7);
                 break;
             case SwipeDirection.Left:
-                datePicker2.Date = datePicker2.Date.AddDays(+7);
+                datePicker2.Date = datePicker2.Date.Value.AddDays(+7);
                 break;
             case SwipeDirection.Right:
-                datePicker2.Date = datePicker2.Date.AddDays(-7);
+                datePicker2.Date = datePicker2.Date.Value.AddDays(-7);
                 break;
 
         }
@@ -67,7 +67,7 @@ public partial class Grafik : ContentPage
     {
         var s = e.GetPosition((Element)sender);
         var v = (int)((s.Value.X - VisotaStrokGrafik * 3 - 3) / (VisotaStrokGrafik + 3));
-        CalendarState.VremiaGrafik = datePicker2.Date.AddDays(v);
+        CalendarState.VremiaGrafik = datePicker2.Date.Value.AddDays(v);
         CalendarState.GrafikGrafik = (WorkGroup)GrafikPicker.SelectedItem;
         GrafikDenCanvasReset();
     }
@@ -78,9 +78,9 @@ public partial class Grafik : ContentPage
         switch (e.Direction)
         {
             case SwipeDirection.Left:
-                if (CalendarState.VremiaGrafik >= datePicker2.Date.AddDays(+7))
+                if (CalendarState.VremiaGrafik >= datePicker2.Date.Value.AddDays(+7))
                 {
-                    datePicker2.Date = datePicker2.Date.AddDays(+7);
+                    datePicker2.Date = datePicker2.Date.Value.AddDays(+7);
                     CalendarState.GrafikGrafik = (WorkGroup)GrafikPicker.SelectedItem;
                     GrafikCanvasReset();
                     GrafikDenCanvasReset();
@@ -95,7 +95,7 @@ public partial class Grafik : ContentPage
             case SwipeDirection.Right:
                 if (CalendarState.VremiaGrafik < datePicker2.Date)
                 {
-                    datePicker2.Date = datePicker2.Date.AddDays(-7);
+                    datePicker2.Date = datePicker2.Date.Value.AddDays(-7);
                     CalendarState.GrafikGrafik = (WorkGroup)GrafikPicker.SelectedItem;
                     GrafikCanvasReset();
                     GrafikDenCanvasReset();
@@ -129,7 +129,7 @@ public partial class Grafik : ContentPage
 
 
 
-            CalendarState.VremiaGrafik = datePicker2.Date;
+            CalendarState.VremiaGrafik = datePicker2.Date.Value;
             CalendarState.GrafikGrafik = (WorkGroup)GrafikPicker.SelectedItem;
             AppGlobals.G_Select = (WorkGroup)GrafikPicker.SelectedItem;
             var BView = new DenGrafikPredvaritelnii(CalendarState.GrafikGrafik);
@@ -154,7 +154,7 @@ public partial class Grafik : ContentPage
         if (GrafikPicker.SelectedIndex != -1)
         {
 
-            CalendarState.VremiaGrafik = datePicker2.Date;
+            CalendarState.VremiaGrafik = datePicker2.Date.Value;
             CalendarState.GrafikGrafik = (WorkGroup)GrafikPicker.SelectedItem;
             GrafikCanvasReset();
             GrafikDenCanvasReset();
@@ -249,6 +249,7 @@ public partial class Grafik : ContentPage
             {
 
                 await GObnovit.IzmenenGFromServer(itemG);
+                CalendarState.KalendarCanvasReset = true;
                 await this.DisplayAlert("Отлично!", "Изменили график. ", "OK");
             GrafikPicker.SelectedIndex = BuferSelectedIndex;
             }
@@ -367,7 +368,7 @@ public partial class Grafik : ContentPage
                     await Navigation.PushAsync(new Grafiki());
                     break;
                 case "Добавить":
-                    await Navigation.PushAsync(new NEGrafiki2());
+                    await Navigation.PushAsync(new NEGrafiki2(null));
                     break;
                 case "Изменить":
 
@@ -435,6 +436,7 @@ public partial class Grafik : ContentPage
                             }
                             App.BModelRepo.DeleteGOb(itemSm);
                             AppGlobals.G_O.Remove(itemSm);
+                            CalendarState.KalendarCanvasReset = true;
                         }
                     }
                     else await this.DisplayAlert("Внимание!", "Выберите график для удаления!", "OK");
@@ -469,7 +471,7 @@ public partial class Grafik : ContentPage
             switch (action)
             {
                 case "Добавить":
-                    await Navigation.PushAsync(new NEGrafiki2());
+                    await Navigation.PushAsync(new NEGrafiki2(null));
                     break;
                 case "Поиск на сервере":
                     await Navigation.PushAsync(new GrafikPoisk());

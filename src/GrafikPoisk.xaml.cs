@@ -98,9 +98,9 @@ public partial class GrafikPoisk : ContentPage
                                 Nomer = sm.Nomer,
                                 IsOwn = 2,
                                 WorkGroupId = GListR.First().WorkGroupKey,
-                                Pereriv = (Boolean)(sm.Pereriv),
+                                Pereriv = (sm.Pereriv ?? 0),
                                 PererivNachalo = sm.PererivNachalo,
-                                Instruktag = (Boolean)(sm.Instruktag),
+                                Instruktag = (sm.Instruktag ?? 0),
                                 InstruktagNachalo=sm.InstruktagNachalo
                                 
                             };
@@ -146,12 +146,12 @@ public partial class GrafikPoisk : ContentPage
                                 Sozdan = DateTime.Now.ToString(my_ru_Ru),
                                 Izmenen = DateTime.Now.ToString(my_ru_Ru),
                                 Data = sm.Data,
-                                Kind = (Boolean)(sm.Tip),
+                                Kind = (sm.Tip ?? 0),
                                 Nazvanie = sm.Nazvanie,
                                 Opisanie = sm.Opisanie,
                                 IsOwn = 2,
                                 WorkGroupId = GListR.First().WorkGroupKey,
-                                Vichodnoi = (Boolean)(sm.Vichodnoi)
+                                Vichodnoi = (sm.Vichodnoi ?? 0)
 
 
                             };
@@ -172,7 +172,7 @@ public partial class GrafikPoisk : ContentPage
                                 Unikal = Guid.NewGuid(),
                                 Sozdan = DateTime.Now.ToString(my_ru_Ru),
                                 Izmenen = DateTime.Now.ToString(my_ru_Ru),
-                                DayNumber = (Boolean)(sm.DayNumber),
+                                DayNumber = (sm.DayNumber ?? 0),
                                 IsOwn = 2,
                                 WorkGroupId = GListR.First().WorkGroupKey,
                             };

@@ -78,11 +78,11 @@ public partial class HolidayEditPage : ContentPage
             if (DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru) > PrazdnikdatePicker.Date)
             {
                 if (TipPicker.SelectedIndex == 0)
-                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_праздничного_дня\n" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI), "OK");
+                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_праздничного_дня\n" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI), "OK");
                 if (TipPicker.SelectedIndex == 1)
-                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_нерабочего_дня \n" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI), "OK");
+                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_нерабочего_дня \n" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI), "OK");
                 if (TipPicker.SelectedIndex == 2)
-                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_рабочего_дня \n" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI), "OK");
+                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_рабочего_дня \n" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI), "OK");
                 return;
             }
             
@@ -92,9 +92,9 @@ public partial class HolidayEditPage : ContentPage
             NewPr.Unikal = Guid.NewGuid();
             NewPr.Sozdan = DateTime.Now.ToString(my_ru_Ru);
             NewPr.Izmenen = DateTime.Now.ToString(my_ru_Ru);
-            NewPr.Data = PrazdnikdatePicker.Date.ToString(my_ru_Ru);
+            NewPr.Data = PrazdnikdatePicker.Date.Value.ToString(my_ru_Ru);
             NewPr.Kind = TipPicker.SelectedIndex +1;
-            NewPr.Nazvanie = TipPicker.SelectedItem + " " + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI);
+            NewPr.Nazvanie = TipPicker.SelectedItem + " " + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI);
             NewPr.Opisanie = PrazdnikOpisanie.Text;
             NewPr.IsOwn = 1;
 
@@ -137,7 +137,7 @@ public partial class HolidayEditPage : ContentPage
                 if (await DisplayAlert("Внимание!", "Является ли праздничный день выходными днём для вашего графика?", "Хорошо", "Отмена"))
                 {
                     NewPr.Vichodnoi = 1;
-                    NewPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI);
+                    NewPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI);
                 }
                 else
                 {
@@ -174,7 +174,7 @@ public partial class HolidayEditPage : ContentPage
                         if (await DisplayAlert("Внимание!", "Является ли праздничный день выходными днём для вашего графика?", "Хорошо", "Отмена"))
                         {
                             NewPr.Vichodnoi = 1;
-                            NewPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI);
+                            NewPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI);
                         }
                         else
                         {
@@ -190,7 +190,7 @@ public partial class HolidayEditPage : ContentPage
                 {
                     if (VichodnieDniNedelniePoisk == true)
                     {
-                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI) + " является нерабочим днём недели", "OK");
+                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI) + " является нерабочим днём недели", "OK");
                     return;
                     }
                     NewPr.Vichodnoi = 1;
@@ -199,7 +199,7 @@ public partial class HolidayEditPage : ContentPage
                 {
                     if (VichodnieDniNedelniePoisk == false)
                     {
-                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI) + " является рабочим днём недели", "OK");
+                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI) + " является рабочим днём недели", "OK");
                     return;
                     }
                     NewPr.Vichodnoi = 0;
@@ -213,6 +213,7 @@ public partial class HolidayEditPage : ContentPage
             int o = AppGlobals.G_O.IndexOf(g);
             AppGlobals.G_O[o].Izmenen = DateTime.Now.ToString();
             App.BModelRepo.EditGOb(AppGlobals.G_O[o]);
+            CalendarState.KalendarCanvasReset = true;
 
             await DisplayAlert("Внимание!", "Сохранили", "OK");
             await Navigation.PopAsync();
@@ -229,25 +230,25 @@ public partial class HolidayEditPage : ContentPage
             if (DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru) > PrazdnikdatePicker.Date)
             {
                 if (TipPicker.SelectedIndex == 0)
-                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_праздничного_дня\n" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI), "OK");
+                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_праздничного_дня\n" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI), "OK");
                 if (TipPicker.SelectedIndex == 1)
-                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_нерабочего_дня \n" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI), "OK");
+                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_нерабочего_дня \n" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI), "OK");
                 if (TipPicker.SelectedIndex == 2)
-                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_рабочего_дня \n" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI), "OK");
+                    await DisplayAlert("Внимание!", "Дата_начала_отслеживания_графика\n" + DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).ToString("dd MMMM yyyy", myDTFI) + "\nбольше_даты_рабочего_дня \n" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI), "OK");
                 return;
             }
             
 
 
             EditPr.Izmenen = DateTime.Now.ToString(my_ru_Ru);
-            EditPr.Data = PrazdnikdatePicker.Date.ToString(my_ru_Ru);
+            EditPr.Data = PrazdnikdatePicker.Date.Value.ToString(my_ru_Ru);
             EditPr.Kind = TipPicker.SelectedIndex+1;
-            EditPr.Nazvanie = TipPicker.SelectedItem + " " + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI);
+            EditPr.Nazvanie = TipPicker.SelectedItem + " " + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI);
             EditPr.Opisanie = PrazdnikOpisanie.Text;
             EditPr.IsOwn = 1;
 
             // проверка на записи  производственного календаря
-           IEnumerable<Holiday> PrList = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todoPr => todoPr.WorkGroupId == EditPr.WorkGroupId).Where(todoPr => DateTime.Parse(todoPr.Data, my_ru_Ru) == DateTime.Parse(EditPr.Data, my_ru_Ru));
+           IEnumerable<Holiday> PrList = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todoPr => todoPr.WorkGroupId == EditPr.WorkGroupId).Where(todoPr => DateTime.Parse(todoPr.Data, my_ru_Ru) == DateTime.Parse(EditPr.Data, my_ru_Ru)).Where(todoPr => todoPr.HolidayKey != EditPr.HolidayKey);
 
            // удаление записи 
             if (PrList.Count() != 0)
@@ -283,7 +284,7 @@ public partial class HolidayEditPage : ContentPage
                 if (await DisplayAlert("Внимание!", "Является ли праздничный день выходными днём для вашего графика?", "Хорошо", "Отмена"))
                 {
                     EditPr.Vichodnoi = 1;
-                    EditPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI);
+                    EditPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI);
                 }
                 else
                 {
@@ -320,7 +321,7 @@ public partial class HolidayEditPage : ContentPage
                         if (await DisplayAlert("Внимание!", "Является ли праздничный день выходными днём для вашего графика?", "Хорошо", "Отмена"))
                         {
                             EditPr.Vichodnoi = 1;
-                            EditPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI);
+                            EditPr.Nazvanie = TipPicker.SelectedItem + " выходной " + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI);
                         }
                         else
                         {
@@ -336,7 +337,7 @@ public partial class HolidayEditPage : ContentPage
                 {
                     if (VichodnieDniNedelniePoisk == true)
                     {
-                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI) + " является нерабочим днём недели", "OK");
+                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI) + " является нерабочим днём недели", "OK");
                     return;
                     }
                     EditPr.Vichodnoi = 1;
@@ -345,7 +346,7 @@ public partial class HolidayEditPage : ContentPage
                 {
                     if (VichodnieDniNedelniePoisk == false)
                     {
-                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.ToString("dd MMMM yyyy", myDTFI) + " является рабочим днём недели", "OK");
+                        await DisplayAlert("Внимание!", "" + PrazdnikdatePicker.Date.Value.ToString("dd MMMM yyyy", myDTFI) + " является рабочим днём недели", "OK");
                     return;
                     }
                     EditPr.Vichodnoi = 0;
@@ -364,6 +365,7 @@ public partial class HolidayEditPage : ContentPage
             int o = AppGlobals.G_O.IndexOf(g);
             AppGlobals.G_O[o].Izmenen = DateTime.Now.ToString();
             App.BModelRepo.EditGOb(AppGlobals.G_O[o]);
+            CalendarState.KalendarCanvasReset = true;
             
 
             await DisplayAlert("Внимание!", "Изменили", "OK");

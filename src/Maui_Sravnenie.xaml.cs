@@ -72,7 +72,7 @@ public partial class Sravnenie : ContentPage
 
             if (CalendarState.SmencchikiSravnenie.Count() != 0)
             {
-                CalendarState.VremiaSravnenie = datePicker3.Date;
+                CalendarState.VremiaSravnenie = datePicker3.Date.Value;
 
                 SravnenieCanvas.HeightRequest = (CalendarState.SmencchikiSravnenie.Count() + 1) * (VisotaStrokGrafik + 3) + 3;
                 SravnenieDenCanvas.HeightRequest = (CalendarState.SmencchikiSravnenie.Count() + 1) * (VisotaStrokSravnenie + 20);
@@ -109,17 +109,17 @@ public partial class Sravnenie : ContentPage
 
     private void NazadSravnenie_Clicked(object sender, EventArgs e)
     {
-        datePicker3.Date = datePicker3.Date.AddDays(-7);
+        datePicker3.Date = datePicker3.Date.Value.AddDays(-7);
     }
 
     private void VperedSravnenie_Clicked(object sender, EventArgs e)
     {
-        datePicker3.Date = datePicker3.Date.AddDays(7);
+        datePicker3.Date = datePicker3.Date.Value.AddDays(7);
     }
 
     private void datePicker3_DateSelected(object sender, DateChangedEventArgs e)
     {
-        CalendarState.VremiaSravnenie = datePicker3.Date;
+        CalendarState.VremiaSravnenie = datePicker3.Date.Value;
         SravnenieCanvasReset();
         SravnenieDenCanvasReset();
     }
@@ -131,19 +131,19 @@ public partial class Sravnenie : ContentPage
             
             case SwipeDirection.Right:       //Вправо - назад
 
-                datePicker3.Date = datePicker3.Date.AddDays(-7);
+                datePicker3.Date = datePicker3.Date.Value.AddDays(-7);
                 break;
             case SwipeDirection.Left:       //Влево - вперед
 
-                datePicker3.Date = datePicker3.Date.AddDays(7);
+                datePicker3.Date = datePicker3.Date.Value.AddDays(7);
                 break;
             case SwipeDirection.Up:
 
-                datePicker3.Date = datePicker3.Date.AddDays(7);
+                datePicker3.Date = datePicker3.Date.Value.AddDays(7);
                 break;
             case SwipeDirection.Down:
 
-                datePicker3.Date = datePicker3.Date.AddDays(-7);
+                datePicker3.Date = datePicker3.Date.Value.AddDays(-7);
                 break;
 
         }
@@ -155,7 +155,7 @@ public partial class Sravnenie : ContentPage
 
         int o = (int)((a.X - VisotaStrokGrafik * 3 - 3) / (VisotaStrokGrafik + 3));
 
-        CalendarState.VremiaSravnenie = datePicker3.Date.AddDays(o);
+        CalendarState.VremiaSravnenie = datePicker3.Date.Value.AddDays(o);
         SravnenieDenCanvasReset();
         
     }
@@ -169,9 +169,9 @@ public partial class Sravnenie : ContentPage
             case SwipeDirection.Left:       //Влево - вперед
 
                 
-                if (CalendarState.VremiaSravnenie >= (datePicker3.Date).AddDays(7))
+                if (CalendarState.VremiaSravnenie >= (datePicker3.Date.Value).AddDays(7))
                 {
-                    datePicker3.Date = datePicker3.Date.AddDays(7);
+                    datePicker3.Date = datePicker3.Date.Value.AddDays(7);
 
                     SravnenieCanvasReset();
                     SravnenieDenCanvasReset();
@@ -189,7 +189,7 @@ public partial class Sravnenie : ContentPage
                 
                 if (CalendarState.VremiaSravnenie < (datePicker3.Date))
                 {
-                    datePicker3.Date = datePicker3.Date.AddDays(-7);
+                    datePicker3.Date = datePicker3.Date.Value.AddDays(-7);
 
                     SravnenieCanvasReset();
                     SravnenieDenCanvasReset();

@@ -103,7 +103,7 @@ public partial class NEPerevodi : ContentPage
 				PerevodTipPicker.SelectedIndex = 0;//Перемещение
 				PerevodSwitchPervod.IsToggled = false;//Временность
 
-				ShiftDay d = new ShiftDay(PerevoddatePickerNachalo.Date, (Employee)SmeschikPicker.SelectedItem);
+				ShiftDay d = new ShiftDay(PerevoddatePickerNachalo.Date.Value, (Employee)SmeschikPicker.SelectedItem);
 				PerevodTipPicker.SelectedIndex = d.PerevodTip;//Тип отсутствия
 				if (d.PerevodTip == 0)
 				{
@@ -233,9 +233,9 @@ public partial class NEPerevodi : ContentPage
 					NewP.BrigadeRef = 0;
 				}
 
-				NewP.Otschet = PerevoddatePickerNachalo.Date.ToString(my_ru_Ru);
+				NewP.Otschet = PerevoddatePickerNachalo.Date.Value.ToString(my_ru_Ru);
 				if (PerevodSwitchPervod.IsToggled == true)
-					NewP.Okonchan = PerevoddatePickerOkonchanie.Date.ToString(my_ru_Ru);
+					NewP.Okonchan = PerevoddatePickerOkonchanie.Date.Value.ToString(my_ru_Ru);
 				else
 					NewP.Okonchan = DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(my_ru_Ru);
 				NewP.Opisanie = PerevodOpisanie.Text;
@@ -295,6 +295,7 @@ public partial class NEPerevodi : ContentPage
 					return;
 
 				AppGlobals.P_Smo_Upload = true;
+				CalendarState.KalendarCanvasReset = true;
 				await Navigation.PopAsync();
 			}
 			else
@@ -326,9 +327,9 @@ public partial class NEPerevodi : ContentPage
 					EditP.BrigadeRef = 0;
 				}
 
-				EditP.Otschet = PerevoddatePickerNachalo.Date.ToString(my_ru_Ru);
+				EditP.Otschet = PerevoddatePickerNachalo.Date.Value.ToString(my_ru_Ru);
 				if (PerevodSwitchPervod.IsToggled == true)
-					EditP.Okonchan = PerevoddatePickerOkonchanie.Date.ToString(my_ru_Ru);
+					EditP.Okonchan = PerevoddatePickerOkonchanie.Date.Value.ToString(my_ru_Ru);
 				else
 					EditP.Okonchan = DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(my_ru_Ru);
 				if (PerevodSvoiPicker.SelectedIndex != -1)
@@ -364,6 +365,7 @@ public partial class NEPerevodi : ContentPage
 				PerevoddatePickerOkonchanie.Date = DateTime.Now;
 
 				AppGlobals.P_Smo_Upload = true;
+				CalendarState.KalendarCanvasReset = true;
 				await Navigation.PopAsync();
 			}
 			else

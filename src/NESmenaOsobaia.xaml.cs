@@ -122,7 +122,7 @@ public partial class NESmenaOsobaia : ContentPage
 				NewSmo.Sozdan = DateTime.Now.ToString(my_ru_Ru);
 				NewSmo.Izmenen = DateTime.Now.ToString(my_ru_Ru);
 				NewSmo.EmployeeId = ((Employee)SmeschikPicker.SelectedItem).EmployeeKey;
-				NewSmo.Data = SmenaODatePicker.Date.ToString(my_ru_Ru);
+				NewSmo.Data = SmenaODatePicker.Date.Value.ToString(my_ru_Ru);
 				if (SmenaSvoiPicker.SelectedIndex != -1)
 				{
 					switch (SmenaSvoiPicker.SelectedIndex)
@@ -132,7 +132,7 @@ public partial class NESmenaOsobaia : ContentPage
 						case 2: NewSmo.IsOwn = 10; break;
 					}
 				}
-				NewSmo.Nazvanie = "Смена особая " + SmenaODatePicker.Date.ToString("D", myDTFI);
+				NewSmo.Nazvanie = "Смена особая " + SmenaODatePicker.Date.Value.ToString("D", myDTFI);
 				NewSmo.NazvanieKrat = "со";
 				NewSmo.Opisanie = SmenaOOpisanie.Text;
 				NewSmo.Nachalo = SmenatimePickerNachalo.Time.ToString();
@@ -142,7 +142,7 @@ public partial class NESmenaOsobaia : ContentPage
 				else { NewSmo.NachaloGal = 0; }
 				if (SmenaCheckBoxKonets.IsChecked) { NewSmo.KonetsGal = 1; }
 				else { NewSmo.KonetsGal = 0; }
-				if (await DisplayAlert("Внимание!", $"Создать новую особую смену для {((Employee)SmeschikPicker.SelectedItem).Nazvanie} \nна дату {SmenaODatePicker.Date.ToString("D", myDTFI)}", "Да", "Нет"))
+				if (await DisplayAlert("Внимание!", $"Создать новую особую смену для {((Employee)SmeschikPicker.SelectedItem).Nazvanie} \nна дату {SmenaODatePicker.Date.Value.ToString("D", myDTFI)}", "Да", "Нет"))
 				{
 					IEnumerable<ScheduledShift> SmoList = App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(todoSmo => todoSmo.EmployeeId == NewSmo.EmployeeId).Where(todoSmo => DateTime.Parse(todoSmo.Data, my_ru_Ru) == DateTime.Parse(NewSmo.Data, my_ru_Ru));
 					if (SmoList.Count() != 0)
@@ -168,6 +168,7 @@ public partial class NESmenaOsobaia : ContentPage
 					await DisplayAlert("Отлично!", "Создали новую особую смену для " + ((Employee)SmeschikPicker.SelectedItem).Nazvanie + " !", "OK");
 					SaveEditSmo = true;
 					AppGlobals.P_Smo_Upload = true;
+					CalendarState.KalendarCanvasReset = true;
 					await Navigation.PopAsync();
 				}
 				else { return; }
@@ -201,8 +202,8 @@ public partial class NESmenaOsobaia : ContentPage
 					}
 				}
 				EditSmo.Opisanie = SmenaOOpisanie.Text;
-				EditSmo.Data = SmenaODatePicker.Date.ToString(my_ru_Ru);
-				EditSmo.Nazvanie = "Смена особая " + SmenaODatePicker.Date.ToString("D", myDTFI);
+				EditSmo.Data = SmenaODatePicker.Date.Value.ToString(my_ru_Ru);
+				EditSmo.Nazvanie = "Смена особая " + SmenaODatePicker.Date.Value.ToString("D", myDTFI);
 				EditSmo.Nachalo = SmenatimePickerNachalo.Time.ToString();
 				EditSmo.Konets = SmenatimePickerKonets.Time.ToString();
 				EditSmo.Tsvet = (TsvetPicker.SelectedItem as ColorByte).ColorEn;
@@ -210,7 +211,7 @@ public partial class NESmenaOsobaia : ContentPage
 				else { EditSmo.NachaloGal = 0; }
 				if (SmenaCheckBoxKonets.IsChecked) { EditSmo.KonetsGal = 1; }
 				else { EditSmo.KonetsGal = 0; }
-				if (await DisplayAlert("Внимание!", $"Изменить особую смену для {((Employee)SmeschikPicker.SelectedItem).Nazvanie} \nна дату {SmenaODatePicker.Date.ToString("D", myDTFI)}", "Да", "Нет"))
+				if (await DisplayAlert("Внимание!", $"Изменить особую смену для {((Employee)SmeschikPicker.SelectedItem).Nazvanie} \nна дату {SmenaODatePicker.Date.Value.ToString("D", myDTFI)}", "Да", "Нет"))
 				{
 					IEnumerable<ScheduledShift> SmoList = App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(todoSmo => todoSmo.EmployeeId == EditSmo.EmployeeId).Where(todoSmo => todoSmo.ScheduledShiftKey != EditSmo.ScheduledShiftKey).Where(todoSmo => DateTime.Parse(todoSmo.Data, my_ru_Ru) == DateTime.Parse(EditSmo.Data, my_ru_Ru));
 					if (SmoList.Count() != 0)
@@ -244,6 +245,7 @@ public partial class NESmenaOsobaia : ContentPage
 				SmeschikPicker.IsEnabled = true;
 				SaveEditSmo = true;
 				AppGlobals.P_Smo_Upload = true;
+				CalendarState.KalendarCanvasReset = true;
 				await Navigation.PopAsync();
 			}
 			else

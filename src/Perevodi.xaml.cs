@@ -335,6 +335,7 @@ public partial class Perevodi : ContentPage
 
           if (answer == true)
           {
+            CalendarState.KalendarCanvasReset = true;
             if (((AssignmentShift)PerevodiListViev.SelectedItem).Kind != 1000)
             {
               var query = from todo in AppGlobals.P_O.Cast<Assignment>()

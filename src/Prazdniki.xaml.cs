@@ -22,6 +22,12 @@ public partial class Prazdniki : ContentPage
         GrafikPickerItemsSource();
         ProKalendarStranaPickerItemsSource();
     }
+    public Prazdniki(int GrafikKey) : this()
+    {
+        // выбираем график по ключу
+        WorkGroup gnew = AppGlobals.G_O.FirstOrDefault(x => x.WorkGroupKey == GrafikKey);
+        if (gnew != null) GrafikPicker.SelectedIndex = AppGlobals.G_O.IndexOf(gnew);
+    }
     private void GrafikPicker_SelectedIndexChanged(object sender, EventArgs e)
     {
         PrazdnikListItemsSource();
@@ -183,6 +189,7 @@ public partial class Prazdniki : ContentPage
                     int index = AppGlobals.G_O.IndexOf(gnew);
                     AppGlobals.G_O[index].Izmenen = DateTime.Now.ToString(my_ru_Ru);
                     App.BModelRepo.EditGOb(AppGlobals.G_O[index]);
+                    CalendarState.KalendarCanvasReset = true;
                 }
                 else
                 {
@@ -237,6 +244,7 @@ public partial class Prazdniki : ContentPage
                         int index = AppGlobals.G_O.IndexOf(gnew);
                         AppGlobals.G_O[index].Izmenen = DateTime.Now.ToString(my_ru_Ru);
                         App.BModelRepo.EditGOb(AppGlobals.G_O[index]);
+                        CalendarState.KalendarCanvasReset = true;
                         SaveEditPr = true;
                     }
                 }

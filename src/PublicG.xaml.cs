@@ -53,7 +53,7 @@ public partial class PublicG : ContentPage
                 Dostup = GrafikDostupPicker.SelectedIndex,
                 Preemnik = GrafikPreemnikPicker.SelectedItem != null && GrafikPreemnikSwitch.IsToggled ? ((Organization)GrafikPreemnikPicker.SelectedItem).Preemnik : Guid.NewGuid(),
                 Avtor = AppGlobals.Autor.IdUser,
-                Otschet = GrafikdatePickerNachalo.Date.ToString(my_ru_Ru),
+                Otschet = GrafikdatePickerNachalo.Date.Value.ToString(my_ru_Ru),
                 Okonchan = DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(my_ru_Ru),
                 DenPoShab = itemG.DenPoShab,
                 ShNazvanie = itemG.ShNazvanie,

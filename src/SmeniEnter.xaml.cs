@@ -237,7 +237,7 @@ public partial class SmeniEnter : ContentPage
             ((ColorByte)TsvetPicker.SelectedItem).RedChannel,
             ((ColorByte)TsvetPicker.SelectedItem).GreenChannel,
             ((ColorByte)TsvetPicker.SelectedItem).BlueChannel,
-            255);
+            (byte)255);
     }
 
     private void PererivSwitch_Toggled(object sender, ToggledEventArgs e)
@@ -374,6 +374,7 @@ public partial class SmeniEnter : ContentPage
                 item.WorkGroupId = GEdit.WorkGroupKey;
                 App.BModelRepo!.AddSmOb(item);
             }
+            CalendarState.KalendarCanvasReset = true;
         }
         else
         {
@@ -501,9 +502,9 @@ public partial class SmeniEnter : ContentPage
             }
             if (PererivSwitch.IsToggled)
             {
-                if (PererivProdolg.Time.TotalMinutes != 0)
+                if (PererivProdolg.Time.Value.TotalMinutes != 0)
                 {
-                    SmMassiv[NomerSmeni - 1, OsobiiDen].Pereriv = (int)PererivProdolg.Time.TotalMinutes;
+                    SmMassiv[NomerSmeni - 1, OsobiiDen].Pereriv = (int)PererivProdolg.Time.Value.TotalMinutes;
                     if (PererivNachaloCheckBox.IsChecked)
                     {
                         SmMassiv[NomerSmeni - 1, OsobiiDen].PererivNachalo = PererivtimePickerNachalo.Time.ToString();

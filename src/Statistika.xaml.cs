@@ -81,8 +81,8 @@ public partial class Statistika : ContentPage
     {
         if (ViborPeriodPicker.SelectedIndex == 0)
         {
-            CalendarState.VremiaStatistikaNachalo = datePickerMesiats.Date.AddDays(-datePickerMesiats.Date.Day + 1);
-            CalendarState.VremiaStatistikaKonets = datePickerMesiats.Date.AddDays(-datePickerMesiats.Date.Day).AddMonths(1);
+            CalendarState.VremiaStatistikaNachalo = datePickerMesiats.Date.Value.AddDays(-datePickerMesiats.Date.Value.Day + 1);
+            CalendarState.VremiaStatistikaKonets = CalendarState.VremiaStatistikaNachalo.AddMonths(1).AddDays(-1);
         }
         else if (ViborPeriodPicker.SelectedIndex == 1)
         {
@@ -93,8 +93,8 @@ public partial class Statistika : ContentPage
             }
             else
             {
-                CalendarState.VremiaStatistikaNachalo = datePickerNachalo.Date;
-                CalendarState.VremiaStatistikaKonets = datePickerKonets.Date;
+                CalendarState.VremiaStatistikaNachalo = datePickerNachalo.Date.Value;
+                CalendarState.VremiaStatistikaKonets = datePickerKonets.Date.Value;
             }
         }
 
@@ -181,8 +181,8 @@ public partial class Statistika : ContentPage
     {
         if (SmeschikPicker.SelectedItem != null)
         {
-            CalendarState.VremiaStatistikaNachalo = datePickerNachalo.Date;
-            CalendarState.VremiaStatistikaKonets = datePickerKonets.Date;
+            CalendarState.VremiaStatistikaNachalo = datePickerNachalo.Date.Value;
+            CalendarState.VremiaStatistikaKonets = datePickerKonets.Date.Value;
             CalendarState.SmencchikKalendar = (Employee)SmeschikPicker.SelectedItem;
         }
     }

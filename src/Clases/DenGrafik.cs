@@ -317,12 +317,12 @@ namespace AldeNor.Clases
                             {
                                 if (DateTime.Parse(Prazdnik.ZaprosPrData, my_ru_Ru) < DayOfKalendar)
                                 {
-                                    vihodnih = vihodnih + 1;
+                                    vihodnihNaNedele = vihodnihNaNedele + 1;
                                 }
                                 else if (DateTime.Parse(Prazdnik.ZaprosPrData, my_ru_Ru) == DayOfKalendar)
                                 {
                                     DenNedeli = true;
-                                    vihodnih = vihodnih + 1;
+                                    vihodnihNaNedele = vihodnihNaNedele + 1;
                                 }
                             }
 

@@ -13,7 +13,7 @@ namespace AldeNor.Clases
     public class GObnovit
     {
         //Изменение записи G
-        public static async Task IzmenenGFromServer(WorkGroup itemG, Employee EditS)
+        public static async Task<WorkGroup> IzmenenGFromServer(WorkGroup itemG, Employee EditS = null)
         {
             WorkGroup EditG = itemG;
             // приводим ref в соответствие
@@ -29,7 +29,7 @@ namespace AldeNor.Clases
                 int indexGO = AppGlobals.G_O.IndexOf(itemGO);
                 if (indexGO != -1)
                 {
-                    AppGlobals.G_O[indexGO] = itemG;
+                    AppGlobals.G_O[indexGO] = ZaprosGForIdG;
                 }
 
             }
@@ -341,12 +341,12 @@ namespace AldeNor.Clases
 
                 }
             }
-
+            return ZaprosGForIdG;
         }
 
 
         //Добавление записи G
-        public static async Task DobavitGFromServer(WorkGroup itemG, Employee EditS)
+        public static async Task<WorkGroup> DobavitGFromServer(WorkGroup itemG, Employee EditS = null)
         {   //вносим в локальную БД запись G - для AuId полного смысла не будет, будет получем позже после синхронизации с сервером
             //т.к. запись по умолчанию AuId равна 0
             WorkGroup EditG = itemG;
@@ -435,6 +435,7 @@ namespace AldeNor.Clases
 
 
             } // IsSuccessStatusCode - если упешно принятый список для parentG.Id - добавление V
+            return ZaprosGForIdG;
         }
 
 

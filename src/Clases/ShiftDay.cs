@@ -150,8 +150,10 @@ public class ShiftDay
                         }
                     }
                     int t = 0;
+                    //До начала отсчёта графика смены нет
+                    bool GrafikNachat = System.DateTime.Parse(ZaprosG.Last().ZaprosGOtschet, my_ru_Ru) <= DayOfKalendar;
                     //Проходим по графику по колеблющемуся по календаю графику
-                    if (ZaprosG.Last().ZaprosGIdSht == 1)
+                    if (GrafikNachat && ZaprosG.Last().ZaprosGIdSht == 1)
                     {
                         t = (Convert.ToInt32((
                             DayOfKalendar.Ticks / TimeSpan.TicksPerDay
@@ -359,7 +361,7 @@ public class ShiftDay
                     }
 
                     //Проходим по графику по неколеблющемуся по календаре графику
-                    if ((ZaprosG.Last().ZaprosGIdSht == 2) || (ZaprosG.Last().ZaprosGIdSht == 3))
+                    if (GrafikNachat && ((ZaprosG.Last().ZaprosGIdSht == 2) || (ZaprosG.Last().ZaprosGIdSht == 3)))
                     {
                         int countprivates = 0; int countprizhins = 0;
                         bool TodayVyhodnoi = false;
@@ -378,7 +380,8 @@ public class ShiftDay
                         {
                             foreach (var todoPr in ZaprosPr)
                             {
-                                if (todoPr.ZaprosPrVichodnoi == 1)
+                                //праздник (тип 1) учитывается, только если он выходной; переносные дни (тип 2 и 3) - всегда
+                                if (todoPr.ZaprosPrVichodnoi == 1 || todoPr.ZaprosPrTip != 1)
                                 {
                                     if (todoPr.ZaprosPrTip == 1)
                                     {

@@ -33,7 +33,7 @@ namespace AldeNor.Drawables
           
                     //фон формы
                     ColorByte TemaColor = new ColorByte(Preferences.Default.Get<string>("Tema", "RoyalBlue"));
-                    canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, 255);
+                    canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, (byte)255);
                     canvas.FillRoundedRectangle(0, 0, 400, (visotaStroki + 20) * ListBrigad.Count() + 50, 10);
 
                     foreach (var item in ListBrigad)
@@ -60,7 +60,7 @@ namespace AldeNor.Drawables
                                         var dt = NewDenGrafikait.SmenaOkonchan - NewDenGrafikait.SmenaOkonchan.Date;
                                         var dt2 = NewDenGrafikait.SmenaOkonchan - NewDenGrafikait.SmenaNachalo;
 
-                                        canvas.FillColor = Color.FromRgba(Tsvet.RedChannel, Tsvet.GreenChannel, Tsvet.BlueChannel, 255);
+                                        canvas.FillColor = Color.FromRgba(Tsvet.RedChannel, Tsvet.GreenChannel, Tsvet.BlueChannel, (byte)255);
                                         canvas.FillRoundedRectangle(0, yNachalo, (int)Math.Ceiling(dt.TotalMinutes * koefMinuts2), visotaStroki, 6);
 
                                         canvas.FontColor = Colors.White;
@@ -69,7 +69,7 @@ namespace AldeNor.Drawables
                                     }
 
                                     ColorByte Tsvet2 = new ColorByte(NewDenGrafikait.SmenaTsvet);
-                                    canvas.FillColor = Color.FromRgba(Tsvet2.RedChannel, Tsvet2.GreenChannel, Tsvet2.BlueChannel, 255);
+                                    canvas.FillColor = Color.FromRgba(Tsvet2.RedChannel, Tsvet2.GreenChannel, Tsvet2.BlueChannel, (byte)255);
 
                                     if(NewDenGrafikait.SmenaNachaloGal == 1 & NewDenGrafikait.SmenaOkonchanGal == 0 & i1 == 2)
                                     {
@@ -112,7 +112,7 @@ namespace AldeNor.Drawables
                                     if (NewDenGrafikait.SmenaNachaloGal == 1 & i1 == 3)
                                     {
                                         ColorByte Tsvet3 = new ColorByte(NewDenGrafikait.SmenaTsvet);
-                                        canvas.FillColor = Color.FromRgba(Tsvet3.RedChannel, Tsvet3.GreenChannel, Tsvet3.BlueChannel, 255);
+                                        canvas.FillColor = Color.FromRgba(Tsvet3.RedChannel, Tsvet3.GreenChannel, Tsvet3.BlueChannel, (byte)255);
 
                                         var dt = NewDenGrafikait.SmenaNachalo - NewDenGrafikait.SmenaNachalo.Date;
                                         var dt1 = NewDenGrafikait.SmenaNachalo.Date.AddDays(1) - NewDenGrafikait.SmenaNachalo;

@@ -31,7 +31,7 @@ namespace AldeNor.Drawables
 
                     //фон формы
                     ColorByte TemaColor = new ColorByte(Preferences.Default.Get<string>("Tema", "RoyalBlue"));
-                    canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, 255);
+                    canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, (byte)255);
                     canvas.FillRoundedRectangle(0, 0, 400, (NewDenGrafikPredvaritelnii.ShablonKBrigad + 1) * (VisotaStrokGrafik + 3) + 3, 10);
 
 
@@ -97,7 +97,7 @@ namespace AldeNor.Drawables
                                     if (NewDenGrafikait.Smena)
                                     {
                                         ColorByte Tsvet = new ColorByte(NewDenGrafikait.SmenaTsvet);
-                                        canvas.FillColor = Color.FromRgba(Tsvet.RedChannel, Tsvet.GreenChannel, Tsvet.BlueChannel, 255);
+                                        canvas.FillColor = Color.FromRgba(Tsvet.RedChannel, Tsvet.GreenChannel, Tsvet.BlueChannel, (byte)255);
                                         canvas.FillRoundedRectangle(VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 3), item.Nomer * (VisotaStrokGrafik + 3) + 3, VisotaStrokGrafik, VisotaStrokGrafik, 6);
                                     }
 

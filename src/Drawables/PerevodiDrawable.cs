@@ -18,7 +18,7 @@ namespace AldeNor.Drawables
         public async void Draw(ICanvas canvas, RectF dirtyRect)
         {
             ColorByte cviet6 = new ColorByte(Preferences.Default.Get("Tema", "RoyalBlue"));
-            canvas.FillColor = Color.FromRgba(cviet6.RedChannel, cviet6.GreenChannel, cviet6.BlueChannel, 255);
+            canvas.FillColor = Color.FromRgba(cviet6.RedChannel, cviet6.GreenChannel, cviet6.BlueChannel, (byte)255);
             canvas.FillRoundedRectangle(0, 0, 400, 1000, 3);
             int h = 0;
 

@@ -16,13 +16,13 @@ namespace AldeNor.Drawables
         {
             if (PlanData.ShablonShablon == null) { return; }
             ColorByte cviet6 = new ColorByte(Preferences.Default.Get("Tema", "RoyalBlue"));
-            canvas.FillColor = Color.FromRgba(cviet6.RedChannel, cviet6.GreenChannel, cviet6.BlueChannel, 255);
+            canvas.FillColor = Color.FromRgba(cviet6.RedChannel, cviet6.GreenChannel, cviet6.BlueChannel, (byte)255);
             canvas.FillRoundedRectangle(0, 0, 400, 7 * ((VisotaStrokGrafik + 3) * 1) + 3, 10);
 
 
-            TriGada = new int[PlanData.ShablonShablon.KDnei, PlanData.ShablonShablon.KBrigad];
+            TriGada = new int[PlanData.ShablonShablon.DayCount, PlanData.ShablonShablon.KBrigad];
             int ind = 0;
-            for (int i = 0; i < PlanData.ShablonShablon.KDnei; i++)
+            for (int i = 0; i < PlanData.ShablonShablon.DayCount; i++)
             {
                 for (int ii = 0; ii < PlanData.ShablonShablon.KBrigad; ii++)
                 {
@@ -32,9 +32,9 @@ namespace AldeNor.Drawables
             }
 
             int SirinaTriGada;
-            if (PlanData.ShablonShablon.KDnei >= 9)
+            if (PlanData.ShablonShablon.DayCount >= 9)
             {
-                SirinaTriGada = (400 - this.VisotaStrokGrafik * 3 + 3) / PlanData.ShablonShablon.KDnei - 3;
+                SirinaTriGada = (400 - this.VisotaStrokGrafik * 3 + 3) / PlanData.ShablonShablon.DayCount - 3;
             }
             else
             {
@@ -42,7 +42,7 @@ namespace AldeNor.Drawables
             }
 
             int iii = 0;
-            for (int i = 0; i <= PlanData.ShablonShablon.KDnei; i++)
+            for (int i = 0; i <= PlanData.ShablonShablon.DayCount; i++)
             {
                 if (i == 0)
                 {
@@ -50,11 +50,11 @@ namespace AldeNor.Drawables
                     canvas.FontColor = Colors.White;//цвет текста
                     canvas.FontSize = 12;//размер шрифта
 
-                    if (PlanData.ShablonShablon.IdSht == 1 || PlanData.ShablonShablon.IdSht == 2)
+                    if (PlanData.ShablonShablon.ShiftKindId == 1 || PlanData.ShablonShablon.ShiftKindId == 2)
                     {
                         canvas.DrawString("Сутки", 0, 3, this.VisotaStrokGrafik * 3, this.VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center, TextFlow.ClipBounds, 0);
                     }
-                    if (PlanData.ShablonShablon.IdSht == 3)
+                    if (PlanData.ShablonShablon.ShiftKindId == 3)
                     {
                         canvas.DrawString("Недели", 0, 3, this.VisotaStrokGrafik * 3, this.VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center, TextFlow.ClipBounds, 0);
                     }
@@ -70,7 +70,7 @@ namespace AldeNor.Drawables
 
             for (int ii = 1; ii <= PlanData.ShablonShablon.KBrigad; ii++)
             {
-                for (int i = 0; i <= PlanData.ShablonShablon.KDnei; i++)
+                for (int i = 0; i <= PlanData.ShablonShablon.DayCount; i++)
                 {
                     iii = i - 1;
                     if (i == 0)
@@ -86,7 +86,7 @@ namespace AldeNor.Drawables
                         if (TriGada[iii, ii - 1] == 0)
                         {
                             ColorByte cviet7 = new ColorByte("black");
-                            canvas.FillColor = Color.FromRgba(cviet7.RedChannel, cviet7.GreenChannel, cviet7.BlueChannel, 255);
+                            canvas.FillColor = Color.FromRgba(cviet7.RedChannel, cviet7.GreenChannel, cviet7.BlueChannel, (byte)255);
                             canvas.FillRoundedRectangle((this.VisotaStrokGrafik * 3) + 3 + ((i - 1) * (SirinaTriGada + 2)), (ii * (VisotaStrokGrafik + 3)) + 3, SirinaTriGada, this.VisotaStrokGrafik, 3);
                             canvas.FontColor = Colors.White;//цвет текста
                             canvas.FontSize = (float)10;//размер шрифта
@@ -95,7 +95,7 @@ namespace AldeNor.Drawables
                         else if (TriGada[iii, ii - 1] == 1)
                         {
                             ColorByte cviet8 = new ColorByte("blue");
-                            canvas.FillColor = Color.FromRgba(cviet8.RedChannel, cviet8.GreenChannel, cviet8.BlueChannel, 255);
+                            canvas.FillColor = Color.FromRgba(cviet8.RedChannel, cviet8.GreenChannel, cviet8.BlueChannel, (byte)255);
                             canvas.FillRoundedRectangle((this.VisotaStrokGrafik * 3) + 3 + ((i - 1) * (SirinaTriGada + 2)), (ii * (VisotaStrokGrafik + 3)) + 3, SirinaTriGada, this.VisotaStrokGrafik, 3);
                             canvas.FontColor = Colors.White;//цвет текста
                             canvas.FontSize = (float)10;//размер шрифта
@@ -104,7 +104,7 @@ namespace AldeNor.Drawables
                         else if (TriGada[iii, ii - 1] == 2)
                         {
                             ColorByte cviet9 = new ColorByte("green");
-                            canvas.FillColor = Color.FromRgba(cviet9.RedChannel, cviet9.GreenChannel, cviet9.BlueChannel, 255);
+                            canvas.FillColor = Color.FromRgba(cviet9.RedChannel, cviet9.GreenChannel, cviet9.BlueChannel, (byte)255);
                             canvas.FillRoundedRectangle((this.VisotaStrokGrafik * 3) + 3 + ((i - 1) * (SirinaTriGada + 2)), (ii * (VisotaStrokGrafik + 3)) + 3, SirinaTriGada, this.VisotaStrokGrafik, 3);
                             canvas.FontColor = Colors.White;//цвет текста
                             canvas.FontSize = (float)10;//размер шрифта
@@ -113,7 +113,7 @@ namespace AldeNor.Drawables
                         else if (TriGada[iii, ii - 1] == 3)
                         {
                             ColorByte cviet10 = new ColorByte("orange");
-                            canvas.FillColor = Color.FromRgba(cviet10.RedChannel, cviet10.GreenChannel, cviet10.BlueChannel, 255);
+                            canvas.FillColor = Color.FromRgba(cviet10.RedChannel, cviet10.GreenChannel, cviet10.BlueChannel, (byte)255);
                             canvas.FillRoundedRectangle((this.VisotaStrokGrafik * 3) + 3 + ((i - 1) * (SirinaTriGada + 2)), (ii * (VisotaStrokGrafik + 3)) + 3, SirinaTriGada, this.VisotaStrokGrafik, 3);
                             canvas.FontColor = Colors.White;//цвет текста
                             canvas.FontSize = (float)10;//размер шрифта
@@ -122,7 +122,7 @@ namespace AldeNor.Drawables
                         else if (TriGada[iii, ii - 1] == 4)
                         {
                             ColorByte cviet = new ColorByte("red");
-                            canvas.FillColor = Color.FromRgba(cviet.RedChannel, cviet.GreenChannel, cviet.BlueChannel, 255);
+                            canvas.FillColor = Color.FromRgba(cviet.RedChannel, cviet.GreenChannel, cviet.BlueChannel, (byte)255);
                             canvas.FillRoundedRectangle((this.VisotaStrokGrafik * 3) + 3 + ((i - 1) * (SirinaTriGada + 2)), (ii * (VisotaStrokGrafik + 3)) + 3, SirinaTriGada, this.VisotaStrokGrafik, 3);
                             canvas.FontColor = Colors.White;//цвет текста
                             canvas.FontSize = (float)10;//размер шрифта

@@ -19,7 +19,7 @@ public class StatistikaDrawable : IDrawable
         StringBuilder msg = new StringBuilder();
 
         ColorByte color_back = new ColorByte(Microsoft.Maui.Storage.Preferences.Default.Get("Tema", "RoyalBlue"));
-        canvas.FillColor = Color.FromRgba(color_back.RedChannel, color_back.GreenChannel, color_back.BlueChannel, 255);
+        canvas.FillColor = Color.FromRgba(color_back.RedChannel, color_back.GreenChannel, color_back.BlueChannel, (byte)255);
         canvas.FillRoundedRectangle(0, 0, 400, 150, 10);
 
         if (!CalendarState.SmencchikGrafikStatistika)
@@ -169,7 +169,7 @@ public class StatistikaDrawable : IDrawable
                     d_1 = i.AddDays(j);
                     if (CalendarState.SmencchikStatistika != null)
                     {
-                        if ((AppGlobals.Autor == null) || (CalendarState.SmencchikStatistika.AuId == 0) || (CalendarState.SmencchikStatistika.AuId == AppGlobals.Autor.Id) || !(CalendarState.SmencchikStatistika.AuId == AppGlobals.Autor.Id) & (AppGlobals.PoList.Count() != 0) & (CalendarState.VremiaStatistikaPoNachalo <= i) & (CalendarState.VremiaStatistikaPoKonets >= i))
+                        if ((AppGlobals.Autor == null) || (CalendarState.SmencchikStatistika.UserAccountId == 0) || (CalendarState.SmencchikStatistika.UserAccountId == AppGlobals.Autor.Id) || !(CalendarState.SmencchikStatistika.UserAccountId == AppGlobals.Autor.Id) & (AppGlobals.PoList.Count() != 0) & (CalendarState.VremiaStatistikaPoNachalo <= i) & (CalendarState.VremiaStatistikaPoKonets >= i))
                         {
                             ShiftDay den = new ShiftDay(d_1, CalendarState.SmencchikStatistika);
 
