@@ -368,7 +368,7 @@ public partial class Grafik : ContentPage
                     await Navigation.PushAsync(new Grafiki());
                     break;
                 case "Добавить":
-                    await Navigation.PushAsync(new NEGrafiki2(null));
+                    await Navigation.PushAsync(new NEGrafiki2());
                     break;
                 case "Изменить":
 
@@ -471,7 +471,7 @@ public partial class Grafik : ContentPage
             switch (action)
             {
                 case "Добавить":
-                    await Navigation.PushAsync(new NEGrafiki2(null));
+                    await Navigation.PushAsync(new NEGrafiki2());
                     break;
                 case "Поиск на сервере":
                     await Navigation.PushAsync(new GrafikPoisk());
