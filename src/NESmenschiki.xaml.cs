@@ -2,6 +2,8 @@ using AldeNor.Clases;
 using Scheduler.Models;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -15,6 +17,76 @@ namespace AldeNor;
 //  NESmenschiki - новый сменщик
 public partial class NESmenschiki : ContentPage
 {
+    Shift[,] SmMassiv;
+    Brigade[] BMassiv;
+    DayOff[] VMassiv;
+
+    Shift[,] SmStMassiv;
+    Brigade[] BStMassiv;
+    DayOff[] VStMassiv;
+
+    DateTimeFormatInfo myDTFI = new CultureInfo(CultureInfo.CurrentCulture.Name, true).DateTimeFormat;
+    DateTimeFormatInfo my_en_US = new CultureInfo("en-US", true).DateTimeFormat;
+    DateTimeFormatInfo my_ru_Ru = new CultureInfo("ru-RU", true).DateTimeFormat;
+
+    bool SaveEditS = true;
+    Employee NewS = new Employee();
+    Employee EditS = new Employee();
+    Assignment NewP = new Assignment();
+    ShiftPattern ShablonVirtual = new ShiftPattern();
+    WorkGroup Grafik = new WorkGroup();
+    WorkGroup EditG = new WorkGroup();
+    int VisotaStrokGrafik = 37;
+    int VisotaStrokSravnenie = 29;
+
+    ObservableCollection<string> DenPoShabString { get; set; } = new ObservableCollection<string>();
+
+    // SEditSave - работник для изменения (null - добавить); Bistro - быстрый режим первого запуска
+    public NESmenschiki(Employee? SEditSave = null, bool Bistro = false)
+    {
+        InitializeComponent();
+        PerevodGrafikiItemsSource();
+        ProKalendarStranaPickerItemsSource();
+        if (SEditSave != null)
+        {
+            Title = "Изменить ";
+        }
+        else
+        {
+            Title = "Добавить";
+        }
+
+        MoreData.Text = "> Больше данных";
+        VerticalStackLayoutMoreData.IsVisible = false;
+        PerevodGrafik.IsVisible = false;
+
+        if (SEditSave != null) // Если работник из списка, значит нужно заполнить все поля и изменять работника
+        {
+            SaveEditS = false;
+            EditS = SEditSave;
+
+            SmenschikNazvanie.Text = EditS.Nazvanie;
+            SmenschikImia.Text = EditS.Imia;
+            SmenschikFamilia.Text = EditS.Familia;
+            SmenschikOpisanie.Text = EditS.Opisanie;
+            SmenschikdatePicker.Date = DateTime.Parse(EditS.Otschet, my_ru_Ru);
+        }
+    }
+
+    private void ContentPage_Appearing(object sender, EventArgs e) //заполнить таблицу смен изменённой сменой. выполняется при возвращении на окно с таблицами
+    {
+        if (AppGlobals.SmUpload != 0)
+        {
+            for (int i = 0; i < CalendarState.SmMassivGrafik.GetLength(1); i++)
+            {
+                if (SmStMassiv != null) { SmStMassiv[AppGlobals.SmUpload - 1, i] = CalendarState.SmMassivGrafik[AppGlobals.SmUpload - 1, i]; }
+            }
+
+            AppGlobals.SmUpload = 0;
+            SmeniGrafikCanvasReset();
+        }
+    }
+
     // Кнопка Добавить сменщика
     private async void SmenschikButtonAdd_Clicked(object sender, EventArgs e)
     {
@@ -48,7 +120,7 @@ public partial class NESmenschiki : ContentPage
                         Familia = SmenschikFamilia.Text,
                         IsOwn = 1,
                         Opisanie = SmenschikOpisanie.Text,
-                        Otschet = SmenschikdatePicker.Date.ToString(my_ru_Ru)
+                        Otschet = SmenschikdatePicker.Date.Value.ToString(my_ru_Ru)
                     };
                     // Записываем в базу данных нового сменщика
                     App.BModelRepo.AddSOb(NewS);
@@ -190,7 +262,7 @@ public partial class NESmenschiki : ContentPage
                                     }
                                     else
                                     {
-                                        var ddd = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.Nazvanie == PerevodBrigadaPickerStandart.SelectedItem.ToString());
+                                        var ddd = App.BModelRepo.GetAllB().Cast<Brigade>().Where(IsSameBrigade);
 
                                         NewP = new Assignment();
                                         NewP.Unikal = Guid.NewGuid();
@@ -236,7 +308,7 @@ public partial class NESmenschiki : ContentPage
                                             {
                                                 string contentKa = await responseKa.Content.ReadAsStringAsync();
                                                 List<CalendarYear> getKa = JsonSerializer.Deserialize<List<CalendarYear>>(contentKa, AppGlobals.options);
-                                                getKa.OrderBy(todoKa => todoKa.Tip);
+                                                getKa.OrderBy(todoKa => todoKa.Kind);
                                                 var removeKa = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todoKa => todoKa.WorkGroupId == GListR.First().WorkGroupKey);
                                                 foreach (var item in removeKa) { App.BModelRepo.DeletePrAsyncOb(item); }
 
@@ -365,7 +437,7 @@ public partial class NESmenschiki : ContentPage
                 EditS.Imia = SmenschikImia.Text;
                 EditS.Familia = SmenschikFamilia.Text;
                 EditS.Opisanie = SmenschikOpisanie.Text;
-                EditS.Otschet = SmenschikdatePicker.Date.ToString(my_ru_Ru);
+                EditS.Otschet = SmenschikdatePicker.Date.Value.ToString(my_ru_Ru);
 
                 App.BModelRepo.EditSOb(EditS);
 
