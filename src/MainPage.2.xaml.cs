@@ -64,7 +64,7 @@ namespace AldeNor
                         CalendarState.VremiaKalendarPoKonets = DateTime.Parse("01.01.0001 00:00:00", RuDateFormat);
                     }
                 }
-                CalendarState.VremiaKalendar = datePicker1.Date;
+                CalendarState.VremiaKalendar = datePicker1.Date.Value;
                 CalendarState.SmencchikKalendar = (Employee)SmeschikPicker.SelectedItem;
                 AppGlobals.S_Select = (Employee)SmeschikPicker.SelectedItem;
                 KalendarCanvasReset();
@@ -78,7 +78,7 @@ namespace AldeNor
             /*Загрузка из локальной базы созданные работниками сервиса*/
             var SListAutor = from i in App.BModelRepo.GetAllS().Cast<Employee>()
                              where i.UserAccountId == 0
-                             orderby i.DateTimeSozdan
+                             orderby GetCreatedDate(i)
                              select i;
             foreach (var item in SListAutor)
             {
@@ -88,8 +88,8 @@ namespace AldeNor
             if (Autor != null)
             {
                 var SListClientV = from i in App.BModelRepo.GetAllS().Cast<Employee>()
-                                   where (i.UserAccountId == Autor.Id) && (i.Vyvod == 1)
-                                   orderby i.DateTimeSozdan
+                                   where (i.UserAccountId == Autor.Id) && (i.IsOwn == 1)
+                                   orderby GetCreatedDate(i)
                                    select i;
                 foreach (var item in SListClientV)
                 {
@@ -139,7 +139,7 @@ namespace AldeNor
                                     {
                                         var PodpiskaValid = PoList.Cast<Booking>()
                                             .Where(i => i.TelefUser == AppGlobals.Autor.TelefUser)
-                                            .Where(i => i.Confirmed == 10)
+                                            .Where(i => i.Confirmed == 0 || i.Confirmed == 1)
                                             .Where(i => i.DateTimeDelete.Year == DateTime.Now.Year);
 
                                         if (PodpiskaValid.Count() != 0)
@@ -391,11 +391,11 @@ namespace AldeNor
                 if(Preferences.Default.Get("SmenschikOsnovnoi", "") != "") 
                 {
                     var SList = (from i in AppGlobals.Workers.Cast<Employee>()
-                                 where i.Vsegda == 1
+                                 where i.EmployeeKey.ToString() == Preferences.Default.Get("SmenschikOsnovnoi", "")
                                  select i).ToList();
                     if (SList.Count() != 0)
                     {
-                        var s = AppGlobals.Workers.FirstOrDefault(i => i.Vsegda == 1);
+                        var s = AppGlobals.Workers.FirstOrDefault(i => i.EmployeeKey.ToString() == Preferences.Default.Get("SmenschikOsnovnoi", ""));
                         if (s != null)
                         {
                             int indestr = AppGlobals.Workers.IndexOf(s);

@@ -430,6 +430,7 @@ public partial class MainPage : ContentPage
 
                             foreach (ScheduledShift itemSmo in smoobnov)
                             {
+                                itemSmo.EmployeeId = ZaprosSForIdS.EmployeeKey;
                                 App.BModelRepo.EditSmo_UnikalOb(itemSmo);
                             }
                             foreach (ScheduledShift itemSmo in smodel)

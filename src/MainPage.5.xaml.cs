@@ -72,7 +72,7 @@ namespace AldeNor
         {
             if (AppGlobals.SmencchikAdd == null && Preferences.Default.Get("SchetchikZagruzok", 0) == 1)
             {
-                if (Preferences.Default.Get("SchetchikRegistratsii", 4) >= 4)
+                if (Preferences.Default.Get("SchetchikRegistratsii", 0) >= 4)
                 {
                     await DisplayAlert("Не Отлично!", "Не прошла операция. \n Превышение лимита количества зарегистрированных пользователей из приложения. - " + Preferences.Default.Get("SchetchikRegistratsii", 0).ToString() + "\n Загрузите версию приложения - Про", "OK");
                     return;

@@ -6,7 +6,7 @@ namespace AldeNor;
 public partial class MainPage : ContentPage
 {
     
-    private async void Kalendar_3(object sender, EventArgs e)
+    private async void GrafikToolbarItem_Clicked(object sender, EventArgs e)
     {
         if (CalendarState.SmencchikKalendar == null || SmeschikPicker.SelectedItem == null)
         {
@@ -22,8 +22,8 @@ public partial class MainPage : ContentPage
                 return;
             }
             ShiftDay den = new(CalendarState.VremiaKalendar, CalendarState.SmencchikKalendar);
-            var grafiki = from g in App.BModelRepo.GetAllG() where den.Rabot && (g.Rabotnik & den.Rabota) == den.Rabota select g;
-            var prazdniki = from p in App.BModelRepo.GetAllPr().Cast<Holiday>() where p.Rabot && p.Rabotnik==true select p into pr where pr.Raboty==1 || pr.Raboty == 2 orderby pr.Date select pr;
+            var grafiki = from g in App.BModelRepo.GetAllG() where den.ZaprosNePustoi && g.WorkGroupKey == den.GrafikIdG select g;
+            var prazdniki = from p in App.BModelRepo.GetAllPr().Cast<Holiday>() where DateTime.Parse(p.Data, RuDateFormat) == den.DataDen && p.WorkGroupId == den.GrafikIdG select p into pr where pr.Kind==1 || pr.Kind == 2 orderby DateTime.Parse(pr.Data, RuDateFormat) select pr;
             
             if (grafiki.Count() != 0)
             {
@@ -66,7 +66,7 @@ public partial class MainPage : ContentPage
                         await DisplayAlert("Внимание!", "Нет смены графика на выбранную дату!", "OK");
                         return;
                     }
-                    var smeni = from sm in App.BModelRepo.GetAllSm() where sm.CalendarType == den.CalendarType && sm.CalendarId == den.CalendarId && sm.Raboty == den.Rabota select sm;
+                    var smeni = from sm in App.BModelRepo.GetAllSm() where sm.WorkGroupId == den.GrafikIdG && sm.ShiftKey == den.SmenaIdSm select sm;
                     await Navigation.PushAsync(new SmeniEnter(smeni.First(), true, true, grafiki.First(), true));
 
                 }

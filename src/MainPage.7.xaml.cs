@@ -6,7 +6,7 @@ namespace AldeNor;
 
 public partial class MainPage : ContentPage
 {
-    private async void OnCounterClicked6(object sender, EventArgs e)
+    private async void PerevodToolbarItem_Clicked(object sender, EventArgs e)
     {
         if (CalendarState.SmencchikKalendar == null || (Employee)SmeschikPicker.SelectedItem == null)
         {
@@ -23,13 +23,13 @@ public partial class MainPage : ContentPage
 
         ShiftDay den1 = new ShiftDay(CalendarState.VremiaKalendar, CalendarState.SmencchikKalendar);
         IEnumerable<Assignment> someQuery = from todo in App.BModelRepo.GetAllP()
-                                            where todo.Data == DenToDate(den1)
+                                            where todo.AssignmentKey == den1.PerevodIdP
                                             select todo;
         if (CalendarState.SmencchikKalendar != null)
         {
             var someQueryOrder = from todo in App.BModelRepo.GetAllP().Cast<Assignment>()
                                  where todo.EmployeeId == CalendarState.SmencchikKalendar.EmployeeKey
-                                 orderby DenToDate(todo)
+                                 orderby DateTime.Parse(todo.Otschet, RuDateFormat)
                                  select todo;
             AppGlobals.P_O.Clear();
             foreach (var todo in someQueryOrder)
@@ -39,7 +39,7 @@ public partial class MainPage : ContentPage
         }
         List<ScheduledShift> sliskSmo = App.BModelRepo.GetAllSmo();
         IEnumerable<ScheduledShift> someQuerySmo = from todoSmo in sliskSmo.Where(x => x.EmployeeId == CalendarState.SmencchikKalendar.EmployeeKey)
-                                                   where todoSmo.Data == DenToDate(den1)
+                                                   where todoSmo.Data == den1.DataDen.ToString(RuDateFormat)
                                                    select todoSmo;
 
         if (CalendarState.SmencchikKalendar != null)
@@ -78,21 +78,21 @@ public partial class MainPage : ContentPage
                 if (CalendarState.SmencchikKalendar != null)
                     await Navigation.PushAsync(new NEPerevodi(null, CalendarState.SmencchikKalendar, CalendarState.VremiaKalendar, false));
                 else
-                    await Navigation.PushAsync(new NEPerevodi(null, null, datePicker1.Date, false));
+                    await Navigation.PushAsync(new NEPerevodi(null, null, datePicker1.Date.Value, false));
                 break;
 
             case "Добавить неявку":
                 if (CalendarState.SmencchikKalendar != null)
                     await Navigation.PushAsync(new NEPerevodi(null, CalendarState.SmencchikKalendar, CalendarState.VremiaKalendar, true));
                 else
-                    await Navigation.PushAsync(new NEPerevodi(null, null, datePicker1.Date, true));
+                    await Navigation.PushAsync(new NEPerevodi(null, null, datePicker1.Date.Value, true));
                 break;
 
             case "Добавить особую смену":
                 if (CalendarState.SmencchikKalendar != null)
                     await Navigation.PushAsync(new NESmenaOsobaia(null, CalendarState.SmencchikKalendar, CalendarState.VremiaKalendar));
                 else
-                    await Navigation.PushAsync(new NESmenaOsobaia(null, null, datePicker1.Date));
+                    await Navigation.PushAsync(new NESmenaOsobaia(null, null, datePicker1.Date.Value));
                 break;
 
             case "Изменить особую смену":

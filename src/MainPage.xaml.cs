@@ -112,11 +112,11 @@ public partial class MainPage : ContentPage
     }
     void NazadKalendarClicked(System.Object sender, System.EventArgs e) //Назад Календарь
     {
-        datePicker1.Date = datePicker1.Date.AddMonths(-1);
+        datePicker1.Date = datePicker1.Date.Value.AddMonths(-1);
     }
     void VperedKalendarClicked(System.Object sender, System.EventArgs e)
     {
-        datePicker1.Date = datePicker1.Date.AddMonths(1);
+        datePicker1.Date = datePicker1.Date.Value.AddMonths(1);
     }
     private async void TapIddrawable(object sender, TappedEventArgs e) // Аккаунт у вкладки Табель 
     {
@@ -152,16 +152,16 @@ public partial class MainPage : ContentPage
         switch (e.Direction)
         {
             case SwipeDirection.Left:
-                datePicker1.Date = datePicker1.Date.AddMonths(1);
+                datePicker1.Date = datePicker1.Date.Value.AddMonths(1);
                 break;
             case SwipeDirection.Right:
-                datePicker1.Date = datePicker1.Date.AddMonths(-1);
+                datePicker1.Date = datePicker1.Date.Value.AddMonths(-1);
                 break;
             case SwipeDirection.Up:
-                datePicker1.Date = datePicker1.Date.AddMonths(1);
+                datePicker1.Date = datePicker1.Date.Value.AddMonths(1);
                 break;
             case SwipeDirection.Down:
-                datePicker1.Date = datePicker1.Date.AddMonths(-1);
+                datePicker1.Date = datePicker1.Date.Value.AddMonths(-1);
                 break;
 
         }
@@ -202,7 +202,7 @@ public partial class MainPage : ContentPage
                 if (CalendarState.VremiaKalendar.AddDays(1).Month != CalendarState.VremiaKalendar.Month)
                 {
                     DateTime vr = CalendarState.VremiaKalendar;
-                    datePicker1.Date = datePicker1.Date.AddMonths(1);
+                    datePicker1.Date = datePicker1.Date.Value.AddMonths(1);
                     CalendarState.VremiaKalendar = vr.AddDays(1);
                     CalendarState.SmencchikKalendar = (Employee)SmeschikPicker.SelectedItem;
                     KalendarDenCanvasReset();
@@ -218,7 +218,7 @@ public partial class MainPage : ContentPage
                 if (CalendarState.VremiaKalendar.AddDays(-1).Month != CalendarState.VremiaKalendar.Month) 
                 {
                     DateTime vr = CalendarState.VremiaKalendar;
-                    datePicker1.Date = datePicker1.Date.AddMonths(-1);
+                    datePicker1.Date = datePicker1.Date.Value.AddMonths(-1);
                     CalendarState.VremiaKalendar = vr.AddDays(-1);
                     CalendarState.SmencchikKalendar = (Employee)SmeschikPicker.SelectedItem;
                     KalendarDenCanvasReset();
@@ -240,7 +240,7 @@ public partial class MainPage : ContentPage
     {
             if (SmeschikPicker.SelectedItem != null)
             {                
-                CalendarState.VremiaKalendar = datePicker1.Date;
+                CalendarState.VremiaKalendar = datePicker1.Date.Value;
                 CalendarState.SmencchikKalendar = (Employee)SmeschikPicker.SelectedItem;
                 KalendarCanvasReset();
                 KalendarDenCanvasReset();

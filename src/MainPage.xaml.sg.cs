@@ -7,6 +7,15 @@ namespace AldeNor
 {
     public partial class MainPage : ContentPage
     {
+        //Элементы страницы
+        ToolbarItem SpravkaToolbarItem, SmenschikToolbarItem, PerevodToolbarItem, GrafikToolbarItem;
+        AbsoluteLayout IdAbsoluteLayout, KalendarAbsoluteLayout;
+        GraphicsView IdCanvas, KalendarCanvas, KalendarDenCanvas;
+        Button SmenschikFromServer, SmenschikFromClient, NazadKalendar, VperedKalendar;
+        Picker SmeschikPicker;
+        DatePicker datePicker1;
+        ActivityIndicator KalendarActivityIndicator;
+
         private void InitializeComponent()
         {
             Title = "Календарь";

@@ -61,14 +61,14 @@ public partial class MainPage : ContentPage
 
                     var S_Update = dataSPut;
                     //обновляем P
-                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeRef == ZaprosS.Id_ran) select item;
+                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListPUpdate)
                     {
                         item.EmployeeRef = S_Update.Id;
                         App.BModelRepo.EditPOb(item);
                     }
                     //обновляем Smoes
-                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeRef == ZaprosS.Id_ran) select item;
+                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListSmoUpdate)
                     {
                         item.EmployeeRef = S_Update.Id;
@@ -76,12 +76,12 @@ public partial class MainPage : ContentPage
                     }
 
                     //обновляем G
-                    var ListGUpdate = (from SGP in App.BModelRepo.GetAllS().Where(x => x.Pid == ZaprosS.Pid)
+                    var ListGUpdate = (from SGP in App.BModelRepo.GetAllS().Where(x => x.Unikal == ZaprosS.Unikal)
                                        join P in App.BModelRepo.GetAllP() on SGP.Id equals P.EmployeeRef
                                        where P.Kind == 0//не д.о.
-                                       where P.Osn == 0//не подработка
+                                       where P.Kind == 0//не подработка
                                        join B in App.BModelRepo.GetAllB() on P.BrigadeRef equals B.Id
-                                       join G in App.BModelRepo.GetAllG() on B.GId equals G.Id
+                                       join G in App.BModelRepo.GetAllG() on B.WorkGroupRef equals G.Id
                                        select G).Distinct();
                     if (ListGUpdate != null)
                     { 
@@ -136,7 +136,7 @@ public partial class MainPage : ContentPage
                         List<Assignment>? responsePList = JsonSerializer.Deserialize<List<Assignment>>(respcontentP, AppGlobals.options);
                         sbP.Append("Нашлось " + responsePList.Count() + " переводов на график на сервере\n");
 
-                        var ListP = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeRef == ZaprosS.Id_ran)
+                        var ListP = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey)
                                     where item.Kind == 0//не тип переменный График (д.о. не учитываем)
                                     select item;
                         //делаем список из запроса
@@ -229,7 +229,7 @@ public partial class MainPage : ContentPage
                         List<ScheduledShift>? responseSmoList = JsonSerializer.Deserialize<List<ScheduledShift>>(respcontentSmo, AppGlobals.options);
                         sbP.Append("Нашлось " + responseSmoList.Count() + " смен особых на сервере\n");
 
-                        var ListSmo = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeRef == ZaprosS.Id_ran)
+                        var ListSmo = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey)
                                       where item.Id > 0
                                       select item;
                         //делаем список из запроса
@@ -349,27 +349,27 @@ public partial class MainPage : ContentPage
                     Employee? dataSPost = await response.Content.ReadFromJsonAsync<Employee>();
 
                     //обновляем в S присвоеный сервером Id
-                    Employee? EditS = App.BModelRepo.GetAllS().FirstOrDefault(x => x.Id_ran == ZaprosS.Id_ran);
+                    Employee? EditS = App.BModelRepo.GetAllS().FirstOrDefault(x => x.EmployeeKey == ZaprosS.EmployeeKey);
                     //а также если у нас в моей таблице запись вдруг не соответствует (был добавлен новый ранее)
 
                     EditS.Id = dataSPost.Id;
                     EditS.UserAccountId = dataSPost.UserAccountId;
                     App.BModelRepo.EditSOb(EditS);
 
-                    Employee? NotUpdate = AppGlobals.Workers.FirstOrDefault(item => item.Id_ran == ZaprosS.Id_ran);
+                    Employee? NotUpdate = AppGlobals.Workers.FirstOrDefault(item => item.EmployeeKey == ZaprosS.EmployeeKey);
                     int IndexNot = AppGlobals.Workers.IndexOf(NotUpdate);
                     AppGlobals.Workers[IndexNot] = EditS;
 
 
                     //обновляем P
-                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeRef == ZaprosS.Id_ran) select item;
+                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListPUpdate)
                     {
                         item.EmployeeRef = dataSPost.Id;
                         App.BModelRepo.EditPOb(item);
                     }
                     //обновляем Smoes
-                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeRef == ZaprosS.Id_ran) select item;
+                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListSmoUpdate)
                     {
                         item.EmployeeRef = dataSPost.Id;
@@ -378,12 +378,12 @@ public partial class MainPage : ContentPage
 
                     //добавляем G
                     //обновляем G
-                    var ListGUpdate = (from SGP in App.BModelRepo.GetAllS().Where(x => x.Pid == ZaprosS.Pid)
+                    var ListGUpdate = (from SGP in App.BModelRepo.GetAllS().Where(x => x.Unikal == ZaprosS.Unikal)
                                        join P in App.BModelRepo.GetAllP() on SGP.Id equals P.EmployeeRef
                                        where P.Kind == 0//не д.о.
-                                       where P.Osn == 0//не подработка
+                                       where P.Kind == 0//не подработка
                                        join B in App.BModelRepo.GetAllB() on P.BrigadeRef equals B.Id
-                                       join G in App.BModelRepo.GetAllG() on B.GId equals G.Id
+                                       join G in App.BModelRepo.GetAllG() on B.WorkGroupRef equals G.Id
                                        select G).Distinct();
                     if (ListGUpdate != null)
                     {
@@ -439,7 +439,7 @@ public partial class MainPage : ContentPage
                         List<Assignment>? responsePList = JsonSerializer.Deserialize<List<Assignment>>(respcontentP, AppGlobals.options);
                         sbP.Append("Нашлось " + responsePList.Count() + " переводов на график на сервере\n");
 
-                        var ListP = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeRef == ZaprosS.Id_ran).Where(s => (s.Osn < 3 && s.Kind == 0))
+                        var ListP = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey).Where(s => (s.Kind < 3 && s.Kind == 0))
                                     select item;//берем все записи, кроме д.о. переменных
                                                 //делаем список из запроса
                         var ListPList = new List<Assignment>();
@@ -521,7 +521,7 @@ public partial class MainPage : ContentPage
 
                     //добавляем новые Smoes от этого клиента
                     Uri uriSmo = new Uri(string.Format(AppGlobals.UriHostApi + "Smoes", string.Empty));
-                    var ListSmoes = from item in App.BModelRepo.GetAllSmo().Where(x => x.EmployeeRef == ZaprosS.Id_ran) where item.AuId > 0 select item;
+                    var ListSmoes = from item in App.BModelRepo.GetAllSmo().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) where item.EmployeeRef > 0 select item;
                     foreach (ScheduledShift itemSmo in ListSmoes)
                     {
                         var contentSmo = new StringContent(JsonSerializer.Serialize(itemSmo), Encoding.UTF8, "application/json");

@@ -13,7 +13,7 @@ namespace AldeNor.Drawables
             //id
             ColorByte TemaColor = new ColorByte(Preferences.Default.Get<string>("Tema", "RoyalBlue"));
 
-            canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, 255);
+            canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, (byte)255);
             canvas.FillRoundedRectangle(0, 0, 250, 25, 10);
 
             canvas.FontColor = Colors.White;
@@ -22,7 +22,7 @@ namespace AldeNor.Drawables
 
             //Grafik
 
-            canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, 255);
+            canvas.FillColor = Color.FromRgba(TemaColor.RedChannel, TemaColor.GreenChannel, TemaColor.BlueChannel, (byte)255);
             canvas.FillRoundedRectangle(260, 0, 140, 25, 10);
 
 

@@ -26,14 +26,14 @@ namespace AldeNor.Drawables
             StringBuilder StrPr = new StringBuilder();
             ColorByte Tvet = new ColorByte(Preferences.Default.Get("Tema", "RoyalBlue"));
             
-            canvas.FillColor = Color.FromRgba(Tvet.RedChannel, Tvet.GreenChannel, Tvet.BlueChannel, 255);
+            canvas.FillColor = Color.FromRgba(Tvet.RedChannel, Tvet.GreenChannel, Tvet.BlueChannel, (byte)255);
             canvas.FillRoundedRectangle(0,0, 400, 180,10);
 
             for (int i = 1; i <= 3; i++)
             {
                 if (PlanData.SmencchikKalendar != null)
                 {
-                    if (AppGlobals.Autor == null || PlanData.SmencchikKalendar.AuId == 0 || PlanData.SmencchikKalendar.AuId == AppGlobals.Autor.Id || (PlanData.SmencchikKalendar.AuId != AppGlobals.Autor.Id & AppGlobals.PoList.Count() != 0 & PlanData.VremiaKalendarPoNachalo <= DN & PlanData.VremiaKalendarPoKonets >= DN))
+                    if (AppGlobals.Autor == null || PlanData.SmencchikKalendar.UserAccountId == 0 || PlanData.SmencchikKalendar.UserAccountId == AppGlobals.Autor.Id || (PlanData.SmencchikKalendar.UserAccountId != AppGlobals.Autor.Id & AppGlobals.PoList.Count() != 0 & PlanData.VremiaKalendarPoNachalo <= DN & PlanData.VremiaKalendarPoKonets >= DN))
                     {
                         ShiftDay Den = new ShiftDay(DN, PlanData.SmencchikKalendar);
 
@@ -62,7 +62,7 @@ namespace AldeNor.Drawables
                                 {
 
                                     TimeSpan tso = Den.SmenaOkonchan - Den.SmenaOkonchan.Date;
-                                    canvas.FillColor = Color.FromRgba(TvetSM.RedChannel, TvetSM.GreenChannel, TvetSM.BlueChannel, 255);
+                                    canvas.FillColor = Color.FromRgba(TvetSM.RedChannel, TvetSM.GreenChannel, TvetSM.BlueChannel, (byte)255);
                                     canvas.FillRoundedRectangle(0, VO, (int)Math.Ceiling(tso.TotalMinutes * auf), VSD, 6);
                                     canvas.FontColor = Colors.White;
                                     canvas.FontSize = 14;
@@ -87,7 +87,7 @@ namespace AldeNor.Drawables
 
                                 }
                                 ColorByte TvetPR = new ColorByte(Den.SmenaTsvet);
-                                canvas.FillColor = Color.FromRgba(TvetPR.RedChannel, TvetPR.GreenChannel, TvetPR.BlueChannel, 255);
+                                canvas.FillColor = Color.FromRgba(TvetPR.RedChannel, TvetPR.GreenChannel, TvetPR.BlueChannel, (byte)255);
 
                                 
                                 
@@ -200,8 +200,8 @@ namespace AldeNor.Drawables
 
                                 if (Den.SmenaNachaloGal == 1 & i == 3 )
                                 {
-                                    ColorByte TvetSM = new ColorByte(Den.SmenaTsvet);
-                                    canvas.FillColor = Color.FromRgba(TvetSM.RedChannel, TvetSM.GreenChannel, TvetSM.BlueChannel, 255);
+                                    TvetSM = new ColorByte(Den.SmenaTsvet);
+                                    canvas.FillColor = Color.FromRgba(TvetSM.RedChannel, TvetSM.GreenChannel, TvetSM.BlueChannel, (byte)255);
                                     TimeSpan tso = Den.SmenaNachalo - Den.SmenaNachalo.Date;
                                     TimeSpan tso2 = Den.SmenaNachalo.Date.AddDays(1) - Den.SmenaNachalo;
                                     

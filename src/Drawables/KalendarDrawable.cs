@@ -17,7 +17,7 @@ namespace AldeNor.Drawables
         public void Draw(ICanvas canvas, RectF dirtyRect)
         {
             ColorByte cviet11 = new ColorByte(Preferences.Default.Get("Tema", "RoyalBlue"));
-            canvas.FillColor = Color.FromRgba(cviet11.RedChannel, cviet11.GreenChannel, cviet11.BlueChannel, 255);
+            canvas.FillColor = Color.FromRgba(cviet11.RedChannel, cviet11.GreenChannel, cviet11.BlueChannel, (byte)255);
             canvas.FillRoundedRectangle(0, 0, 400, 304, 10);
 
             DateTime GradaCurDate = PlanData.VremiaKalendar;
@@ -58,7 +58,7 @@ namespace AldeNor.Drawables
                     {
                         if (PlanData.SmencchikKalendar != null)
                         {
-                            if (Clases.AppGlobals.Autor == null || PlanData.SmencchikKalendar.AuId == 0 || PlanData.SmencchikKalendar.AuId == Clases.AppGlobals.Autor.Id || (PlanData.SmencchikKalendar.AuId != Clases.AppGlobals.Autor.Id && Clases.AppGlobals.PoList.Count() != 0 && PlanData.VremiaKalendarPoNachalo <= Grad && PlanData.VremiaKalendarPoKonets >= Grad))
+                            if (Clases.AppGlobals.Autor == null || PlanData.SmencchikKalendar.UserAccountId == 0 || PlanData.SmencchikKalendar.UserAccountId == Clases.AppGlobals.Autor.Id || (PlanData.SmencchikKalendar.UserAccountId != Clases.AppGlobals.Autor.Id && Clases.AppGlobals.PoList.Count() != 0 && PlanData.VremiaKalendarPoNachalo <= Grad && PlanData.VremiaKalendarPoKonets >= Grad))
                             {
                                 ShiftDay smena11 = new ShiftDay(Grad, PlanData.SmencchikKalendar);
                                 if (smena11.ZaprosNePustoi)
@@ -66,7 +66,7 @@ namespace AldeNor.Drawables
                                     if (smena11.Smena && smena11.PerevodTip == 0)
                                     {
                                         ColorByte cviet = new ColorByte(smena11.SmenaTsvet);
-                                        canvas.FillColor = Color.FromRgba(cviet.RedChannel, cviet.GreenChannel, cviet.BlueChannel, 255);
+                                        canvas.FillColor = Color.FromRgba(cviet.RedChannel, cviet.GreenChannel, cviet.BlueChannel, (byte)255);
                                         canvas.FillRoundedRectangle(((ind - 1) * this.ShirinaIacheikiKalendar) + 5, ((str - 1) * this.VisotaStrok) + VisotaShapki + 2, 52, 42, 6);
                                     }
                                     if (smena11.PerevodTip != 0)

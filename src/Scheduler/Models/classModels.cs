@@ -442,6 +442,8 @@ namespace Scheduler.Models
 
         public int UserAccountId { set; get; }
         public int EmployeeId { set; get; }
+        public string? TelefUser { set; get; } //Номер телефона подписчика
+        public DateTime DateTimeDelete { set; get; } //Поле на сервере
         public override bool Equals(object obj)
         {
             if (obj.GetType() != this.GetType())
