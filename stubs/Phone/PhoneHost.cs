@@ -265,6 +265,7 @@ public class PhoneHost
 
     static IEnumerable<Element> Walk(Element element)
     {
+        if (element is VisualElement { IsVisible: false }) yield break;
         yield return element;
         foreach (IVisualTreeElement child in ((IVisualTreeElement)element).GetVisualChildren())
             if (child is Element e)
@@ -288,7 +289,6 @@ public class PhoneHost
             output.WriteLine($"  Toolbar {names.GetValueOrDefault(item, "")}: {item.Text}");
         foreach (Element e in Walk(page))
         {
-            if (e is VisualElement { IsVisible: false }) continue;
             string name = names.GetValueOrDefault(e, "");
             string? text = e switch
             {
