@@ -257,11 +257,8 @@ app.MapPut("/V/{id:int}", (int id, DayOff x, HttpContext c) => Izmenit(db.V, id,
 app.MapDelete("/V/{id:int}", (int id, HttpContext c) => Udalit(db.V, id, c));
 
 // ---------- подписки Po ----------
-// DateTimeDelete - когда подписка кончается и уходит: конец срока действия KonetsParam (приложение берёт только этот год)
-void SrokPo(Booking b)
-{
-    if (DateTime.TryParseExact(b.KonetsParam, ru, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)) b.DateTimeDelete = d;
-}
+// DateTimeDelete - когда сервер удалит подписку: в конце года её последнего изменения (приложение берёт только этот год)
+void SrokPo(Booking b) => b.DateTimeDelete = new DateTime(DateTime.Now.Year, 12, 31, 23, 59, 59);
 // подписку меняет её автор (владелец работника) или тот, кому она адресована (по аккаунту или номеру телефона)
 bool SvoiaPo(int id, HttpContext c)
 {
@@ -275,8 +272,11 @@ app.MapGet("/Poes_SId_TelefUser/{sid:int}/{telef}", (int sid, string telef) => d
 app.MapPost("/Poes", (Booking b, HttpContext c) =>
 {
     // кому подписка: аккаунт с публичным IdUser, иначе (предложение по телефону) - аккаунт предложившего
+    // по аккаунту: телефон подписки - телефон этого аккаунта
+    var komu = db.Aus.Rows.FirstOrDefault(a => !string.IsNullOrEmpty(b.IdUser) && a.IdUser == b.IdUser);
     if (b.UserAccountId == 0)
-        b.UserAccountId = db.Aus.Rows.FirstOrDefault(a => !string.IsNullOrEmpty(b.IdUser) && a.IdUser == b.IdUser)?.Id ?? Me(c);
+        b.UserAccountId = komu?.Id ?? Me(c);
+    if (komu != null && string.IsNullOrEmpty(b.TelefUser)) b.TelefUser = komu.TelefUser;
     SrokPo(b);
     return Dobavit(db.Po, b, c, VladelecS(b.EmployeeId));
 });

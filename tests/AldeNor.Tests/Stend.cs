@@ -57,9 +57,9 @@ public static class Stend
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Address = $"http://127.0.0.1:{port}/api/";
-            string dll = Path.Combine(Root, "stubs", "Server", "bin", "Debug", "net10.0", "Server.dll");
+            string dll = Path.Combine(Root, "stubs", "Server", "bin", "Debug", "net10.0", "AldeNor.Server.dll");
             ProcessStartInfo info = new("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (string a in new[] { dll, "--urls", $"http://127.0.0.1:{port}" }) info.ArgumentList.Add(a);
+            foreach (string a in new[] { dll, port.ToString() }) info.ArgumentList.Add(a);
             process = Process.Start(info)!;
             process.OutputDataReceived += (_, _) => { };
             process.BeginOutputReadLine();
