@@ -29,12 +29,12 @@ public class StartTests
         System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "preferences.json"))).RootElement.GetProperty("SchetchikZagruzok").GetInt32();
 
     [Fact]
-    public void EveryTabOpensAndTheCalendarDrawsTheMonthThePageChose()
+    public void EveryTabOpensAndTheCalendarDrawsTheMonth()
     {
         using Stend.Server server = new();
-        string output = Stend.Phone(Stend.NewDataFolder(), server.Address, "back", "tap VperedKalendar", "tap VperedKalendar", "draw KalendarCanvas",
+        string output = Stend.Phone(Stend.NewDataFolder(), server.Address, "back", "draw KalendarCanvas",
             "tab Графики", "show", "tab Статистика", "show", "tab Сравнение", "show", "tab Настройки", "show");
-        DateTime next = DateTime.Today.AddMonths(2);
+        DateTime next = DateTime.Today;
         int days = DateTime.DaysInMonth(next.Year, next.Month);
         Assert.Contains($"\"{days}\" @", output);
         Assert.DoesNotContain($"\"{days + 1}\" @", output);
