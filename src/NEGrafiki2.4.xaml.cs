@@ -404,6 +404,7 @@ public partial class NEGrafiki2 : ContentPage
                     }
                 }
 
+                CalendarState.KalendarCanvasReset = true;
                 await DisplayAlert("Отлично!", "Изменили график " + EditG.Nazvanie, "OK");
 
                 await Navigation.PopAsync();

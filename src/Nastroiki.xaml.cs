@@ -612,6 +612,7 @@ public partial class Nastroiki : ContentPage
 
                 Preferences.Default.Set<bool>("DemoPrimer", true);
                 DemotBtn.Text = "Удалить Демо пример";
+                CalendarState.KalendarCanvasReset = true;
 
             }
         }
@@ -639,6 +640,7 @@ public partial class Nastroiki : ContentPage
                 }
                 Preferences.Default.Set<bool>("DemoPrimer", false);
                 DemotBtn.Text = "Добавить Демо пример";
+                CalendarState.KalendarCanvasReset = true;
             }
 
         }
@@ -652,6 +654,7 @@ public partial class Nastroiki : ContentPage
             AppGlobals.Workers.Clear();
             AppGlobals.G_O.Clear();
             Preferences.Default.Clear();
+            CalendarState.KalendarCanvasReset = true;
             await DisplayAlert("Внимание!", "База данных перезагружена, настройки приложения сброшены, перезагрузите приложение", "OK");
 
         }

@@ -344,15 +344,22 @@ public class PhoneHost
     }
 }
 
-/// <summary>A canvas that prints every string drawn on it, with its position.</summary>
+/// <summary>A canvas that prints every string drawn on it, with its position, and the colour of each filled or outlined shape.</summary>
 public class PrintingCanvas : DispatchProxy
 {
     public TextWriter Output = TextWriter.Null;
+    Color? fill, stroke;
 
     protected override object? Invoke(MethodInfo? method, object?[]? args)
     {
         if (method!.Name == "DrawString" && args![0] != null)
             Output.WriteLine(FormattableString.Invariant($"  \"{args[0]}\" @{args[1]:0},{args[2]:0}"));
+        if (method.Name == "set_FillColor") fill = (Color?)args![0];
+        if (method.Name == "set_StrokeColor") stroke = (Color?)args![0];
+        if (method.Name is "FillRectangle" or "FillRoundedRectangle" or "FillEllipse" && args![0] is float)
+            Output.WriteLine(FormattableString.Invariant($"  ■ {fill?.ToArgbHex()} @{args[0]:0},{args[1]:0}"));
+        if (method.Name is "DrawRectangle" or "DrawRoundedRectangle" or "DrawEllipse" && args![0] is float)
+            Output.WriteLine(FormattableString.Invariant($"  □ {stroke?.ToArgbHex()} @{args[0]:0},{args[1]:0}"));
         if (method.Name == "GetStringSize") return new SizeF(10, 10);
         return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
     }
