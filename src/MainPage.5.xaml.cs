@@ -58,8 +58,8 @@ namespace AldeNor
                     await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                 }
                 IdCanvasReset();
-                SmeschikPickerItemsSource();
-                GrafikPickerItemsSource();
+                await SmeschikPickerItemsSource();
+                await GrafikPickerItemsSource();
                 AppGlobals.RegistrationAkkaunt = false;
             }
         }
