@@ -206,6 +206,7 @@ public class PhoneHost
             case Button b: ((IButtonController)b).SendClicked(); break;
             case ImageButton ib: ((IButtonController)ib).SendClicked(); break;
             case MenuItem m: ((IMenuItemController)m).Activate(); break;
+            case SearchBar sb: ((ISearchBarController)sb).OnSearchButtonPressed(); break;
             case View v:
                 TapGestureRecognizer tap = v.GestureRecognizers.OfType<TapGestureRecognizer>().First();
                 Point? point = null;

@@ -135,6 +135,8 @@ app.MapPut("/Aus/{id:int}", (int id, UserAccount au, HttpContext c) =>
     if (Zaniat(a => a.LoginUser, au.LoginUser, id) || Zaniat(a => a.EmailUser, au.EmailUser, id) || Zaniat(a => a.TelefUser, au.TelefUser, id))
         return Results.Conflict();
     au.IdUser = old.IdUser;
+    // подписки, адресованные аккаунту, несут его номер телефона (см. POST Poes): новый номер - и им
+    foreach (var b in db.Po.Rows.Where(b => b.UserAccountId == id && b.TelefUser == old.TelefUser)) b.TelefUser = au.TelefUser;
     db.Aus.Put(id, au);
     return Results.NoContent();
 });
@@ -193,9 +195,10 @@ app.MapGet("/S_Po_AuId/{auId:int}/{*date}", (int auId) =>
     var sids = db.Po.Rows.Where(p => p.UserAccountId == auId).Select(p => p.EmployeeId).ToHashSet();
     return db.S.Rows.Where(s => sids.Contains(s.Id) && s.UserAccountId != auId).ToList();
 });
-app.MapGet("/S_Po_TelefUser/{telef}/{*date}", (string telef) =>
+// предложения по номеру телефона; подписки, уже привязанные к аккаунту спрашивающего, приходят через S_Po_AuId
+app.MapGet("/S_Po_TelefUser/{telef}/{*date}", (string telef, HttpContext c) =>
 {
-    var sids = db.Po.Rows.Where(p => p.TelefUser == telef).Select(p => p.EmployeeId).ToHashSet();
+    var sids = db.Po.Rows.Where(p => p.TelefUser == telef && p.UserAccountId != Me(c)).Select(p => p.EmployeeId).ToHashSet();
     return db.S.Rows.Where(s => sids.Contains(s.Id)).ToList();
 });
 
