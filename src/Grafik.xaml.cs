@@ -291,7 +291,7 @@ public partial class Grafik : ContentPage
             {
                 AppGlobals.Token = null;
                 AppGlobals.Autor = null;
-                AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                 responseG = await AppGlobals.httpClient.GetAsync(uriG);
                 await this.DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
             }
@@ -411,7 +411,7 @@ public partial class Grafik : ContentPage
                                         {
                                             AppGlobals.Token = null;
                                             AppGlobals.Autor = null;
-                                            AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                                            await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                                             responseDel = await AppGlobals.httpClient.DeleteAsync(AppGlobals.UriHostApi + "G/" + itemSm.Id.ToString());
                                         }
                                         if (responseDel.IsSuccessStatusCode)

@@ -70,7 +70,7 @@ public partial class GrafikPoisk : ContentPage
                     {
                         AldeNor.Clases.AppGlobals.Token=null;
                         AldeNor.Clases.AppGlobals.Autor = null;
-                        AldeNor.Clases.AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                        await AldeNor.Clases.AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                         responseSmp_GpId = await AldeNor.Clases.AppGlobals.httpClient.GetAsync(AldeNor.Clases.AppGlobals.UriHostApi + "Smp_GpId/" + itemG.Id.ToString());
                         await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
                     }
@@ -215,7 +215,7 @@ public partial class GrafikPoisk : ContentPage
             {
                 AldeNor.Clases.AppGlobals.Token = null;
                 AldeNor.Clases.AppGlobals.Autor = null;
-                AldeNor.Clases.AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                await AldeNor.Clases.AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                 responseGp_NazvaniePre = await AldeNor.Clases.AppGlobals.httpClient.GetAsync(AldeNor.Clases.AppGlobals.UriHostApi + "Gp_NazvaniePre/" + NazvaniePrePoisk.Text);
                 await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
             }

@@ -203,7 +203,7 @@ public partial class Grafiki : ContentPage
 									Clases.AppGlobals.Token = null;
 									Clases.AppGlobals.Autor = null;
 
-									Clases.AppGlobals.AuthentToken(
+									await Clases.AppGlobals.AuthentToken(
 														Preferences.Default.Get("LoginUser", string.Empty, null),
 														Preferences.Default.Get("PasportUser", string.Empty, null)
 														);

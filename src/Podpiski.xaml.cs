@@ -81,7 +81,7 @@ public partial class Podpiski : ContentPage
                 {
                     AppGlobals.Token = null;
                     AppGlobals.Autor = null;
-                    AppGlobals.AuthentToken(Microsoft.Maui.Storage.Preferences.Default.Get<string>("LoginUser", ""), Microsoft.Maui.Storage.Preferences.Default.Get<string>("PasportUser", ""));
+                    await AppGlobals.AuthentToken(Microsoft.Maui.Storage.Preferences.Default.Get<string>("LoginUser", ""), Microsoft.Maui.Storage.Preferences.Default.Get<string>("PasportUser", ""));
                     responsePo_SId = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Poes_SId/" + ((Employee)SmeschikPicker.SelectedItem).Id.ToString());
                     await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
                 }
@@ -154,7 +154,7 @@ new string[] { "Добавить", "Изменить", "Удалить", "Спр
                         {
                             AppGlobals.Token = null;
                             AppGlobals.Autor = null;
-                            AppGlobals.AuthentToken(Microsoft.Maui.Storage.Preferences.Default.Get<string>("LoginUser", ""), Microsoft.Maui.Storage.Preferences.Default.Get<string>("PasportUser", ""));
+                            await AppGlobals.AuthentToken(Microsoft.Maui.Storage.Preferences.Default.Get<string>("LoginUser", ""), Microsoft.Maui.Storage.Preferences.Default.Get<string>("PasportUser", ""));
                             response = await AppGlobals.httpClient.DeleteAsync(AppGlobals.UriHostApi + "Poes/" + ((Booking)PodpiskiListViev.SelectedItem).Id.ToString());
                             await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
                         }

@@ -105,7 +105,7 @@ public partial class Prazdniki : ContentPage
                 {
                     AppGlobals.Token = null;
                     AppGlobals.Autor = null;
-                    AppGlobals.AuthentToken(Preferences.Default.Get<string>("LoginUser", ""),Preferences.Default.Get<string>("PasportUser", ""));
+                    await AppGlobals.AuthentToken(Preferences.Default.Get<string>("LoginUser", ""),Preferences.Default.Get<string>("PasportUser", ""));
                     responseKa = await AppGlobals.httpClient.GetAsync(uriKa);// собираем заново
                     await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
                 }

@@ -70,7 +70,7 @@ public partial class PublicG : ContentPage
                 var uriGpPreemnik = new Uri(string.Format(AppGlobals.UriHostApi + "Gp_Preemnik/" + itemGp.Preemnik.ToString(), string.Empty));
 
                 var responseGpPreemnik = await AppGlobals.httpClient.GetAsync(uriGpPreemnik);
-                if (responseGpPreemnik.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpPreemnik = await AppGlobals.httpClient.GetAsync(uriGpPreemnik); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
+                if (responseGpPreemnik.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpPreemnik = await AppGlobals.httpClient.GetAsync(uriGpPreemnik); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
 
                 if (responseGpPreemnik.IsSuccessStatusCode)
                 {
@@ -83,7 +83,7 @@ public partial class PublicG : ContentPage
                             foreach (var itemGpPreemnik in ListGpServer)
                             {
                                 var responseGpAktualDelete = await AppGlobals.httpClient.DeleteAsync(AppGlobals.UriHostApi + "Gps/" + itemGpPreemnik.Id.ToString());
-                                if (responseGpAktualDelete.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpAktualDelete = await AppGlobals.httpClient.DeleteAsync(AppGlobals.UriHostApi + "Gps/" + itemGpPreemnik.Id.ToString()); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
+                                if (responseGpAktualDelete.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpAktualDelete = await AppGlobals.httpClient.DeleteAsync(AppGlobals.UriHostApi + "Gps/" + itemGpPreemnik.Id.ToString()); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
                                 if (responseGpAktualDelete.IsSuccessStatusCode)
                                 {
                                     sb.Append("Удалили график " + itemGpPreemnik.NazvanieBri + "\n");
@@ -103,7 +103,7 @@ public partial class PublicG : ContentPage
                                     var contentGpAktual = new StringContent(jsonObjectContentGpAktual, Encoding.UTF8, "application/json");
 
                                     var responseGpAktualDelete = await AppGlobals.httpClient.PutAsync(uriGpAktual, contentGpAktual);
-                                    if (responseGpAktualDelete.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpAktualDelete = await AppGlobals.httpClient.PutAsync(uriGpAktual, contentGpAktual); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
+                                    if (responseGpAktualDelete.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpAktualDelete = await AppGlobals.httpClient.PutAsync(uriGpAktual, contentGpAktual); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
                                     if (responseGpAktualDelete.IsSuccessStatusCode)
                                     {
                                         sb.Append("Изменили график " + itemGpPreemnik.NazvanieBri + " на архивный\n");
@@ -122,7 +122,7 @@ public partial class PublicG : ContentPage
                                     var contentGpAktual = new StringContent(jsonObjectContentGpAktual, Encoding.UTF8, "application/json");
 
                                     var responseGpAktualDelete = await AppGlobals.httpClient.PutAsync(uriGpAktual, contentGpAktual);
-                                    if (responseGpAktualDelete.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpAktualDelete = await AppGlobals.httpClient.PutAsync(uriGpAktual, contentGpAktual); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
+                                    if (responseGpAktualDelete.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); responseGpAktualDelete = await AppGlobals.httpClient.PutAsync(uriGpAktual, contentGpAktual); await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK"); }
                                     if (responseGpAktualDelete.IsSuccessStatusCode)
                                     {
                                         sb.Append("Изменили график " + itemGpPreemnik.NazvanieBri + " на приватный\n");
@@ -306,7 +306,7 @@ public partial class PublicG : ContentPage
         {
             var uriGp_AuId = new Uri(string.Format(AppGlobals.UriHostApi + "Gp_AuId/" + AppGlobals.Autor.Id.ToString(), string.Empty));
             var httpResponseMessage = await AppGlobals.httpClient.GetAsync(uriGp_AuId);
-            if (httpResponseMessage.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); httpResponseMessage = await AppGlobals.httpClient.GetAsync(uriGp_AuId); }
+            if (httpResponseMessage.StatusCode == System.Net.HttpStatusCode.Unauthorized) { AppGlobals.Token = null; AppGlobals.Autor = null; await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", "")); httpResponseMessage = await AppGlobals.httpClient.GetAsync(uriGp_AuId); }
 
 
             if (httpResponseMessage.IsSuccessStatusCode)

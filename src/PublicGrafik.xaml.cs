@@ -34,7 +34,7 @@ public partial class PublicGrafik : ContentPage
             {
                 AppGlobals.Token = null;
                 AppGlobals.Autor = null;
-                AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                 responseGp_AuId = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Gp_AuId/" + AppGlobals.Autor.Id.ToString());
                 await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
             }
@@ -128,7 +128,7 @@ public partial class PublicGrafik : ContentPage
                             {
                                 AppGlobals.Token = null;
                                 AppGlobals.Autor = null;
-                                AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                                await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                                 responseKa = await AppGlobals.httpClient.GetAsync(uriKa);
                                 await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
                             }
@@ -302,7 +302,7 @@ public partial class PublicGrafik : ContentPage
                             {
                                 AppGlobals.Token = null;
                                 AppGlobals.Autor = null;
-                                AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                                await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
                                 response = await AppGlobals.httpClient.DeleteAsync(AppGlobals.UriHostApi + "Gps/" + ((Organization)GrafikiCollectionView.SelectedItem).Id);
                                 await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
                             }     

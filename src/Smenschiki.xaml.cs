@@ -82,7 +82,7 @@ public partial class Smenschiki : ContentPage
                                     {
                                         Clases.AppGlobals.Token = null;
                                         Clases.AppGlobals.Autor = null;
-                                        var t = Clases.AppGlobals.AuthentToken(Preferences.Default.Get<string>("LoginUser", "", null), Preferences.Default.Get<string>("PasportUser", "", null));
+                                        await Clases.AppGlobals.AuthentToken(Preferences.Default.Get<string>("LoginUser", "", null), Preferences.Default.Get<string>("PasportUser", "", null));
                                         responsePo_SId_AuId = await Clases.AppGlobals.httpClient.GetAsync(Clases.AppGlobals.UriHostApi + "Poes_SId_AuId/" +
                   (SmenschikiListViev.SelectedItem as Employee).Id.ToString() + "/" + Clases.AppGlobals.Autor.Id.ToString());
                                         await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
@@ -151,7 +151,7 @@ public partial class Smenschiki : ContentPage
                                             {
                                                 Clases.AppGlobals.Token = null;
                                                 Clases.AppGlobals.Autor = null;
-                                                var t = Clases.AppGlobals.AuthentToken(Preferences.Default.Get<string>("LoginUser", "", null), Preferences.Default.Get<string>("PasportUser", "", null));
+                                                await Clases.AppGlobals.AuthentToken(Preferences.Default.Get<string>("LoginUser", "", null), Preferences.Default.Get<string>("PasportUser", "", null));
                                                 deleteSmenschikReq = await Clases.AppGlobals.httpClient.DeleteAsync(Clases.AppGlobals.UriHostApi + "S/" +
                                                         (SmenschikiListViev.SelectedItem as Employee).Id.ToString() + "/" + (SmenschikiListViev.SelectedItem as Employee).Unikal.ToString());
                                                 await DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
