@@ -176,19 +176,24 @@ public class ServerTests
             PhoneHost phone = new(screen);
             phone.InstallPlatform(Stend.NewDataFolder(), server.Address);
             phone.Start();
-            foreach (string line in new[] { "type SmenschikNazvanie Иванов", "tap SmenschikButtonAdd", "back" }) phone.Do(line);
+            foreach (string line in FirstWorkerOnAStandardSchedule) phone.Do(line);
             AppGlobals.httpClient.DefaultRequestHeaders.Authorization = null;
             phone.Do("tap SmenschikFromClient");
+            AppGlobals.httpClient.DefaultRequestHeaders.Authorization = null;
+            foreach (string line in new[] { "tab Графики", "pick GrafikPicker 0", "tap GrafikFromClient" }) phone.Do(line);
         }
         finally
         {
             new PhoneHost(TextWriter.Null).InstallPlatform(fixture.Folder, null);
             _ = new App(new BModel(Path.Combine(fixture.Folder, "bSQLiteSGv3_4.db")));
         }
-        string retry = screen.ToString()[screen.ToString().IndexOf("> tap SmenschikFromClient")..];
-        Assert.Contains("Просроченная авторизация.", retry);
-        Assert.Contains("Изменили работника.", retry);
-        Assert.DoesNotContain("ОШИБКА", retry);
+        string worker = Between(screen.ToString(), "> tap SmenschikFromClient", "> tab Графики");
+        Assert.Contains("Просроченная авторизация.", worker);
+        Assert.Contains("Изменили работника.", worker);
+        string schedule = screen.ToString()[screen.ToString().IndexOf("> tap GrafikFromClient")..];
+        Assert.Contains("Просроченная авторизация.", schedule);
+        Assert.Contains("Выгрузили график.", schedule);
+        Assert.DoesNotContain("ОШИБКА", worker + schedule);
     }
 
     [Fact]
