@@ -41,6 +41,7 @@ public class PhoneHost
         SetInternal(typeof(Email), "SetDefault", new PrintingLauncher(output));
         SetInternal(typeof(Sms), "SetDefault", new PrintingLauncher(output));
         SetInternal(typeof(Contacts), "SetDefault", new QueuedContacts(output, answers));
+        System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new PhoneNetwork());
         if (!string.IsNullOrEmpty(serverAddress))
             Preferences.Default.Set("UriHostApi", serverAddress.EndsWith('/') ? serverAddress : serverAddress + "/");
     }
@@ -421,13 +422,39 @@ class PhoneContext : SynchronizationContext
 
     public void RunUntilIdle(Action<Exception> error)
     {
-        while (queue.Count > 0 || Volatile.Read(ref operations) > 0)
+        long waited = Environment.TickCount64;
+        while (queue.Count > 0 || Volatile.Read(ref operations) > 0 || PhoneNetwork.Busy)
         {
-            if (!queue.TryTake(out var work, TimeSpan.FromSeconds(60))) { error(new TimeoutException("приложение не ответило за 60 с")); return; }
+            if (!queue.TryTake(out var work, TimeSpan.FromMilliseconds(20)))
+            {
+                if (Environment.TickCount64 - waited > 60_000) { error(new TimeoutException("приложение не ответило за 60 с")); return; }
+                continue;
+            }
+            waited = Environment.TickCount64;
             try { work.Item1(work.Item2); }
             catch (Exception ex) { error(ex); }
         }
     }
+}
+
+/// <summary>The phone's network: HTTP requests still on the way, also those the app starts without awaiting them
+/// (the phone keeps running them, so an action is done only when they and what follows them are done).</summary>
+class PhoneNetwork : IObserver<System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object?>>
+{
+    static int pending;
+    static long lastDone;
+    public static bool Busy => Volatile.Read(ref pending) > 0 || Environment.TickCount64 - Interlocked.Read(ref lastDone) < 100;
+    public void OnNext(System.Diagnostics.DiagnosticListener listener)
+    {
+        if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this, name => name is "System.Net.Http.Request" or "System.Net.Http.Response");
+    }
+    public void OnNext(KeyValuePair<string, object?> e)
+    {
+        if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref pending);
+        else if (e.Key == "System.Net.Http.Response") { Interlocked.Exchange(ref lastDone, Environment.TickCount64); Interlocked.Decrement(ref pending); }
+    }
+    public void OnCompleted() { }
+    public void OnError(Exception error) { }
 }
 
 class InlineDispatcherProvider : IDispatcherProvider
