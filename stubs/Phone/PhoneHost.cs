@@ -72,7 +72,11 @@ public class PhoneHost
     internal void Attach(Page page)
     {
         if (page.Handler == null)
+        {
             page.Handler = new PhoneHandler(this);
+            // Loaded came (with the window) before the handler: alerts asked for then are shown now, as on the phone
+            typeof(Page).GetMethod("FlushPendingActions", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(page, new object[] { page, EventArgs.Empty });
+        }
         if (page is TabbedPage tabs)
             foreach (Page child in tabs.Children) Attach(child);
         if (page is NavigationPage nav && nav.CurrentPage != null)
