@@ -230,7 +230,6 @@ public partial class MainPage : ContentPage
                         sbP.Append("Нашлось " + responseSmoList.Count() + " смен особых на сервере\n");
 
                         var ListSmo = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey)
-                                      where item.Id > 0
                                       select item;
                         //делаем список из запроса
                         var ListSmoList = new List<ScheduledShift>();
