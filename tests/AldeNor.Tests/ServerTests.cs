@@ -126,7 +126,7 @@ public class ServerTests
         Assert.Contains("Добавили подписку для работника - Иванов", screen);
 
         // accepted on the anonymous account, which then registers with a phone: the worker stays, once
-        screen = Stend.Phone(subscriber, server.Address, "answer Регистрация", "tap IdCanvas 10 10", "type UserLogin petrov2",
+        screen = Stend.Phone(subscriber, server.Address, "draw IdCanvas", "answer Регистрация", "tap IdCanvas 10 10", "type UserLogin petrov2",
             "type UserPasport parol2", "type UserEmail petrov@example.org", "type UserTelefon 9007654321", "tap ButtonRegist", "show");
         Assert.Contains("Принять подписку", screen);
         Assert.Contains("Приняли подписку для работника - Иванов", screen);

@@ -265,7 +265,7 @@ public class WorkerTests
         Assert.Equal((2, Akkaunt(c, server).idUser), (telef.Confirmed, telef.IdUser));
 
         // the subscribed worker deleted from B's list declines its subscription
-        Stend.Phone(b, server.Address, "answer Список работников", "tap SmenschikToolbarItem", "select SmenschikiListViev 0", "answer Удалить", "answer да", "tap Действия");
+        Stend.Phone(b, server.Address, "show", "answer Список работников", "tap SmenschikToolbarItem", "select SmenschikiListViev 0", "answer Удалить", "answer да", "tap Действия");
         Assert.All(Get<List<Booking>>(http, "Poes_SId/" + sid), p => Assert.Equal(2, p.Confirmed));
     }
 
