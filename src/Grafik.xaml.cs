@@ -32,6 +32,10 @@ public partial class Grafik : ContentPage
         GrafikPickerItemsSource();
     }
     #region Событи
+    private void ContentPage_Appearing(object sender, EventArgs e) //список графиков заполняется после входа в аккаунт: выбрать основной график
+    {
+        if (CalendarState.GrafikGrafik == null) { GrafikPicker.SelectedIndex = -1; GrafikPickerItemsSource(); }
+    }
     private void NazadGrafik_Clicked(object sender, EventArgs e)
     {
         datePicker2.Date = datePicker2.Date.Value.AddDays(-7);

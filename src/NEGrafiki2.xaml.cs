@@ -144,6 +144,7 @@ public partial class NEGrafiki2 : ContentPage
 
             AppGlobals.SmUpload = 0;
         }
+        ShablonGrafikCanvasReset();
     }
 
     private async void TapShablonGrafikdrawable(object sender, TappedEventArgs e)
@@ -153,7 +154,7 @@ public partial class NEGrafiki2 : ContentPage
         int x = (int)((point.Value.X - VisotaStrokGrafik * 3 - 3) / (visota + 3));
         int y = (int)((point.Value.Y - 3) / (VisotaStrokGrafik + 3) - 1);
 
-        if (PerevodGrafikiPicker.SelectedIndex == 0 || PerevodGrafikiPicker.SelectedIndex == 1)
+        if ((PerevodGrafikiPicker.SelectedIndex == 0 || PerevodGrafikiPicker.SelectedIndex == 1) & point.Value.X > VisotaStrokGrafik * 3 + 3)
         {
             if (PerevodGrafikiPicker.SelectedIndex == 0)
             {
