@@ -427,10 +427,14 @@ class PhoneContext : SynchronizationContext
     public void RunUntilIdle(Action<Exception> error)
     {
         long waited = Environment.TickCount64;
-        while (queue.Count > 0 || Volatile.Read(ref operations) > 0 || PhoneNetwork.Busy)
+        while (true)
         {
-            if (!queue.TryTake(out var work, TimeSpan.FromMilliseconds(20)))
+            bool busy = queue.Count > 0 || Volatile.Read(ref operations) > 0 || PhoneNetwork.Busy;
+            // idle: a person takes a moment between two actions, and work the app started without awaiting it
+            // (its database calls) posts its continuations meanwhile
+            if (!queue.TryTake(out var work, TimeSpan.FromMilliseconds(busy ? 20 : 50)))
             {
+                if (!busy) return;
                 if (Environment.TickCount64 - waited > 60_000) { error(new TimeoutException("приложение не ответило за 60 с")); return; }
                 continue;
             }
