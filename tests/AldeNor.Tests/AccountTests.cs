@@ -10,7 +10,6 @@ namespace AldeNor.Tests;
 public class AccountTests
 {
     static string PrefsFile(string folder) => Path.Combine(folder, "preferences.json");
-    static string Pref(string folder, string key) => JsonDocument.Parse(File.ReadAllText(PrefsFile(folder))).RootElement.GetProperty(key).ToString();
     static void SetPrefs(string folder, object prefs) => File.WriteAllText(PrefsFile(folder), JsonSerializer.Serialize(prefs));
 
     /// <summary>The account as the server holds it, signed in with its login and password (null if they don't sign in).</summary>
@@ -55,16 +54,16 @@ public class AccountTests
         string folder = Stend.NewDataFolder();
         string first = Stend.Phone(folder, server.Address, "back", "draw IdCanvas");
         Assert.Contains("СТАРТ: Добавить (NESmenschiki)", first);
-        string login = Pref(folder, "LoginUser");
-        UserAccount au = Account(server, login, Pref(folder, "PasportUser"))!;
+        string login = Stend.Preference(folder, "LoginUser");
+        UserAccount au = Account(server, login, Stend.Preference(folder, "PasportUser"))!;
         Assert.Equal(10, au.Param);
         Assert.Contains($"\"Id - {au.IdUser} - Регистрация\"", first);
-        Assert.Equal("1", Pref(folder, "SchetchikRegistratsii"));
+        Assert.Equal("1", Stend.Preference(folder, "SchetchikRegistratsii"));
 
         string second = Stend.Phone(folder, server.Address, "back", "draw IdCanvas");
         Assert.Contains($"\"Id - {au.IdUser} - Регистрация\"", second);
-        Assert.Equal(login, Pref(folder, "LoginUser"));
-        Assert.Equal("1", Pref(folder, "SchetchikRegistratsii"));
+        Assert.Equal(login, Stend.Preference(folder, "LoginUser"));
+        Assert.Equal("1", Stend.Preference(folder, "SchetchikRegistratsii"));
         Assert.Equal(au.Id + 1, NewAccount(server, "drugoi").Id); // на сервере по-прежнему один аккаунт телефона
         Assert.DoesNotContain("ОШИБКА", first + second);
     }
@@ -78,7 +77,7 @@ public class AccountTests
         UserAccount au = Account(server, "ivanov1", "pass1234")!;
         Assert.Equal((1, 1, "ivanov@mail.ru", "9001234567"), (au.Id, au.Param, au.EmailUser, au.TelefUser));
         InOrder(output, "ПЕРЕХОД: Изменить (Registration)", "Изменили данные пользователя Id - " + au.IdUser, $"\"Id - {au.IdUser}\" @");
-        Assert.Equal("ivanov1", Pref(folder, "LoginUser"));
+        Assert.Equal("ivanov1", Stend.Preference(folder, "LoginUser"));
         Assert.DoesNotContain("ОШИБКА", output);
     }
 
@@ -92,7 +91,7 @@ public class AccountTests
         UserAccount au = Account(server, "ivanov1", "pass1234")!;
         Assert.Equal(1, au.Param);
         InOrder(output, "\"Вход Регистрация\"", "ПЕРЕХОД: Регистрация (Registration)", "Зарегистрировали пользователя Id - " + au.IdUser, $"\"Id - {au.IdUser}\" @");
-        Assert.Equal("1", Pref(folder, "SchetchikRegistratsii"));
+        Assert.Equal("1", Stend.Preference(folder, "SchetchikRegistratsii"));
         Assert.DoesNotContain("ОШИБКА", output);
     }
 
@@ -123,7 +122,7 @@ public class AccountTests
             "answer Регистрация", "tap IdCanvas 10 10", Fields, "tap ButtonRegist",
             "answer Выход", "tap IdCanvas 10 10", "draw IdCanvas", "tab Настройки", "tap ButtonUser"));
         InOrder(signOut, "Добавили работника.", "ОТВЕТ: Выход", "\"Вход Регистрация\"", "Вы не вошли в аккаунт");
-        Assert.Equal(("", ""), (Pref(folder, "LoginUser"), Pref(folder, "PasportUser")));
+        Assert.Equal(("", ""), (Stend.Preference(folder, "LoginUser"), Stend.Preference(folder, "PasportUser")));
         using (SQLiteConnection db = new(Path.Combine(folder, "bSQLiteSGv3_4.db")))
             Assert.Equal(0, db.Table<Employee>().Count() + db.Table<WorkGroup>().Count());
 
@@ -154,7 +153,7 @@ public class AccountTests
         InOrder(output, "Введите логин.", "Логин должен содержать латинские буквы и цифры", "Введите пароль.", "Пароль должен содержать латинские буквы и цифры",
             "Введите Email.", "Не верный формат Email.", "Введите номер телефона.", "Не верный формат номера телефона.", "zaniat1\nУже зарегистрирован на сервере");
         Assert.DoesNotContain("Изменили данные", output);
-        Assert.Equal(10, Account(server, Pref(folder, "LoginUser"), Pref(folder, "PasportUser"))!.Param);
+        Assert.Equal(10, Account(server, Stend.Preference(folder, "LoginUser"), Stend.Preference(folder, "PasportUser"))!.Param);
     }
 
     [Fact]
@@ -168,7 +167,7 @@ public class AccountTests
         InOrder(output, limit, "\"Вход Регистрация\"", "ПЕРЕХОД: Регистрация (Registration)", limit);
         Assert.Null(Account(server, "ivanov1", "pass1234"));
         Assert.Equal(1, NewAccount(server, "drugoi").Id); // телефон не создал ни одного аккаунта
-        Assert.Equal("4", Pref(folder, "SchetchikRegistratsii"));
+        Assert.Equal("4", Stend.Preference(folder, "SchetchikRegistratsii"));
     }
 
     [Fact]

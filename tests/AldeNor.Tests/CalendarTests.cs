@@ -52,7 +52,6 @@ public class CalendarTests : IClassFixture<CalendarServer>
     static string Dot(string color, DateTime d) { var (c, r) = Place(d); return $"■ {color} @{c * 56 + 8},{r * 46 + 49}"; }
     static string Mark(string mark, DateTime d) { var (c, r) = Place(d); return $"\"{mark}\" @{c * 56 + (mark == ">" ? 10 : 38)},{r * 46 + 43}"; }
 
-    static SQLite.SQLiteConnection Db(string folder) => new(Path.Combine(folder, "bSQLiteSGv3_4.db"));
     static List<Assignment> Marina(SQLite.SQLiteConnection db) => db.Table<Assignment>().Where(p => p.EmployeeId == 1).ToList();
 
     [Fact]
@@ -109,7 +108,7 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Contains(Cell("■", "#008080", e), o);            // особая смена
         Assert.Contains("c 09:00 до 20:00", o);
         Assert.Contains(Mark("<", e.AddDays(1)), o);
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         Assert.Empty(db.Table<ScheduledShift>().ToList());
         Assignment p = Marina(db).Single(x => DateTime.Parse(x.Otschet!, Ru) == e);
         Assert.Equal(e.AddDays(1), DateTime.Parse(p.Okonchan!, Ru));
@@ -146,7 +145,7 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Contains("ПЕРЕХОД: Изменить  (HolidayEditPage)", o);
         Assert.Contains("Опубликовали график", o);
         Assert.Contains("Удалить график Демонстрационный. Воспитатели?", o);
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         Assert.Equal(2, db.Table<WorkGroup>().Count());
         Assert.DoesNotContain("ОШИБКА", o);
     }
@@ -193,7 +192,7 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Contains("c 20:00 Графика", o);
         Assert.Contains("Удалить ранее созданную  Смена особая " + Long(d), o);
         Assert.Contains("Не создана смена особая", o);
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         ScheduledShift s = db.Table<ScheduledShift>().ToList().Single();
         Assert.Equal(("Вторая", "08:00:00", "17:00:00", d), (s.Opisanie, s.Nachalo, s.Konets, DateTime.Parse(s.Data!, Ru)));
         Assert.DoesNotContain("ОШИБКА", o);
@@ -248,10 +247,10 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Contains("Button DemotBtn: Удалить Демо пример", o);
         Assert.Contains("ОТКРЫТЬ: https://schedule-help.example/Index", o);
         Assert.Contains("ПЕРЕХОД: Рекоммендовать (Rekomendasii)", o);
-        using (var db = Db(folder))
+        using (var db = Stend.Db(folder))
         {
             Assert.Equal((3, 2, 4), (db.Table<WorkGroup>().Count(), db.Table<Employee>().Count(), db.Table<Assignment>().Count()));
-            Assert.Equal(db.Table<Employee>().ToList().Single(s => s.Nazvanie == "Демо. Саша").EmployeeKey.ToString(), Pref(folder, "SmenschikOsnovnoi"));
+            Assert.Equal(db.Table<Employee>().ToList().Single(s => s.Nazvanie == "Демо. Саша").EmployeeKey.ToString(), Stend.Preference(folder, "SmenschikOsnovnoi"));
         }
 
         o = Run(folder, "show", "draw KalendarCanvas", "tab Настройки", "tap SmeschikPickerBtnReset", "tap GrafikPickerBtnReset", "tap TemaPickerBtnReset",
@@ -259,19 +258,16 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Contains("Picker SmeschikPicker: [Демо. Саша]", o);
         Assert.Contains("■ #353535 @0,0", o);                    // тёмная тема
         Assert.Contains("Button DemotBtn: Добавить Демо пример", o);
-        Assert.Equal(("", "", "RoyalBlue"), (Pref(folder, "SmenschikOsnovnoi"), Pref(folder, "GrafikOsnovnoi"), Pref(folder, "Tema")));
-        using (var db = Db(folder))
+        Assert.Equal(("", "", "RoyalBlue"), (Stend.Preference(folder, "SmenschikOsnovnoi"), Stend.Preference(folder, "GrafikOsnovnoi"), Stend.Preference(folder, "Tema")));
+        using (var db = Stend.Db(folder))
             Assert.Equal((0, 0, 0, 17), (db.Table<WorkGroup>().Count(), db.Table<Employee>().Count(), db.Table<Assignment>().Count(), db.Table<ShiftPattern>().Count()));
 
         o = Run(folder, "tab Настройки", "tap DeteBazatBtn");
         Assert.Contains("База данных перезагружена", o);
-        using (var db = Db(folder))
+        using (var db = Stend.Db(folder))
             Assert.Equal(0, db.Table<ShiftPattern>().Count());
         Assert.Equal("{}", File.ReadAllText(Path.Combine(folder, "preferences.json")));
     }
-
-    static string Pref(string folder, string key) =>
-        JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "preferences.json"))).RootElement.GetProperty(key).GetString()!;
 
     [Fact]
     public void RecommendComposesSmsAndEmailAndChecksAddresses()

@@ -22,26 +22,13 @@ public class ScheduleTests
     static string After(string output, string action, int nth = 0) =>
         output.Split("\n> ").Where(b => b.StartsWith(action)).ElementAt(nth);
 
-    static SQLiteConnection Db(string folder) => new(Path.Combine(folder, "bSQLiteSGv3_4.db"));
-
-    static void SetPreference(string folder, string key, object value)
-    {
-        string file = Path.Combine(folder, "preferences.json");
-        var prefs = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file))! : new();
-        prefs[key] = JsonSerializer.SerializeToElement(value);
-        File.WriteAllText(file, JsonSerializer.Serialize(prefs));
-    }
-
-    static string Preference(string folder, string key) =>
-        JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(folder, "preferences.json")))![key].GetString()!;
-
     /// <summary>What the server holds: a GET under the phone's account.</summary>
     static JsonElement ServerGet(Stend.Server server, string folder, string path)
     {
         using HttpClient client = new();
         var form = new FormUrlEncodedContent(new Dictionary<string, string>
         {
-            ["grant_type"] = "password", ["username"] = Preference(folder, "LoginUser"), ["password"] = Preference(folder, "PasportUser")
+            ["grant_type"] = "password", ["username"] = Stend.Preference(folder, "LoginUser"), ["password"] = Stend.Preference(folder, "PasportUser")
         });
         string token = JsonDocument.Parse(client.PostAsync(server.Address + "token", form).Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("access_token").GetString()!;
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
@@ -97,15 +84,15 @@ public class ScheduleTests
 
         // the second phone signs in to the same account: its start brings the schedule
         string phone2 = Stend.NewDataFolder();
-        SetPreference(phone2, "UriHostApi", server.Address);
-        SetPreference(phone2, "LoginUser", Preference(phone1, "LoginUser"));
-        SetPreference(phone2, "PasportUser", Preference(phone1, "PasportUser"));
-        SetPreference(phone2, "SchetchikZagruzok", 1);
+        Stend.SetPreference(phone2, "UriHostApi", server.Address);
+        Stend.SetPreference(phone2, "LoginUser", Stend.Preference(phone1, "LoginUser"));
+        Stend.SetPreference(phone2, "PasportUser", Stend.Preference(phone1, "PasportUser"));
+        Stend.SetPreference(phone2, "SchetchikZagruzok", 1);
         Stend.Phone(phone2, null, "show");
-        using (var db = Db(phone2)) Assert.Equal("Смены", db.Table<WorkGroup>().Single().Nazvanie);
+        using (var db = Stend.Db(phone2)) Assert.Equal("Смены", db.Table<WorkGroup>().Single().Nazvanie);
 
         // a change goes up; a new schedule over the limit from Preferences does not
-        SetPreference(phone1, "SchetchikVigruzraGrafik", 1);
+        Stend.SetPreference(phone1, "SchetchikVigruzraGrafik", 1);
         o = Stend.Phone(phone1, server.Address,
             [.. NewSchedule("2 через 2", "Лишний"), "pick GrafikPicker Смены", "answer Изменить", "tap GrafikToolbarItem",
              "tap ShablonGrafikCanvas 50 50", "type BrigadaNazvanie Альфа", "tap BrigadaButtonVvod", "tap GrafikButtonAdd", "tap GrafikFromClient",
@@ -116,7 +103,7 @@ public class ScheduleTests
         o = Stend.Phone(phone2, null, "tab Графики", "tap GrafikFromServer", "draw GrafikCanvas");
         Assert.Contains("Изменили график", o);
         Assert.Contains("\"Альфа\"", After(o, "draw GrafikCanvas"));
-        using (var db = Db(phone2)) Assert.Contains(db.Table<Brigade>(), b => b.Nazvanie == "Альфа");
+        using (var db = Stend.Db(phone2)) Assert.Contains(db.Table<Brigade>(), b => b.Nazvanie == "Альфа");
     }
 
     [Fact]
@@ -141,7 +128,7 @@ public class ScheduleTests
         Assert.Contains("Удалили на сервере!", o);
         Assert.Contains("GrafikiListViev: 0 стр.", After(o, "show"));
         Assert.Equal(0, ServerGet(server, folder, "G_AuId/1").GetArrayLength());
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         Assert.Empty(db.Table<WorkGroup>());
     }
 
@@ -162,7 +149,7 @@ public class ScheduleTests
         Assert.Contains("Добавили график Офис", o);
         Assert.Contains("Добавили график Дневной 1 смена. 5/2", o);
         Assert.Contains("GrafikNazvanie: Офис", After(o, "show"));
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         WorkGroup g = db.Table<WorkGroup>().Single(x => x.Nazvanie == "Офис");
         Assert.Equal((3, 2, "Две недели"), (g.ShiftKindId, g.DenPoShab, g.Opisanie));
         Assert.Equal([0, 6], db.Table<DayOff>().Where(v => v.WorkGroupId == g.WorkGroupKey).Select(v => v.DayNumber).OrderBy(n => n));
@@ -193,7 +180,7 @@ public class ScheduleTests
 
         Assert.Contains("\"Ночная\"", After(o, "draw SmeniGrafikCanvas"));
         Assert.Contains("\"20:00\"", After(o, "draw SmeniGrafikCanvas"));
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         WorkGroup g = db.Table<WorkGroup>().Single();
         Shift s = db.Table<Shift>().Single(x => x.WorkGroupId == g.WorkGroupKey && x.DayNumber == 0);
         Assert.Equal(("Ночная", "н", "20:00:00", "08:00:00", 1, "teal", 30, "01:00:00"),
@@ -218,7 +205,7 @@ public class ScheduleTests
         Assert.Contains("\"Альфа\"", After(o, "draw ShablonGrafikCanvas"));
         Assert.Contains("\"Бета\"", After(o, "draw ShablonGrafikCanvas", 1));
         Assert.Contains("Изменили график Пара", o);
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         Assert.Equal(["Альфа", "Бета"], db.Table<Brigade>().OrderBy(b => b.Nomer).Select(b => b.Nazvanie));
         Assert.Equal(3, db.Table<WorkGroup>().Single().DenPoShab);   // a tap on the names keeps the day of the template
     }
@@ -245,7 +232,7 @@ public class ScheduleTests
         Assert.Contains("Мой шаблон 2", list);
         Assert.DoesNotContain("[0] 2 смены 4 бригады Сменный", list);
         Assert.Contains("Добавили график По шаблону", o);
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         Assert.Equal("1002", db.Table<ShiftPattern>().Single(s => s.Nazvanie == "Мой шаблон 2").Massiv);
         Assert.Equal("1002", db.Table<WorkGroup>().Single().Massiv);
     }
@@ -269,7 +256,7 @@ public class ScheduleTests
         Assert.Contains("Изменили", After(o, "tap PrazdnikButtonAdd"));
         Assert.DoesNotContain("Удалить_ранее_созданный", o);
         Assert.Contains("Сохранили", After(o, "tap PrazdnikButtonAdd", 1));
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         List<Holiday> pr = db.Table<Holiday>().ToList();
         Assert.Equal(22, pr.Count);
         Assert.Contains(pr, p => p.Data.StartsWith("31.12.2026") && p.Opisanie == "Изменено" && p.Vichodnoi == 1);
@@ -297,7 +284,7 @@ public class ScheduleTests
         Assert.Contains("GrafikiCollectionView: 0 стр.", After(o, "show"));
         Assert.Contains("[0] Завод Альфа", After(o, "show", 1));
         Assert.Contains("Загрузили графики", o);
-        using var db = Db(folder);
+        using var db = Stend.Db(folder);
         WorkGroup g = db.Table<WorkGroup>().Single();
         Assert.Equal(("Завод Альфа Смены цеха", 2, 3), (g.Nazvanie, g.IsOwn, g.ShiftKindId));
         Assert.Equal(2, db.Table<Shift>().Count(s => s.WorkGroupId == g.WorkGroupKey));
@@ -311,7 +298,7 @@ public class ScheduleTests
     {
         using var server = new Stend.Server();
         string folder = Stend.NewDataFolder();
-        SetPreference(folder, "SchetchikPublikGrafik", 2);
+        Stend.SetPreference(folder, "SchetchikPublikGrafik", 2);
         string o = Stend.Phone(folder, server.Address,
             [.. NewSchedule("2 через 2", "Публичный"), "pick GrafikPicker Публичный",
              "answer Опубликовать график", "tap GrafikToolbarItem", "type NazvaniePreEntry Завод", "type NazvanieEntry Первый", "tap GrafikButtonAdd",

@@ -45,9 +45,6 @@ public class ServerTests
         return (http, int.Parse(token.UserId!));
     }
 
-    static string Preference(string folder, string key) =>
-        JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(folder, "preferences.json")))![key].GetString()!;
-
     static string Between(string screen, string from, string to) =>
         screen[screen.IndexOf(from)..screen.IndexOf(to, screen.IndexOf(from))];
 
@@ -132,7 +129,7 @@ public class ServerTests
         Assert.Contains("Приняли подписку для работника - Иванов", screen);
         Assert.Contains("SmeschikPicker: [Иванов] из 1", screen[screen.IndexOf("> show")..]);
 
-        (HttpClient http, int auId) = SignedIn(server, Preference(subscriber, "LoginUser"), Preference(subscriber, "PasportUser"));
+        (HttpClient http, int auId) = SignedIn(server, Stend.Preference(subscriber, "LoginUser"), Stend.Preference(subscriber, "PasportUser"));
         Employee worker = http.GetFromJsonAsync<List<Employee>>(server.Address + $"S_Po_AuId/{auId}/x").Result!.Single();
         Booking po = http.GetFromJsonAsync<List<Booking>>(server.Address + $"Poes_SId_AuId/{worker.Id}/{auId}").Result!.Single();
         Assert.Equal(1, po.Confirmed);

@@ -14,7 +14,7 @@ public class StartTests
         string first = Stend.Phone(folder, server.Address, "back", "show");
         Assert.Contains("== Календарь (MainPage)", first);
         Assert.DoesNotContain("ОШИБКА", first);
-        int launches = Launches(folder);
+        int launches = int.Parse(Stend.Preference(folder, "SchetchikZagruzok"));
         string second = Stend.Phone(folder, server.Address, "show");
         Assert.DoesNotContain("ОШИБКА", second);
         using (SQLiteConnection db = new(Path.Combine(folder, "bSQLiteSGv3_4.db")))
@@ -22,11 +22,8 @@ public class StartTests
             Assert.Equal(17, db.Table<ShiftPattern>().Count());
             Assert.Equal(3, db.Table<ShiftKind>().Count());
         }
-        Assert.Equal(launches + 1, Launches(folder));
+        Assert.Equal(launches + 1, int.Parse(Stend.Preference(folder, "SchetchikZagruzok")));
     }
-
-    static int Launches(string folder) =>
-        System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "preferences.json"))).RootElement.GetProperty("SchetchikZagruzok").GetInt32();
 
     [Fact]
     public void EveryTabOpensAndTheCalendarDrawsTheMonth()

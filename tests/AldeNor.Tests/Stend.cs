@@ -1,6 +1,8 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json;
+using SQLite;
 using AldeNor.Phone;
 
 namespace AldeNor.Tests;
@@ -25,6 +27,22 @@ public static class Stend
         string dir = Path.Combine(Path.GetTempPath(), "aldenor-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         return dir;
+    }
+
+    /// <summary>The phone's database in the data folder.</summary>
+    public static SQLiteConnection Db(string folder) => new(Path.Combine(folder, "bSQLiteSGv3_4.db"));
+
+    /// <summary>A preference as the phone's stand-in keeps it (the text of its value).</summary>
+    public static string Preference(string folder, string key) =>
+        JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "preferences.json"))).RootElement.GetProperty(key).ToString();
+
+    /// <summary>Sets a preference before a start, as an earlier use of the phone would have left it.</summary>
+    public static void SetPreference(string folder, string key, object value)
+    {
+        string file = Path.Combine(folder, "preferences.json");
+        var prefs = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file))! : new();
+        prefs[key] = JsonSerializer.SerializeToElement(value);
+        File.WriteAllText(file, JsonSerializer.Serialize(prefs));
     }
 
     /// <summary>Starts the app on the data folder, runs the action lines, and returns what the screen showed.</summary>

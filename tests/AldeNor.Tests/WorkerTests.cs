@@ -50,7 +50,6 @@ public class WorkerTests
 
     static T Get<T>(HttpClient http, string path) => http.GetFromJsonAsync<T>(path).Result!;
 
-    static SQLite.SQLiteConnection Baza(string folder) => new(Path.Combine(folder, "bSQLiteSGv3_4.db"));
 
     /// <summary>What the app drew from the first "draw" on.</summary>
     static string Risunki(string output) => output[output.IndexOf("> draw", StringComparison.Ordinal)..];
@@ -81,7 +80,7 @@ public class WorkerTests
         Assert.Contains("Графика  Дневной 1 смена. 5/2 Бригада № 1", output);
         Assert.Contains("Picker SmeschikPicker: [Иванов] из 2: Иванов; Петров", output);
         Assert.Contains("ПЕРЕХОД: Добавить (NEGrafiki2)", output);
-        using var db = Baza(a);
+        using var db = Stend.Db(a);
         Assert.Equal("Иван", db.Table<Employee>().First(s => s.Nazvanie == "Иванов").Imia);
         Assert.Equal(2, db.Table<Assignment>().Count());
         Assert.Single(db.Table<WorkGroup>());
@@ -108,7 +107,7 @@ public class WorkerTests
         Assert.Contains("[1] Петров", output);
         Assert.Contains("Удалили на сервере!", output);
         Assert.Contains("CollectionView SmenschikiListViev: 0 стр.", output);
-        using var db = Baza(a);
+        using var db = Stend.Db(a);
         Assert.Empty(db.Table<Employee>());
         var (http, id, _) = Akkaunt(a, server);
         Assert.Empty(Get<List<Employee>>(http, "S_AuId/" + id));
@@ -185,7 +184,7 @@ public class WorkerTests
         Assert.Contains("Смена особая", Risunki(first));
         Assert.Contains("Бригада № 3", Risunki(first));
         Assert.Equal(Risunki(first), Risunki(second));
-        using var db = Baza(a2);
+        using var db = Stend.Db(a2);
         Assert.Equal(2, db.Table<Assignment>().Count());
         Assert.Single(db.Table<ScheduledShift>());
     }
@@ -312,7 +311,7 @@ public class WorkerTests
         var (_, id, _) = Akkaunt(a, server);
         Assert.Equal(5, Get<List<Employee>>(http, "S_AuId/" + id).Count);
         Assert.Equal(10, Get<List<WorkGroup>>(http, "G_AuId/" + id).Count);
-        using var db = Baza(a);
+        using var db = Stend.Db(a);
         Assert.Equal(0, db.Table<Employee>().First(s => s.Nazvanie == "Шестой").Id);
     }
 
