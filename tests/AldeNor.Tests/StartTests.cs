@@ -17,7 +17,7 @@ public class StartTests
         int launches = int.Parse(Stend.Preference(folder, "SchetchikZagruzok"));
         string second = Stend.Phone(folder, server.Address, "show");
         Assert.DoesNotContain("ОШИБКА", second);
-        using (SQLiteConnection db = new(Path.Combine(folder, "bSQLiteSGv3_4.db")))
+        using (SQLiteConnection db = Stend.Db(folder))
         {
             Assert.Equal(17, db.Table<ShiftPattern>().Count());
             Assert.Equal(3, db.Table<ShiftKind>().Count());
