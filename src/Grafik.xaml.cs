@@ -247,12 +247,23 @@ public partial class Grafik : ContentPage
             int BuferSelectedIndex = GrafikPicker.SelectedIndex;
             KalendarActivityIndicator.IsRunning = true;
             WorkGroup itemG = (WorkGroup)GrafikPicker.SelectedItem;
+            var uriG = new Uri(string.Format(AppGlobals.UriHostApi + "G/" + itemG.Id.ToString(), string.Empty));
+            HttpResponseMessage responseG = await AppGlobals.httpClient.GetAsync(uriG);
+            if (responseG.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+            {
+                AppGlobals.Token = null;
+                AppGlobals.Autor = null;
+                await AppGlobals.AuthentToken(Preferences.Default.Get("LoginUser", ""), Preferences.Default.Get("PasportUser", ""));
+                responseG = await AppGlobals.httpClient.GetAsync(uriG);
+                await this.DisplayAlert("Отлично!", "Просроченная авторизация.\n Повторная отправка данных", "OK");
+            }
+            responseG.EnsureSuccessStatusCode();
 
             var GObn = App.BModelRepo.GetAllG().FirstOrDefault(x => x.Id == itemG.Id);
             if (GObn != null)
             {
 
-                await GObnovit.IzmenenGFromServer(itemG);
+                await GObnovit.IzmenenGFromServer(await responseG.Content.ReadFromJsonAsync<WorkGroup>());
                 CalendarState.KalendarCanvasReset = true;
                 await this.DisplayAlert("Отлично!", "Изменили график. ", "OK");
             GrafikPicker.SelectedIndex = BuferSelectedIndex;

@@ -91,19 +91,31 @@ public class ScheduleTests
         Stend.Phone(phone2, null, "show");
         using (var db = Stend.Db(phone2)) Assert.Equal("Смены", db.Table<WorkGroup>().Single().Nazvanie);
 
-        // a change goes up; a new schedule over the limit from Preferences does not
+        // a change (name, template day, brigade) goes up; a new schedule over the limit from Preferences does not
         Stend.SetPreference(phone1, "SchetchikVigruzraGrafik", 1);
         o = Stend.Phone(phone1, server.Address,
             [.. NewSchedule("2 через 2", "Лишний"), "pick GrafikPicker Смены", "answer Изменить", "tap GrafikToolbarItem",
+             "type GrafikNazvanie Смены-2", "pick PickerDenPoShabNew 2",
              "tap ShablonGrafikCanvas 50 50", "type BrigadaNazvanie Альфа", "tap BrigadaButtonVvod", "tap GrafikButtonAdd", "tap GrafikFromClient",
-             "pick GrafikPicker Лишний", "tap GrafikFromClient"]);
+             "pick GrafikPicker Лишний", "tap GrafikFromClient", "pick GrafikPicker Смены-2", "draw GrafikCanvas"]);
         Assert.Contains("Превышение лимита количества выгруженных графиков", o);
         Assert.Single(ServerGet(server, phone1, "G_AuId/1").EnumerateArray());
+        string week1 = After(o, "draw GrafikCanvas");
 
+        // @↓ brings the schedule's own fields too: phone 2 shows the same week
         o = Stend.Phone(phone2, null, "tab Графики", "tap GrafikFromServer", "draw GrafikCanvas");
         Assert.Contains("Изменили график", o);
         Assert.Contains("\"Альфа\"", After(o, "draw GrafikCanvas"));
-        using (var db = Stend.Db(phone2)) Assert.Contains(db.Table<Brigade>(), b => b.Nazvanie == "Альфа");
+        Assert.Equal(week1, After(o, "draw GrafikCanvas"));
+        g = ServerGet(server, phone1, "G/" + g.GetProperty("Id"));
+        using (var db = Stend.Db(phone2))
+        {
+            Assert.Contains(db.Table<Brigade>(), b => b.Nazvanie == "Альфа");
+            WorkGroup g2 = db.Table<WorkGroup>().Single();
+            Assert.Equal(("Смены-2", 3), (g.GetProperty("Nazvanie").GetString(), g.GetProperty("DenPoShab").GetInt32()));
+            Assert.Equal((g.GetProperty("Nazvanie").GetString(), g.GetProperty("DenPoShab").GetInt32(), g.GetProperty("Otschet").GetString(), g.GetProperty("Opisanie").GetString()),
+                (g2.Nazvanie, g2.DenPoShab, g2.Otschet, g2.Opisanie));
+        }
     }
 
     [Fact]
