@@ -471,8 +471,8 @@ namespace AldeNor.Drawables
                                 ObTol = true;
                             }
                         }
-                        DN = DN.AddDays(1);
                     }
+                    DN = DN.AddDays(1);
                 }
 
                     
@@ -502,9 +502,9 @@ namespace AldeNor.Drawables
                                 Pusta = true;
                                 break;
                             }
-                            DN = DN.AddDays(1);
-                            Dni++;
                         }
+                        DN = DN.AddDays(1);
+                        Dni++;
                     }
                     if (Pusta)
                     {
