@@ -386,7 +386,7 @@ namespace AldeNor
             #region Выравнивание Picker
             SmeschikPicker.HorizontalTextAlignment = Microsoft.Maui.TextAlignment.Center;
             #endregion
-            if (SmeschikPicker.Items != null)
+            if (SmeschikPicker.Items.Count != 0)
             { 
                 if(Preferences.Default.Get("SmenschikOsnovnoi", "") != "") 
                 {
