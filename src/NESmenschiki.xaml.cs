@@ -521,7 +521,7 @@ public partial class NESmenschiki : ContentPage
         if (PerevodSwitchPervod.IsToggled)
         {
             PerevodGrafik.IsVisible = true;
-
+            PerevodGrafikiPicker_SelectedIndexChanged(PerevodGrafikiPicker, EventArgs.Empty);
         }
         else 
         {
