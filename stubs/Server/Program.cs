@@ -189,16 +189,19 @@ app.MapDelete("/S/{id:int}/{unikal}", (int id, string unikal, HttpContext c) =>
     }));
 app.MapGet("/S_AuId/{auId:int}", (int auId) => db.S.Rows.Where(s => s.UserAccountId == auId).ToList());
 app.MapGet("/int_S_AuId/{auId:int}", (int auId) => db.S.Rows.Count(s => s.UserAccountId == auId));
-// {date} - DateTime.Now в культуре устройства (пробелы, точки, двоеточия, даже '/'): принимается и не влияет на выбор
-app.MapGet("/S_Po_AuId/{auId:int}/{*date}", (int auId) =>
+// {date} - DateTime.Now приложения в ru-RU: только подписки, действующие на эту дату (NachaloParam..KonetsParam, тоже ru-RU)
+var ruRu = CultureInfo.GetCultureInfo("ru-RU");
+bool Deistvuet(Booking p, string date) => DateTime.TryParseExact(date, ru, ruRu, DateTimeStyles.None, out var d)
+    && DateTime.TryParse(p.NachaloParam, ruRu, out var n) && DateTime.TryParse(p.KonetsParam, ruRu, out var k) && n <= d && d <= k;
+app.MapGet("/S_Po_AuId/{auId:int}/{*date}", (int auId, string date) =>
 {
-    var sids = db.Po.Rows.Where(p => p.UserAccountId == auId).Select(p => p.EmployeeId).ToHashSet();
+    var sids = db.Po.Rows.Where(p => p.UserAccountId == auId && Deistvuet(p, date)).Select(p => p.EmployeeId).ToHashSet();
     return db.S.Rows.Where(s => sids.Contains(s.Id) && s.UserAccountId != auId).ToList();
 });
 // предложения по номеру телефона; подписки, уже привязанные к аккаунту спрашивающего, приходят через S_Po_AuId
-app.MapGet("/S_Po_TelefUser/{telef}/{*date}", (string telef, HttpContext c) =>
+app.MapGet("/S_Po_TelefUser/{telef}/{*date}", (string telef, string date, HttpContext c) =>
 {
-    var sids = db.Po.Rows.Where(p => p.TelefUser == telef && p.UserAccountId != Me(c)).Select(p => p.EmployeeId).ToHashSet();
+    var sids = db.Po.Rows.Where(p => p.TelefUser == telef && p.UserAccountId != Me(c) && Deistvuet(p, date)).Select(p => p.EmployeeId).ToHashSet();
     return db.S.Rows.Where(s => sids.Contains(s.Id)).ToList();
 });
 

@@ -130,7 +130,7 @@ public class ServerTests
         Assert.Contains("SmeschikPicker: [Иванов] из 1", screen[screen.IndexOf("> show")..]);
 
         (HttpClient http, int auId) = SignedIn(server, Stend.Preference(subscriber, "LoginUser"), Stend.Preference(subscriber, "PasportUser"));
-        Employee worker = http.GetFromJsonAsync<List<Employee>>(server.Address + $"S_Po_AuId/{auId}/x").Result!.Single();
+        Employee worker = http.GetFromJsonAsync<List<Employee>>(server.Address + $"S_Po_AuId/{auId}/" + DateTime.Now.ToString(new System.Globalization.CultureInfo("ru-RU"))).Result!.Single();
         Booking po = http.GetFromJsonAsync<List<Booking>>(server.Address + $"Poes_SId_AuId/{worker.Id}/{auId}").Result!.Single();
         Assert.Equal(1, po.Confirmed);
         Assert.Equal("9007654321", po.TelefUser);
