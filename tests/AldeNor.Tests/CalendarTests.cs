@@ -285,6 +285,28 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.DoesNotContain("ОШИБКА", o);
     }
 
+    [Fact]
+    public void DemoOnAnEmptyCalendarLeavesThePickerAndTheGridAgreed()
+    {
+        string o = Run(Stend.NewDataFolder(), "back", "tab Настройки", "tap DemotBtn", "tab Календарь", "show", "draw KalendarCanvas");
+        Assert.Contains("Picker SmeschikPicker: [] из 2", o);
+        Assert.Single(Regex.Matches(o[o.IndexOf("> draw KalendarCanvas")..], "■"));   // only the background: no worker's shifts
+    }
+
+    [Fact]
+    public void DayStripCountsTheDaysToAShiftAfterDaysWithoutAssignment()
+    {
+        string start = D(Today.AddDays(3));
+        string o = Run(Stend.NewDataFolder(), "back",
+            "tab Графики", "answer Добавить", "tap GrafikToolbarItem", "pick PerevodGrafikPickerNew 2 через 2", "type GrafikNazvanie Смены",
+            "date datePickerNachaloNew " + start, "tap GrafikButtonAdd",
+            "tab Календарь", "answer Добавить", "tap SmenschikToolbarItem", "type SmenschikNazvanie Петров", "date SmenschikdatePicker " + start,
+            "switch PerevodSwitchPervod on", "pick PerevodBrigadaPicker 1", "answer OK", "answer OK", "answer нет", "tap SmenschikButtonAdd",
+            "pick SmeschikPicker 0", "draw KalendarDenCanvas");
+        // Бригада 2 works the schedule's first day, 00:00-08:00
+        Assert.Contains("До начала смены 2 сут.", o);
+    }
+
     // ---------- rules ----------
 
     [Fact]

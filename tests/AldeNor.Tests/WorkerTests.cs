@@ -68,7 +68,6 @@ public class WorkerTests
                 "date datePicker1 " + D(Ponedelnik.AddDays(2)), "draw KalendarDenCanvas",
                 // from the "Работник" sheet, on the schedule just made
                 "answer Добавить", "tap SmenschikToolbarItem", "type SmenschikNazvanie Петров", "switch PerevodSwitchPervod on",
-                "pick PerevodGrafikiPicker 1", "pick PerevodGrafikiPicker 0",
                 "answer OK", "answer OK", "answer нет", "tap SmenschikButtonAdd", "show",
                 // from the worker list: a new schedule opens NEGrafiki2
                 "answer Список работников", "tap SmenschikToolbarItem", "answer Добавить", "tap SmenschikToolbarItem",
@@ -266,6 +265,24 @@ public class WorkerTests
         // the subscribed worker deleted from B's list declines its subscription
         Stend.Phone(b, server.Address, "show", "answer Список работников", "tap SmenschikToolbarItem", "select SmenschikiListViev 0", "answer Удалить", "answer да", "tap Действия");
         Assert.All(Get<List<Booking>>(http, "Poes_SId/" + sid), p => Assert.Equal(2, p.Confirmed));
+    }
+
+    [Fact]
+    public void SubscriptionWhoseValidityEndedIsNotOfferedAtStart()
+    {
+        using var server = new Stend.Server();
+        string a = Stend.NewDataFolder(), b = Stend.NewDataFolder();
+        Stend.Phone(b, server.Address, "back");
+        string idUserB = Akkaunt(b, server).idUser;
+        Stend.Phone(a, server.Address, Bistro("Иванов", true).Concat(new[]
+        {
+            "type PodpiskaIdUser " + idUserB, "date PodpiskaNachaloParam " + D(DateTime.Today.AddDays(-10)),
+            "date PodpiskaKonetsParam " + D(DateTime.Today.AddDays(-1)), "tap PodpiskaButtonAdd"
+        }).ToArray());
+
+        string outB = Stend.Phone(b, server.Address, "show");
+        Assert.DoesNotContain("Принять подписку", outB);
+        Assert.DoesNotContain("Иванов", outB);
     }
 
     // ---------- rules ----------
