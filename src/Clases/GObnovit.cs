@@ -567,6 +567,7 @@ namespace AldeNor.Clases
                     var content = new StringContent(JsonSerializer.Serialize(itemSm), Encoding.UTF8, "application/json");
 
                     HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(AppGlobals.UriHostApi + "Sms/", content);
+                    if (!response.IsSuccessStatusCode) continue;
 
                     Shift SmServer = await response.Content.ReadFromJsonAsync<Shift>();
                     //таблица Sm - вненсенение записей локально по решению клиента
@@ -656,6 +657,7 @@ namespace AldeNor.Clases
                     var content = new StringContent(JsonSerializer.Serialize(itemB), Encoding.UTF8, "application/json");
 
                     HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(AppGlobals.UriHostApi + "B/", content);
+                    if (!response.IsSuccessStatusCode) continue;
 
                     Brigade BServer = await response.Content.ReadFromJsonAsync<Brigade>();
                     //таблица B - вненсенение записей локально по решению клиента
@@ -761,6 +763,7 @@ namespace AldeNor.Clases
                     var content = new StringContent(JsonSerializer.Serialize(itemPr), Encoding.UTF8, "application/json");
 
                     HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(AppGlobals.UriHostApi + "Prs/", content);
+                    if (!response.IsSuccessStatusCode) continue;
 
                     Holiday PrServer = await response.Content.ReadFromJsonAsync<Holiday>();
                     //таблица Prs - вненсенение записей локально по решению клиента
@@ -851,6 +854,7 @@ namespace AldeNor.Clases
                     var content = new StringContent(JsonSerializer.Serialize(itemV), Encoding.UTF8, "application/json");
 
                     HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(AppGlobals.UriHostApi + "V/", content);
+                    if (!response.IsSuccessStatusCode) continue;
 
                     DayOff VServer = await response.Content.ReadFromJsonAsync<DayOff>();
                     //таблица V - вненсенение записей локально по решению клиента
@@ -886,6 +890,7 @@ namespace AldeNor.Clases
             // последующих вставок
 
             HttpResponseMessage responseGPost = await AppGlobals.httpClient.PostAsync(uriGPostAsync, contentGPostAync);//вставили и получили запись обратно, но в ней не все поля дублируются
+            responseGPost.EnsureSuccessStatusCode();
             await responseGPost.Content.ReadAsStringAsync();
             WorkGroup EditG = await responseGPost.Content.ReadFromJsonAsync<WorkGroup>();
 
@@ -969,6 +974,7 @@ namespace AldeNor.Clases
                 var content = new StringContent(JsonSerializer.Serialize(item), Encoding.UTF8, "application/json");
 
                 HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(uriSm, content);
+                if (!response.IsSuccessStatusCode) continue;
                 await response.Content.ReadAsStringAsync();
 
                 Shift EditSm = await response.Content.ReadFromJsonAsync<Shift>();
@@ -997,6 +1003,7 @@ namespace AldeNor.Clases
                 var content = new StringContent(JsonSerializer.Serialize(item), Encoding.UTF8, "application/json");
 
                 HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(uriB, content);
+                if (!response.IsSuccessStatusCode) continue;
 
                 Brigade EditB = await response.Content.ReadFromJsonAsync<Brigade>();
                 //таблица B - вненсенение записей локально по решению клиента
@@ -1036,6 +1043,7 @@ namespace AldeNor.Clases
                 var content = new StringContent(JsonSerializer.Serialize(item), Encoding.UTF8, "application/json");
 
                 HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(uriPr, content);
+                if (!response.IsSuccessStatusCode) continue;
                 await response.Content.ReadAsStringAsync();
 
                 Holiday EditPr = await response.Content.ReadFromJsonAsync<Holiday>();
@@ -1065,6 +1073,7 @@ namespace AldeNor.Clases
                 var content = new StringContent(JsonSerializer.Serialize(item), Encoding.UTF8, "application/json");
 
                 HttpResponseMessage response = await AppGlobals.httpClient.PostAsync(uriV, content);
+                if (!response.IsSuccessStatusCode) continue;
                 await response.Content.ReadAsStringAsync();
 
                 DayOff EditV = await response.Content.ReadFromJsonAsync<DayOff>();
