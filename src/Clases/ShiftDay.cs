@@ -437,6 +437,7 @@ public class ShiftDay
                             {
                                 t = (int)((diff.TotalDays - absoluteIndex - countprivates + countprizhins + ZaprosG.Last().ZaprosGDenPoShab - 1) %
                                             ZaprosG.Last().ZaprosGKDnei);
+                                if (t < 0) t += ZaprosG.Last().ZaprosGKDnei;
                             }
                             if (ZaprosG.Last().ZaprosGIdSht == 3)
                             {
@@ -680,6 +681,7 @@ public class ShiftDay
             GrafikNazvanie = "";
             GrafikOpisanie = "Перевод на сутки на особую смену";
             Smena = true;
+            SmenaNomer = 0;
             SmenaNachalo = System.DateTime.Parse(ZaprosSmo.Last().ZaprosSmoNachalo, my_ru_Ru);
             SmenaNachaloGal = ZaprosSmo.Last().ZaprosSmoNachaloGal;
             SmenaOkonchan = System.DateTime.Parse(ZaprosSmo.Last().ZaprosSmoKonets, my_ru_Ru);
