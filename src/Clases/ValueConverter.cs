@@ -20,7 +20,7 @@ namespace AldeNor.Clases
                         AlphaChannel = byte.Parse("255");
                         RedChannel = byte.Parse("255");
                         GreenChannel = byte.Parse("0");
-                        BlueChannel = byte.Parse("155");
+                        BlueChannel = byte.Parse("255");
                         ColorRus = "пурпурный";
                         ColorEn = "magenta";
                         break;

@@ -65,7 +65,7 @@ public class CalendarTests : IClassFixture<CalendarServer>
             "date datePicker1 " + D(later.AddDays(14)), Tap(later), "draw KalendarDenCanvas");
 
         Assert.Contains(Cell("■", "#008000", Weekday(1)), o);    // Воспитатели, смена 1
-        Assert.Contains(Cell("■", "#FF009B", w12), o);           // Дневной from the 12th
+        Assert.Contains(Cell("■", "#FF00FF", w12), o);           // Дневной from the 12th
         Assert.Contains(Mark(">", Day(12)), o);
         Assert.Contains(Mark("<", Day(23)), o);
         Assert.Contains(Cell("□", "#00FF00", Today), o);
