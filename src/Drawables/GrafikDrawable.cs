@@ -51,7 +51,7 @@ namespace AldeNor.Drawables
                         {
                             canvas.FontColor = Colors.White;
                             canvas.FontSize = 12;
-                            canvas.DrawString(VremiaGrafik.AddDays(i - 1).Day.ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 2) - 5, -4, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
+                            canvas.DrawString(VremiaGrafik.AddDays(i - 1).Day.ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 3) - 5, -4, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
 
                             if (VremiaGrafik.AddDays(i - 1).DayOfWeek == DayOfWeek.Saturday || VremiaGrafik.AddDays(i - 1).DayOfWeek == DayOfWeek.Sunday)
                             {
@@ -62,7 +62,7 @@ namespace AldeNor.Drawables
                                 canvas.FontColor = Colors.White;
                             }
                             canvas.FontSize = 12;
-                            canvas.DrawString(DniNedeli[(int)VremiaGrafik.AddDays(i - 1).DayOfWeek].ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 2) + 7, 10, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
+                            canvas.DrawString(DniNedeli[(int)VremiaGrafik.AddDays(i - 1).DayOfWeek].ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 3) + 7, 10, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
 
                             //отображение текущей даты
                             if (VremiaGrafik.AddDays(i - 1).Date == DateTime.Now.Date)
