@@ -117,6 +117,11 @@ namespace AldeNor
                             }
                         }
                     }
+                    else
+                    {
+                        await DisplayAlert("Не Отлично!", "Не прошла операция " + response.StatusCode, "OK");
+                        CalendarState.IdString = "Вход Регистрация";
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -252,6 +257,8 @@ namespace AldeNor
                             {
                                 if (((Employee)SmeschikPicker.SelectedItem).UserAccountId != 0 & ((Employee)SmeschikPicker.SelectedItem).UserAccountId != AppGlobals.Autor.Id)
                                 {
+                                    try
+                                    {
                                     var responsePo_SId_AuId = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Poes_SId_AuId/" + ((Employee)SmeschikPicker.SelectedItem).Id.ToString() + "/" + AppGlobals.Autor.Id.ToString());
                                     if (responsePo_SId_AuId.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                                     {
@@ -294,6 +301,11 @@ namespace AldeNor
                                             }
                                         }
                                     }
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        await DisplayAlert("Не Отлично!", "Не прошла операция " + ex.Message, "OK");
+                                    }
                                     break;
                                 }
                                 else if (((Employee)SmeschikPicker.SelectedItem).UserAccountId != 0)
@@ -318,6 +330,11 @@ namespace AldeNor
                                                 if (responsePo_SId_AuId.IsSuccessStatusCode)
                                                 {
                                                     await DisplayAlert("Хорошо!", "Удалили на сервере!", "OK");
+                                                }
+                                                else
+                                                {
+                                                    await DisplayAlert("Не Отлично!", "Не прошла операция " + responsePo_SId_AuId.StatusCode, "OK");
+                                                    break;
                                                 }
                                             }
                                             catch (Exception ex)
