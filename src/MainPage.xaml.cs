@@ -187,7 +187,7 @@ public partial class MainPage : ContentPage
 
         int kod = (int)((point.Value.X - 5) / shirina_Cheiki);
         int kod1 = ((int)((point.Value.Y - vysota_Shapki - 2) / vysota_Cheiki)) * 7 + kod - nachaloMesiaca + 1;
-        if (kod1 > 0 & kod1 <= DateTime.DaysInMonth(vr.Year, vr.Month) && SmeschikPicker.SelectedItem != null)
+        if (point.Value.X >= 5 && point.Value.Y >= vysota_Shapki + 2 && kod1 > 0 & kod1 <= DateTime.DaysInMonth(vr.Year, vr.Month) && SmeschikPicker.SelectedItem != null)
         {
             CalendarState.VremiaKalendar = new(CalendarState.VremiaKalendar.Year, CalendarState.VremiaKalendar.Month, kod1);
             CalendarState.SmencchikKalendar = (Employee)SmeschikPicker.SelectedItem;
