@@ -559,14 +559,14 @@ public partial class Nastroiki : ContentPage
                 Smenschik = new Employee
                 {
                     Unikal = Guid.NewGuid(),
-                    Sozdan = DateTime.Now.ToString(),
-                    Izmenen = DateTime.Now.ToString(),
+                    Sozdan = DateTime.Now.ToString(my_ru_Ru),
+                    Izmenen = DateTime.Now.ToString(my_ru_Ru),
                     Nazvanie = "Демо. Саша",
                     Imia = "Александр",
                     Familia = "Демонстрационный",
                     Opisanie = "Демонстрационный работник для лучшего понимания принципов работы программы. Работник работает по железнодорожному графику в бригаде ." +
                     "С 12 числа текущего месяца по 23 число работник временно переводится в бригаду 4.",
-                    Otschet = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).ToString(),
+                    Otschet = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).ToString(my_ru_Ru),
                     IsOwn = 0
                 };
                 App.BModelRepo.AddS(Smenschik);
@@ -578,12 +578,12 @@ public partial class Nastroiki : ContentPage
                 Privyazka = new()
                 {
                     Unikal = Guid.NewGuid(),
-                    Sozdan = DateTime.Now.ToString(),
-                    Izmenen = DateTime.Now.ToString(),
+                    Sozdan = DateTime.Now.ToString(my_ru_Ru),
+                    Izmenen = DateTime.Now.ToString(my_ru_Ru),
                     BrigadeId = B3.BrigadeKey,
                     EmployeeId = SNew.EmployeeKey,
-                    Otschet = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).ToString(),
-                    Okonchan = DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(),
+                    Otschet = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).ToString(my_ru_Ru),
+                    Okonchan = DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(my_ru_Ru),
                     IsOwn = 0,
                     Opisanie = "Демонстрационный. Железнодорожный-" + B3.Nazvanie + "\n" + DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).ToString("dd MMMM yyyy", myDTFI) + "-Неограничено",
                     Kind = 0
@@ -594,12 +594,12 @@ public partial class Nastroiki : ContentPage
                 Privyazka = new()
                 {
                     Unikal = Guid.NewGuid(),
-                    Sozdan = DateTime.Now.ToString(),
-                    Izmenen = DateTime.Now.ToString(),
+                    Sozdan = DateTime.Now.ToString(my_ru_Ru),
+                    Izmenen = DateTime.Now.ToString(my_ru_Ru),
                     BrigadeId = B4.BrigadeKey,
                     EmployeeId = SNew.EmployeeKey,
-                    Otschet = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).AddDays(11).ToString(),
-                    Okonchan = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).AddDays(22).ToString(),
+                    Otschet = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).AddDays(11).ToString(my_ru_Ru),
+                    Okonchan = DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).AddDays(22).ToString(my_ru_Ru),
                     IsOwn = 0,
                     Opisanie = "Демонстрационный. Железнодорожный-" + B4.Nazvanie + "\n" + DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).AddDays(11).ToString("dd MMMM yyyy", myDTFI) + "-" + DateTime.Now.Date.AddDays(-DateTime.Now.Day + 1).AddDays(22).ToString("dd MMMM yyyy", myDTFI),
                     Kind = 0
