@@ -46,7 +46,7 @@ public partial class Perevodi : ContentPage
     // later appearances skip the repository read.
     if (AppGlobals.P_Smo_Upload == true)
     {
-      PerevodiListItemsSource();
+      SmeschikPicker_SelectedIndexChanged(SmeschikPicker, EventArgs.Empty);
       AppGlobals.P_Smo_Upload = false;
     }
   }
