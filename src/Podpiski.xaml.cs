@@ -149,6 +149,8 @@ new string[] { "Добавить", "Изменить", "Удалить", "Спр
                 {
                     if (await DisplayAlert("Внимание!", "Удалить подписку?", "Хорошо", "Отмена"))
                     {
+                        try
+                        {
                         HttpResponseMessage response = await AppGlobals.httpClient.DeleteAsync(AppGlobals.UriHostApi + "Poes/" + ((Booking)PodpiskiListViev.SelectedItem).Id.ToString());
                         if (response.StatusCode == HttpStatusCode.Unauthorized)
                         {
@@ -166,6 +168,11 @@ new string[] { "Добавить", "Изменить", "Удалить", "Спр
                         else
                         {
                             await DisplayAlert("Не Отлично!", "Не прошла операция " + response.StatusCode.ToString(), "OK");
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            await DisplayAlert("Не Отлично!", "Не прошла операция " + ex.Message, "OK");
                         }
                     }
                 }
