@@ -117,7 +117,7 @@ public partial class Prazdniki : ContentPage
                     var items_Prs = from todo in App.BModelRepo.GetAllPr().Cast<Holiday>()
                                 where todo.WorkGroupId == ((WorkGroup)GrafikPicker.SelectedItem).WorkGroupKey
                                 select todo;
-                    foreach (Holiday todo in items_Prs) App.BModelRepo.DeletePrAsyncOb(todo);
+                    var newPrs = new List<Holiday>();
                                        
                     foreach (CalendarYear itemKaServer in Ka_Server)
                     {
@@ -169,7 +169,7 @@ public partial class Prazdniki : ContentPage
                                 itemPr.WorkGroupRef = ((WorkGroup)GrafikPicker.SelectedItem).Id;
                                 if (DateTime.Parse(((WorkGroup)GrafikPicker.SelectedItem).Otschet, my_ru_Ru).Date <= DateTime.Parse(itemPr.Data, my_ru_Ru))
                                 {
-                                    App.BModelRepo.AddPrAsyncOb(itemPr);
+                                    newPrs.Add(itemPr);
                                 }
                             }
                                             
@@ -182,6 +182,9 @@ public partial class Prazdniki : ContentPage
                         }
 
                     }
+
+                    foreach (Holiday todo in items_Prs.ToList()) App.BModelRepo.DeletePrAsyncOb(todo);
+                    foreach (Holiday todo in newPrs) App.BModelRepo.AddPrAsyncOb(todo);
 
                     await DisplayAlert("Отлично!", "Загрузили произвственный календарь для графика " + ((WorkGroup)GrafikPicker.SelectedItem).Nazvanie, "OK");
                     PrazdnikListItemsSource();
