@@ -154,6 +154,7 @@ public partial class PublicG : ContentPage
             var content = new StringContent(jsonObjectContent, Encoding.UTF8, "application/json");
 
             var responseGpPost = await AppGlobals.httpClient.PostAsync(uriGp, content);
+            responseGpPost.EnsureSuccessStatusCode();
             var resultGpPost = await responseGpPost.Content.ReadAsStringAsync();
             var gppd = await responseGpPost.Content.ReadFromJsonAsync<Organization>();
             itemGp.Id = gppd!.Id;
@@ -187,6 +188,7 @@ public partial class PublicG : ContentPage
                 var contentSmp = new StringContent(jsonObjectContentSmp, Encoding.UTF8, "application/json");
 
                 var responsePost = await AppGlobals.httpClient.PostAsync(uriSmp, contentSmp);
+                responsePost.EnsureSuccessStatusCode();
                 var resultPost = await responsePost.Content.ReadAsStringAsync();
                 var gp = await responsePost.Content.ReadFromJsonAsync<OrganizationShift>();
                 itemSmp.Id = gp!.Id;
@@ -210,6 +212,7 @@ public partial class PublicG : ContentPage
                 var contentBp = new StringContent(jsonObjectContentBp, Encoding.UTF8, "application/json");
 
                 var responsePost = await AppGlobals.httpClient.PostAsync(uriBp, contentBp);
+                responsePost.EnsureSuccessStatusCode();
                 var resultPost = await responsePost.Content.ReadAsStringAsync();
                 var gp = await responsePost.Content.ReadFromJsonAsync<OrganizationUnit>();
                 itemBp.Id = gp!.Id;
@@ -236,6 +239,7 @@ public partial class PublicG : ContentPage
                 var contentPrp = new StringContent(jsonObjectContentPrp, Encoding.UTF8, "application/json");
 
                 var responsePost = await AppGlobals.httpClient.PostAsync(uriPrp, contentPrp);
+                responsePost.EnsureSuccessStatusCode();
                 var resultPost = await responsePost.Content.ReadAsStringAsync();
                 var gp = await responsePost.Content.ReadFromJsonAsync<OrganizationHoliday>();
                 itemPrp.Id = gp!.Id;
@@ -258,6 +262,7 @@ public partial class PublicG : ContentPage
                 var contentVp = new StringContent(jsonObjectContentVp, Encoding.UTF8, "application/json");
 
                 var responsePost = await AppGlobals.httpClient.PostAsync(uriVp, contentVp);
+                responsePost.EnsureSuccessStatusCode();
                 var resultPost = await responsePost.Content.ReadAsStringAsync();
                 var gp = await responsePost.Content.ReadFromJsonAsync<OrganizationDayOff>();
                 itemVp.Id = gp!.Id;
