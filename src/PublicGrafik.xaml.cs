@@ -43,7 +43,7 @@ public partial class PublicGrafik : ContentPage
                 var content = await responseGp_AuId.Content.ReadAsStringAsync();
                 List<Organization> x = JsonSerializer.Deserialize<List<Organization>>(content, AppGlobals.options);
 
-                if (content != null)
+                if (x != null)
                 {
                     foreach (Organization item in x)
                     {
@@ -251,7 +251,12 @@ public partial class PublicGrafik : ContentPage
                                                 {
                                                     var uriPrp = new Uri(string.Format(AppGlobals.UriHostApi + "Prps", string.Empty));
                                                     HttpContent contentPrp = new StringContent(JsonSerializer.Serialize(NewPrp), Encoding.UTF8, "application/json");
-                                                    await AppGlobals.httpClient.PostAsync(uriPrp, contentPrp);
+                                                    HttpResponseMessage responsePrp = await AppGlobals.httpClient.PostAsync(uriPrp, contentPrp);
+                                                    if (!responsePrp.IsSuccessStatusCode)
+                                                    {
+                                                        await DisplayAlert("Ошибка!", "Не удалось сохранить праздники в серверной базе.", "OK");
+                                                        return;
+                                                    }
                                                 }
                                             }//foreach праздничных дней 
                                         }// Если есть праздничные дни в производственном календаре
