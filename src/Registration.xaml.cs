@@ -120,9 +120,15 @@ public partial class Registration : ContentPage
 
 
                 }
+                else
+                {
+                    await DisplayAlert("Не Отлично!", "Не прошла операция ", "OK");
+                    KalendarActivityIndicator.IsRunning = false;
+                    return;
+                }
 
                 // проверка мыла отдельно
-                HttpResponseMessage HttpEmailUser = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Au_EmailUser/" + NewAu.EmailUser);
+                HttpResponseMessage HttpEmailUser = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Au_EmailUser/" + Uri.EscapeDataString(NewAu.EmailUser));
                 if (HttpEmailUser.IsSuccessStatusCode)
                 {
                     var content1 = await HttpEmailUser.Content.ReadAsStringAsync();
@@ -178,6 +184,11 @@ public partial class Registration : ContentPage
                         ButtonRegist.IsEnabled = true;
                         await Navigation.PopAsync();
                     }
+                    else
+                    {
+                        ButtonRegist.IsEnabled = true;
+                        await DisplayAlert("Не Отлично!", "Не прошла операция ", "OK");
+                    }
 
                 }
 
@@ -229,13 +240,19 @@ public partial class Registration : ContentPage
                             PrvilnostProverka = true;
                         }
                     }
+                    else
+                    {
+                        await DisplayAlert("Не Отлично!", "Не прошла операция ", "OK");
+                        KalendarActivityIndicator.IsRunning = false;
+                        return;
+                    }
                 }
 
 
 
                 if (UserEmail.Text.Trim() != LastAu.EmailUser)
                 {
-                    HttpResponseMessage HttpEmailUser = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Au_EmailUser/" + EditAu.EmailUser);
+                    HttpResponseMessage HttpEmailUser = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Au_EmailUser/" + Uri.EscapeDataString(EditAu.EmailUser));
                     if (HttpEmailUser.IsSuccessStatusCode)
                     {
                         var content1 = await HttpEmailUser.Content.ReadAsStringAsync();
