@@ -82,6 +82,8 @@ public partial class Rekomendasii : ContentPage
     //Список графиков для рекоменд
     public async void GrafikPickerItemsSource()
     {
+        if (Clases.AppGlobals.Autor == null)
+            return;
         try
         {
             Uri uriSQL = new Uri(string.Format(Clases.AppGlobals.UriHostApi + "Gp_AuId/" + Clases.AppGlobals.Autor.Id.ToString(), string.Empty));
