@@ -31,7 +31,7 @@ namespace Scheduler.Models
         public int UserAccountId { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -73,7 +73,7 @@ namespace Scheduler.Models
         public int WorkGroupRef { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -104,7 +104,7 @@ namespace Scheduler.Models
         public int WorkGroupRef { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -134,7 +134,7 @@ namespace Scheduler.Models
         public int WorkGroupRef { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -168,7 +168,7 @@ namespace Scheduler.Models
         public int WorkGroupRef { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -201,7 +201,7 @@ namespace Scheduler.Models
         public int UserAccountId { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -236,7 +236,7 @@ namespace Scheduler.Models
         public int BrigadeRef { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -278,7 +278,7 @@ namespace Scheduler.Models
         public int EmployeeRef { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -311,7 +311,7 @@ namespace Scheduler.Models
         public int Kind { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -337,7 +337,7 @@ namespace Scheduler.Models
         public string? Opisanie { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -373,7 +373,7 @@ namespace Scheduler.Models
 
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -405,7 +405,7 @@ namespace Scheduler.Models
 
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -446,7 +446,7 @@ namespace Scheduler.Models
         public DateTime DateTimeDelete { set; get; } //Поле на сервере
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -495,7 +495,7 @@ namespace Scheduler.Models
 
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -535,7 +535,7 @@ namespace Scheduler.Models
         public int OrganizationId { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -565,7 +565,7 @@ namespace Scheduler.Models
 
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -590,7 +590,7 @@ namespace Scheduler.Models
         public int OrganizationId { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -622,7 +622,7 @@ namespace Scheduler.Models
         public int OrganizationId { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -651,7 +651,7 @@ namespace Scheduler.Models
 		public int? Param { get; set; } //Доп параметр
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
@@ -680,7 +680,7 @@ namespace Scheduler.Models
         public int CalendarYearId { get; set; }
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
             else
             {
