@@ -370,6 +370,7 @@ namespace AldeNor.Clases
                         if (ZaprosGrafika.ZaprosGIdSht == 2)
                         {
                             DenOtschet = (int)((Razn.TotalDays - DorobotkaPoll - vihodnih + vihodnihNaNedele + ZaprosGrafika.ZaprosGDenPoShab - 1) % ZaprosGrafika.ZaprosGKDnei);
+                            if (DenOtschet < 0) DenOtschet += ZaprosGrafika.ZaprosGKDnei;
                         }
 
                         if (ZaprosGrafika.ZaprosGIdSht == 3)
