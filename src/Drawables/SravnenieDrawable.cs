@@ -37,7 +37,7 @@ namespace AldeNor.Drawables {
                     else {
                         canvas.FontColor = Colors.White;          // цыфры горизонтальной подписи
                         canvas.FontSize = 14;
-                        canvas.DrawString(VremiaSravnenie.AddDays(i - 1).Day.ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 2) - 5, -4, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
+                        canvas.DrawString(VremiaSravnenie.AddDays(i - 1).Day.ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 3) - 5, -4, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
 
                         if (VremiaSravnenie.AddDays(i - 1).DayOfWeek == DayOfWeek.Saturday | (int)VremiaSravnenie.AddDays(i - 1).DayOfWeek == 0) {
                             canvas.FontColor = Colors.Red;
@@ -47,7 +47,7 @@ namespace AldeNor.Drawables {
                         }
 
                         canvas.FontSize = 12;
-                        canvas.DrawString(DniNedeli[(int)VremiaSravnenie.AddDays(i - 1).DayOfWeek].ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 2) + 7, 10, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
+                        canvas.DrawString(DniNedeli[(int)VremiaSravnenie.AddDays(i - 1).DayOfWeek].ToString(), VisotaStrokGrafik * 3 + 3 + (i - 1) * (VisotaStrokGrafik + 3) + 7, 10, VisotaStrokGrafik, VisotaStrokGrafik, HorizontalAlignment.Center, VerticalAlignment.Center);
 
                         if (VremiaSravnenie.AddDays(i - 1).Date == DateTime.Now.Date) {
                             canvas.StrokeColor = Colors.Lime;
