@@ -317,10 +317,12 @@ public class CalendarTests : IClassFixture<CalendarServer>
             "tap KalendarCanvas 30 50", "draw KalendarDenCanvas",
             "tap KalendarCanvas 90 50", "draw KalendarDenCanvas",
             "tap KalendarCanvas 118 212", "draw KalendarDenCanvas",
-            "tap KalendarCanvas 350 290", "draw KalendarDenCanvas");
+            "tap KalendarCanvas 350 290", "draw KalendarDenCanvas",
+            "tap KalendarCanvas 90 10", "draw KalendarDenCanvas");
         string[] days = o.Split("== KalendarDenCanvas").Skip(1).Select(p => Regex.Match(p, @"\w+, (\d+ \w+ \d+)\s+г\.").Groups[1].Value).ToArray();
 
-        Assert.Equal(new[] { "15 июня 2027", "1 июня 2027", "30 июня 2027", "30 июня 2027" }, days);
+        // a tap outside the month's days or on the weekday header keeps the chosen day
+        Assert.Equal(new[] { "15 июня 2027", "1 июня 2027", "30 июня 2027", "30 июня 2027", "30 июня 2027" }, days);
     }
 
     static WorkGroup Group(int kind, int dayCount, int brigades, string massiv, string start)
@@ -407,6 +409,16 @@ public class CalendarTests : IClassFixture<CalendarServer>
         ShiftDay before = new(new DateTime(2024, 1, 5), s1);      // перевод уже есть, график ещё не начат
         Assert.Equal((true, false), (before.ZaprosNePustoi, before.Smena));
         Assert.False(GrafikSmena(new DateTime(2024, 1, 5), g, b1));
+
+        // праздники 01-08.01 стоят до начала графика 09.01: день шаблона всё равно берётся по кругу
+        g = Group(2, 3, 3, "100010001", "09.01.2024");
+        for (int day = 1; day <= 8; day++)
+            App.BModelRepo.AddPr(new Holiday { Unikal = Guid.NewGuid(), WorkGroupId = g.WorkGroupKey, Data = new DateTime(2024, 1, day).ToString(Ru), Kind = 1, Vichodnoi = 1 });
+        b1 = Brigada(g, 1);
+        s1 = Worker(b1, "01.01.2024");
+        days = Enumerable.Range(9, 6).Select(d => new DateTime(2024, 1, d));
+        Assert.Equal("--Р--Р", Smeny(s1));
+        Assert.Equal(Smeny(s1), Brigady(b1));
     }
 
     [Fact]
