@@ -7,9 +7,9 @@ namespace AldeNor;
 public partial class NESmenschiki : ContentPage
 {
     private bool MatchesEnteredName(Employee todoS) => todoS.Nazvanie == SmenschikNazvanie.Text;
-    private bool IsSameAsNewShift(Employee todoS) => todoS.Unikal == NewS.Unikal;
+    private bool IsSameAsNewWorker(Employee todoS) => todoS.Unikal == NewS.Unikal;
 
     private bool IsSameSchedule(WorkGroup todoG) => todoG.Unikal == Grafik.Unikal;
 	private bool IsSameBrigade(Brigade todoB) => todoB.Unikal == ((Brigade)PerevodBrigadaPickerStandart.SelectedItem).Unikal;
-    private bool IsEditedShift(Employee x) => x.EmployeeKey == EditS.EmployeeKey;
+    private bool IsEditedWorker(Employee x) => x.EmployeeKey == EditS.EmployeeKey;
 }

@@ -128,8 +128,8 @@ public partial class NESmenschiki : ContentPage
                     AppGlobals.Workers.Add(NewS);
 
                     // Проверяем все прилетуло и выводим данные о новом сменщике
-                    var dsd = App.BModelRepo.GetAllS().Cast<Employee>().Where(todoS => todoS.Nazvanie == NewS.Nazvanie);
-                    sb.Append("Создали работника - " + dsd.First().Nazvanie + "\n");
+                    var SListNew = App.BModelRepo.GetAllS().Cast<Employee>().Where(todoS => todoS.Nazvanie == NewS.Nazvanie);
+                    sb.Append("Создали работника - " + SListNew.First().Nazvanie + "\n");
 
                     // Очищаем поля для ввода данных о новом сменщике
                     SmenschikNazvanie.Text = "";
@@ -143,9 +143,9 @@ public partial class NESmenschiki : ContentPage
                         switch (PerevodGrafikiPicker.SelectedIndex)
                         {
                             case 0:
-                                if (dsd.Count() != 0 & PerevodGrafikPicker.SelectedItem != null & PerevodBrigadaPicker.SelectedItem != null)
+                                if (SListNew.Count() != 0 & PerevodGrafikPicker.SelectedItem != null & PerevodBrigadaPicker.SelectedItem != null)
                                 {
-                                    if (DateTime.Parse(((WorkGroup)PerevodGrafikPicker.SelectedItem).Otschet, my_ru_Ru) > DateTime.Parse(dsd.First().Otschet, my_ru_Ru))
+                                    if (DateTime.Parse(((WorkGroup)PerevodGrafikPicker.SelectedItem).Otschet, my_ru_Ru) > DateTime.Parse(SListNew.First().Otschet, my_ru_Ru))
                                     {
                                         await DisplayAlert("Ошибка!", "Дата начала перевода меньше даты начала отслеживания графика!", "OK");
                                         return;
@@ -156,12 +156,12 @@ public partial class NESmenschiki : ContentPage
                                         NewP.Unikal = Guid.NewGuid();
                                         NewP.Sozdan = DateTime.Now.ToString(my_ru_Ru);
                                         NewP.Izmenen = DateTime.Now.ToString(my_ru_Ru);
-                                        NewP.EmployeeId = dsd.First().EmployeeKey;
+                                        NewP.EmployeeId = SListNew.First().EmployeeKey;
                                         NewP.BrigadeId = ((Brigade)PerevodBrigadaPicker.SelectedItem).BrigadeKey;
                                         NewP.BrigadeRef = ((Brigade)PerevodBrigadaPicker.SelectedItem).Id;
-                                        NewP.Otschet = dsd.First().Otschet.ToString(my_ru_Ru);
+                                        NewP.Otschet = SListNew.First().Otschet.ToString(my_ru_Ru);
                                         NewP.Okonchan = DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(my_ru_Ru);
-                                        NewP.Opisanie = "Первичный перевод для " + dsd.First().Nazvanie + " на график - " + ((WorkGroup)PerevodGrafikPicker.SelectedItem).Nazvanie + " в бригаду - " + ((Brigade)PerevodBrigadaPicker.SelectedItem).Nazvanie;
+                                        NewP.Opisanie = "Первичный перевод для " + SListNew.First().Nazvanie + " на график - " + ((WorkGroup)PerevodGrafikPicker.SelectedItem).Nazvanie + " в бригаду - " + ((Brigade)PerevodBrigadaPicker.SelectedItem).Nazvanie;
                                         NewP.Kind = 0;
 
                                         App.BModelRepo.AddPOb(NewP);
@@ -180,21 +180,21 @@ public partial class NESmenschiki : ContentPage
                                 // Если переходим на стандартный график (то есть надо его записать в лоакльную базу)
 
                                 // Сначала проверим на наличие одинаковых названий
-                                var doo = true;
+                                var NazvanieZaniato = true;
                                 var ii = 1;
                                 var TargetName = Grafik.Nazvanie;
-                                while (doo)
+                                while (NazvanieZaniato)
                                 {
-                                    var dsdd = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.Nazvanie == TargetName);
-                                    if (dsdd.Any())
+                                    var GListTargetName = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.Nazvanie == TargetName);
+                                    if (GListTargetName.Any())
                                     {
-                                        doo = true;
+                                        NazvanieZaniato = true;
                                         ii = ii + 1;
                                         TargetName = Grafik.Nazvanie + ii.ToString();
                                     }
                                     else
                                     {
-                                        doo = false;
+                                        NazvanieZaniato = false;
                                         Grafik.Nazvanie = TargetName;
                                     }
                                 }
@@ -253,27 +253,27 @@ public partial class NESmenschiki : ContentPage
 
                                 sb.Append("Добавили график " + Grafik.Nazvanie + "\n");
 
-                                if (dsd.Count() != 0 & PerevodGrafikPickerStandart.SelectedItem != null & PerevodBrigadaPickerStandart.SelectedItem != null & PickerDenPoShabStandart.SelectedItem != null)
+                                if (SListNew.Count() != 0 & PerevodGrafikPickerStandart.SelectedItem != null & PerevodBrigadaPickerStandart.SelectedItem != null & PickerDenPoShabStandart.SelectedItem != null)
                                 {
-                                    if (DateTime.Parse(GListR.First().Otschet, my_ru_Ru) > DateTime.Parse(dsd.First().Otschet, my_ru_Ru))
+                                    if (DateTime.Parse(GListR.First().Otschet, my_ru_Ru) > DateTime.Parse(SListNew.First().Otschet, my_ru_Ru))
                                     {
                                         await DisplayAlert("Ошибка!", "Дата начала перевода меньше даты начала отслеживания графика!", "OK");
                                         return;
                                     }
                                     else
                                     {
-                                        var ddd = App.BModelRepo.GetAllB().Cast<Brigade>().Where(IsSameBrigade);
+                                        var BListStandart = App.BModelRepo.GetAllB().Cast<Brigade>().Where(IsSameBrigade);
 
                                         NewP = new Assignment();
                                         NewP.Unikal = Guid.NewGuid();
                                         NewP.Sozdan = DateTime.Now.ToString(my_ru_Ru);
                                         NewP.Izmenen = DateTime.Now.ToString(my_ru_Ru);
-                                        NewP.EmployeeId = dsd.First().EmployeeKey;
-                                        NewP.BrigadeId = ddd.First().BrigadeKey;
-                                        NewP.BrigadeRef = ddd.First().Id;
-                                        NewP.Otschet = dsd.First().Otschet.ToString(my_ru_Ru);
+                                        NewP.EmployeeId = SListNew.First().EmployeeKey;
+                                        NewP.BrigadeId = BListStandart.First().BrigadeKey;
+                                        NewP.BrigadeRef = BListStandart.First().Id;
+                                        NewP.Otschet = SListNew.First().Otschet.ToString(my_ru_Ru);
                                         NewP.Okonchan = DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(my_ru_Ru);
-                                        NewP.Opisanie = "Первичный перевод для " + dsd.First().Nazvanie + " на график - " + GListR.First().Nazvanie + " в бригаду - " + ddd.First().Nazvanie;
+                                        NewP.Opisanie = "Первичный перевод для " + SListNew.First().Nazvanie + " на график - " + GListR.First().Nazvanie + " в бригаду - " + BListStandart.First().Nazvanie;
                                         NewP.Kind = 0;
 
                                         App.BModelRepo.AddPOb(NewP);

@@ -353,11 +353,9 @@ public partial class SmeniEnter : ContentPage
                 }
             }
             List<Shift> BazaDelete = new List<Shift>();
-            var ss = BaseSm.Except(Base);
-            foreach (var item in ss) { BazaDelete.Add(item); }
+            foreach (var item in BaseSm.Except(Base)) { BazaDelete.Add(item); }
             List<Shift> ChanInsert = new List<Shift>();
-            var sss = ChanSm.Except(Chan);
-            foreach (var item in sss) { ChanInsert.Add(item); }
+            foreach (var item in ChanSm.Except(Chan)) { ChanInsert.Add(item); }
 
 
             foreach (var itemCh in Chan)
