@@ -6,7 +6,7 @@ using SQLite;
 
 namespace AldeNor.Tests;
 
-/// <summary>Issue 5: the first-launch account, registration, account data and sign-out, against the server's replacement.</summary>
+/// <summary>The first-launch account, registration, account data and sign-out, against the server's replacement.</summary>
 public class AccountTests
 {
     static string PrefsFile(string folder) => Path.Combine(folder, "preferences.json");

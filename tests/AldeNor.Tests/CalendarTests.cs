@@ -14,7 +14,7 @@ public sealed class CalendarServer : IDisposable
 }
 
 /// <summary>
-/// Issue 8: the calendar, transfers, statistics, comparison and settings, each job from the app's start on the demo set
+/// The calendar, transfers, statistics, comparison and settings, each job from the app's start on the demo set
 /// (Настройки - Демо, which is relative to the current month), then the rules they rest on.
 /// </summary>
 [Collection("app")]

@@ -4,7 +4,7 @@ using Scheduler.Models;
 
 namespace AldeNor.Tests;
 
-/// <summary>Issue 2: BModel through App.BModelRepo, ShiftDay on each template kind.</summary>
+/// <summary>BModel through App.BModelRepo, ShiftDay on each template kind.</summary>
 [Collection("app")]
 public class ModelTests
 {

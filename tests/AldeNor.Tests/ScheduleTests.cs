@@ -10,7 +10,7 @@ using SQLite;
 
 namespace AldeNor.Tests;
 
-/// <summary>Issue 7: the Графики tab, schedules, shifts, brigades, templates, holidays, search and publishing.</summary>
+/// <summary>The Графики tab, schedules, shifts, brigades, templates, holidays, search and publishing.</summary>
 [Collection("app")]
 public class ScheduleTests
 {

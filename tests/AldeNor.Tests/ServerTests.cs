@@ -11,7 +11,7 @@ using SQLite;
 namespace AldeNor.Tests;
 
 /// <summary>
-/// Issue 4: the server's replacement (stubs/Server) under the app's own calls, and signing in through it.
+/// The server's replacement (stubs/Server) under the app's own calls, and signing in through it.
 /// Each route family through the job that calls it on the phone; then the rules it rests on, straight over HTTP.
 /// </summary>
 [Collection("app")]

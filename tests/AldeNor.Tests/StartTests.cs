@@ -3,7 +3,7 @@ using SQLite;
 
 namespace AldeNor.Tests;
 
-/// <summary>Issue 3: the app starts from MauiProgram through the phone's stand-in.</summary>
+/// <summary>The app starts from MauiProgram through the phone's stand-in.</summary>
 public class StartTests
 {
     [Fact]

@@ -9,7 +9,7 @@ using Scheduler.Models;
 
 namespace AldeNor.Tests;
 
-/// <summary>Issue 6: workers (add, edit, list), upload and download, subscriptions; and the rules they rest on.</summary>
+/// <summary>Workers (add, edit, list), upload and download, subscriptions; and the rules they rest on.</summary>
 [Collection("app")]
 public class WorkerTests
 {
