@@ -48,7 +48,7 @@ namespace AldeNor.Clases
 
                 if (ZaprosGrafika.ZaprosGIdSht == 1)
                 {
-                    DenOtschet = (Int32)(((DayOfKalendar.Ticks / 864000000000) + ZaprosGrafika.ZaprosGDenPoShab - 1) % ZaprosGrafika.ZaprosGKDnei);
+                    DenOtschet = (Int32)(((DayOfKalendar.Ticks / TimeSpan.TicksPerDay) + ZaprosGrafika.ZaprosGDenPoShab - 1) % ZaprosGrafika.ZaprosGKDnei);
 
                     if (SpisokPraznikov.Count() != 0) 
                     {
@@ -375,7 +375,7 @@ namespace AldeNor.Clases
 
                         if (ZaprosGrafika.ZaprosGIdSht == 3)
                         {
-                            DenOtschet = (int)((((DayOfKalendar.Ticks / 864000000000) + ((ZaprosGrafika.ZaprosGDenPoShab - 1) * 7))/ 7) % ZaprosGrafika.ZaprosGKDnei);
+                            DenOtschet = (int)((((DayOfKalendar.Ticks / TimeSpan.TicksPerDay) + ((ZaprosGrafika.ZaprosGDenPoShab - 1) * 7))/ 7) % ZaprosGrafika.ZaprosGKDnei);
                         }
 
 
