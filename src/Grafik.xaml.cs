@@ -183,7 +183,7 @@ public partial class Grafik : ContentPage
             if (Preferences.Default.Get("GrafikOsnovnoi", "") != "")
             {
 
-                IEnumerable<WorkGroup> GList = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.WorkGroupKey.ToString() == Preferences.Default.Get("GrafikOsnovnoi", ""));
+                IEnumerable<WorkGroup> GList = App.BModelRepo.GetAllG().Where(todoG => todoG.WorkGroupKey.ToString() == Preferences.Default.Get("GrafikOsnovnoi", ""));
                 if (GList.Count() != 0)
                 {
                     var D3 = AppGlobals.G_O.FirstOrDefault(x => x.WorkGroupKey == GList.First().WorkGroupKey);

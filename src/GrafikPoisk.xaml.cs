@@ -60,7 +60,7 @@ public partial class GrafikPoisk : ContentPage
 
                     App.BModelRepo.AddG(NewG);
                     AldeNor.Clases.AppGlobals.G_O.Add(NewG);
-                    IEnumerable<WorkGroup> GListR = App.BModelRepo.GetAllG().Cast<WorkGroup>().
+                    IEnumerable<WorkGroup> GListR = App.BModelRepo.GetAllG().
                         Where(todoG => todoG.Unikal == NewG.Unikal);
                     //Smp
                     HttpResponseMessage responseSmp_GpId = await AldeNor.Clases.AppGlobals.httpClient.GetAsync(AldeNor.Clases.AppGlobals.UriHostApi + "Smp_GpId/" + itemG.Id.ToString());

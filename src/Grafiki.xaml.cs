@@ -100,7 +100,7 @@ public partial class Grafiki : ContentPage
 			CalendarState.Smeschenie = EditG.DenPoShab;
 
 			//Выбираем сдиги по графику и соединяем в массив
-			var smeni = App.BModelRepo.GetAllSm().Cast<Shift>().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey);
+			var smeni = App.BModelRepo.GetAllSm().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey);
 			SmMassiv = new Shift[EditG.KSmen, 10];
 			CalendarState.SmMassivGrafik = new Shift[EditG.KSmen, 10];
 			foreach (var s in smeni)
@@ -110,7 +110,7 @@ public partial class Grafiki : ContentPage
 			}
 
 			//Выбираем бригады графика и соединяем в массив
-			var brigades = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.WorkGroupId == EditG.WorkGroupKey);
+			var brigades = App.BModelRepo.GetAllB().Where(todoB => todoB.WorkGroupId == EditG.WorkGroupKey);
 			BMassiv = new Brigade[EditG.KBrigad];
 			CalendarState.BMassivGrafik = new Brigade[EditG.KBrigad];
 			foreach (var b in brigades)
@@ -120,7 +120,7 @@ public partial class Grafiki : ContentPage
 			}
 
 			//Выбираем выходные
-			var vihodnie = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey);
+			var vihodnie = App.BModelRepo.GetAllV().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey);
 			VMassiv = new DayOff[7];
 			CalendarState.VMassivGrafik = new DayOff[7];
 			if (EditG.ShiftKindId != 1)

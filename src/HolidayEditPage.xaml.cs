@@ -101,7 +101,7 @@ public partial class HolidayEditPage : ContentPage
             NewPr.WorkGroupId = ((WorkGroup)GrafikPicker.SelectedItem).WorkGroupKey;
 
             //Проба на кошерность
-            IEnumerable<Holiday> PrList = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todoPr => todoPr.WorkGroupId == NewPr.WorkGroupId).Where(todoPr => DateTime.Parse(todoPr.Data, my_ru_Ru) == DateTime.Parse(NewPr.Data, my_ru_Ru));
+            IEnumerable<Holiday> PrList = App.BModelRepo.GetAllPr().Where(todoPr => todoPr.WorkGroupId == NewPr.WorkGroupId).Where(todoPr => DateTime.Parse(todoPr.Data, my_ru_Ru) == DateTime.Parse(NewPr.Data, my_ru_Ru));
 
 
 
@@ -128,7 +128,7 @@ public partial class HolidayEditPage : ContentPage
             } 
 
             
-            IEnumerable<WorkGroup> GList = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.WorkGroupKey == NewPr.WorkGroupId);
+            IEnumerable<WorkGroup> GList = App.BModelRepo.GetAllG().Where(todoG => todoG.WorkGroupKey == NewPr.WorkGroupId);
             //Учёт шаблона графика
             
             // проба шаблона рабочая пятидневка пять дневка
@@ -150,7 +150,7 @@ public partial class HolidayEditPage : ContentPage
 
                 bool VichodnieDniNedelniePoisk = false;
 
-                IEnumerable<DayOff> V_RLD = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todoV => todoV.WorkGroupId == NewPr.WorkGroupId);
+                IEnumerable<DayOff> V_RLD = App.BModelRepo.GetAllV().Where(todoV => todoV.WorkGroupId == NewPr.WorkGroupId);
 
                 VichodnieDniNedelnie = new int[(V_RLD.Count())];
                 int i = 0;
@@ -248,7 +248,7 @@ public partial class HolidayEditPage : ContentPage
             EditPr.IsOwn = 1;
 
             // проверка на записи  производственного календаря
-           IEnumerable<Holiday> PrList = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todoPr => todoPr.WorkGroupId == EditPr.WorkGroupId).Where(todoPr => DateTime.Parse(todoPr.Data, my_ru_Ru) == DateTime.Parse(EditPr.Data, my_ru_Ru)).Where(todoPr => todoPr.HolidayKey != EditPr.HolidayKey);
+           IEnumerable<Holiday> PrList = App.BModelRepo.GetAllPr().Where(todoPr => todoPr.WorkGroupId == EditPr.WorkGroupId).Where(todoPr => DateTime.Parse(todoPr.Data, my_ru_Ru) == DateTime.Parse(EditPr.Data, my_ru_Ru)).Where(todoPr => todoPr.HolidayKey != EditPr.HolidayKey);
 
            // удаление записи 
             if (PrList.Count() != 0)
@@ -275,7 +275,7 @@ public partial class HolidayEditPage : ContentPage
 
 
 
-            IEnumerable<WorkGroup> GList = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.WorkGroupKey == EditPr.WorkGroupId);
+            IEnumerable<WorkGroup> GList = App.BModelRepo.GetAllG().Where(todoG => todoG.WorkGroupKey == EditPr.WorkGroupId);
             //Учёт шаблона графика
             
             // проба шаблона рабочая пятидневка пять дневка
@@ -297,7 +297,7 @@ public partial class HolidayEditPage : ContentPage
 
                 bool VichodnieDniNedelniePoisk = false;
 
-                IEnumerable<DayOff> V_RLD = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todoV => todoV.WorkGroupId == EditPr.WorkGroupId);
+                IEnumerable<DayOff> V_RLD = App.BModelRepo.GetAllV().Where(todoV => todoV.WorkGroupId == EditPr.WorkGroupId);
 
                 VichodnieDniNedelnie = new int[(V_RLD.Count())];
                 int i = 0;

@@ -20,12 +20,12 @@ namespace AldeNor
 
                 AppGlobals.Token = null;
                 AppGlobals.Autor = null;
-                foreach (var todoS in App.BModelRepo.GetAllS().Cast<Employee>().Where(todoS => todoS.UserAccountId != 0))
+                foreach (var todoS in App.BModelRepo.GetAllS().Where(todoS => todoS.UserAccountId != 0))
                 {
                     App.BModelRepo.DeleteSOb(todoS);
                     AppGlobals.Workers.Remove(todoS);
                 }
-                foreach (var todoG in App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.UserAccountId != 0))
+                foreach (var todoG in App.BModelRepo.GetAllG().Where(todoG => todoG.UserAccountId != 0))
                 {
                     App.BModelRepo.DeleteGOb(todoG);
                     AppGlobals.G_O.Remove(todoG);
@@ -274,7 +274,7 @@ namespace AldeNor
                                         var responseCallsPo_SId_AuId = JsonSerializer.Deserialize<List<Booking>>(jsonStringPo_SId_AuId, AppGlobals.options);
                                         if (responseCallsPo_SId_AuId != null)
                                         {
-                                            var todoPo = responseCallsPo_SId_AuId.Cast<Booking>().Where(todoPo => todoPo.NachaloParam != null)
+                                            var todoPo = responseCallsPo_SId_AuId.Where(todoPo => todoPo.NachaloParam != null)
                                                 .Where(todoPo => todoPo.KonetsParam != null)
                                                 .Where(todoPo => DateTime.Parse(todoPo.NachaloParam, RuDateFormat) <= DateTime.Now & DateTime.Parse(todoPo.KonetsParam, RuDateFormat) >= DateTime.Now)
                                                 .Where(todoPo => todoPo.Confirmed != 2);

@@ -28,7 +28,7 @@ public partial class MainPage : ContentPage
     public async Task  GrafikPickerItemsSource()
     {
         AppGlobals.G_O.Clear();
-        System.Collections.Generic.IEnumerable<Scheduler.Models.WorkGroup> GList = App.BModelRepo.GetAllG().Cast<Scheduler.Models.WorkGroup>().Where(todoG => todoG.UserAccountId == 0).OrderBy(todoG => DateTime.Parse(todoG.Sozdan, RuDateFormat));
+        System.Collections.Generic.IEnumerable<Scheduler.Models.WorkGroup> GList = App.BModelRepo.GetAllG().Where(todoG => todoG.UserAccountId == 0).OrderBy(todoG => DateTime.Parse(todoG.Sozdan, RuDateFormat));
 
         foreach (Scheduler.Models.WorkGroup s in GList)
 
@@ -39,7 +39,7 @@ public partial class MainPage : ContentPage
 
         if (AppGlobals.Autor != null)
         {
-            System.Collections.Generic.IEnumerable<Scheduler.Models.WorkGroup> GListClientV = App.BModelRepo.GetAllG().Cast<Scheduler.Models.WorkGroup>().Where(todoG => todoG.UserAccountId == AppGlobals.Autor.Id).OrderBy(todoG => DateTime.Parse(todoG.Sozdan, RuDateFormat));
+            System.Collections.Generic.IEnumerable<Scheduler.Models.WorkGroup> GListClientV = App.BModelRepo.GetAllG().Where(todoG => todoG.UserAccountId == AppGlobals.Autor.Id).OrderBy(todoG => DateTime.Parse(todoG.Sozdan, RuDateFormat));
 
             foreach (WorkGroup s in GListClientV)
 
@@ -63,7 +63,7 @@ public partial class MainPage : ContentPage
                         foreach (Scheduler.Models.WorkGroup itemG in GListEC)
                         {
 
-                            if (App.BModelRepo.GetAllG().Cast<Scheduler.Models.WorkGroup>().Where(todoG => todoG.Id == itemG.Id).Count() == 0)
+                            if (App.BModelRepo.GetAllG().Where(todoG => todoG.Id == itemG.Id).Count() == 0)
                             {
                                 Scheduler.Models.WorkGroup P = itemG;
                                 App.BModelRepo.AddGOb(P);

@@ -23,7 +23,7 @@ public partial class MainPage : ContentPage
             }
             ShiftDay den = new(CalendarState.VremiaKalendar, CalendarState.SmencchikKalendar);
             var grafiki = from g in App.BModelRepo.GetAllG() where den.ZaprosNePustoi && g.WorkGroupKey == den.GrafikIdG select g;
-            var prazdniki = from p in App.BModelRepo.GetAllPr().Cast<Holiday>() where DateTime.Parse(p.Data, RuDateFormat) == den.DataDen && p.WorkGroupId == den.GrafikIdG select p into pr where pr.Kind==1 || pr.Kind == 2 orderby DateTime.Parse(pr.Data, RuDateFormat) select pr;
+            var prazdniki = from p in App.BModelRepo.GetAllPr() where DateTime.Parse(p.Data, RuDateFormat) == den.DataDen && p.WorkGroupId == den.GrafikIdG select p into pr where pr.Kind==1 || pr.Kind == 2 orderby DateTime.Parse(pr.Data, RuDateFormat) select pr;
             
             if (grafiki.Count() != 0)
             {

@@ -27,7 +27,7 @@ public partial class MainPage : ContentPage
                                             select todo;
         if (CalendarState.SmencchikKalendar != null)
         {
-            var someQueryOrder = from todo in App.BModelRepo.GetAllP().Cast<Assignment>()
+            var someQueryOrder = from todo in App.BModelRepo.GetAllP()
                                  where todo.EmployeeId == CalendarState.SmencchikKalendar.EmployeeKey
                                  orderby DateTime.Parse(todo.Otschet, RuDateFormat)
                                  select todo;
@@ -44,7 +44,7 @@ public partial class MainPage : ContentPage
 
         if (CalendarState.SmencchikKalendar != null)
         {
-            var someQueryOrderSmo = from todo in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>()
+            var someQueryOrderSmo = from todo in App.BModelRepo.GetAllSmo()
                                     where todo.EmployeeId == CalendarState.SmencchikKalendar.EmployeeKey
                                     select todo;
             AppGlobals.Smo_O.Clear();

@@ -61,14 +61,14 @@ public partial class MainPage : ContentPage
 
                     var S_Update = dataSPut;
                     //обновляем P
-                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
+                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListPUpdate)
                     {
                         item.EmployeeRef = S_Update.Id;
                         App.BModelRepo.EditPOb(item);
                     }
                     //обновляем Smoes
-                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
+                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListSmoUpdate)
                     {
                         item.EmployeeRef = S_Update.Id;
@@ -136,7 +136,7 @@ public partial class MainPage : ContentPage
                         List<Assignment>? responsePList = JsonSerializer.Deserialize<List<Assignment>>(respcontentP, AppGlobals.options);
                         sbP.Append("Нашлось " + responsePList.Count() + " переводов на график на сервере\n");
 
-                        var ListP = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey)
+                        var ListP = from item in App.BModelRepo.GetAllP().Where(x => x.EmployeeId == ZaprosS.EmployeeKey)
                                     where item.Kind == 0//не тип переменный График (д.о. не учитываем)
                                     select item;
                         //делаем список из запроса
@@ -229,7 +229,7 @@ public partial class MainPage : ContentPage
                         List<ScheduledShift>? responseSmoList = JsonSerializer.Deserialize<List<ScheduledShift>>(respcontentSmo, AppGlobals.options);
                         sbP.Append("Нашлось " + responseSmoList.Count() + " смен особых на сервере\n");
 
-                        var ListSmo = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey)
+                        var ListSmo = from item in App.BModelRepo.GetAllSmo().Where(x => x.EmployeeId == ZaprosS.EmployeeKey)
                                       select item;
                         //делаем список из запроса
                         var ListSmoList = new List<ScheduledShift>();
@@ -361,14 +361,14 @@ public partial class MainPage : ContentPage
 
 
                     //обновляем P
-                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
+                    var ListPUpdate = from item in App.BModelRepo.GetAllP().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListPUpdate)
                     {
                         item.EmployeeRef = dataSPost.Id;
                         App.BModelRepo.EditPOb(item);
                     }
                     //обновляем Smoes
-                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
+                    var ListSmoUpdate = from item in App.BModelRepo.GetAllSmo().Where(x => x.EmployeeId == ZaprosS.EmployeeKey) select item;
                     foreach (var item in ListSmoUpdate)
                     {
                         item.EmployeeRef = dataSPost.Id;
@@ -438,7 +438,7 @@ public partial class MainPage : ContentPage
                         List<Assignment>? responsePList = JsonSerializer.Deserialize<List<Assignment>>(respcontentP, AppGlobals.options);
                         sbP.Append("Нашлось " + responsePList.Count() + " переводов на график на сервере\n");
 
-                        var ListP = from item in App.BModelRepo.GetAllP().Cast<Assignment>().Where(x => x.EmployeeId == ZaprosS.EmployeeKey).Where(s => (s.Kind < 3 && s.Kind == 0))
+                        var ListP = from item in App.BModelRepo.GetAllP().Where(x => x.EmployeeId == ZaprosS.EmployeeKey).Where(s => (s.Kind < 3 && s.Kind == 0))
                                     select item;//берем все записи, кроме д.о. переменных
                                                 //делаем список из запроса
                         var ListPList = new List<Assignment>();

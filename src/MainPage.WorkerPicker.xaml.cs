@@ -76,7 +76,7 @@ namespace AldeNor
             AppGlobals.Workers.Clear();
             AppGlobals.PoList.Clear();
             /*Загрузка из локальной базы созданные работниками сервиса*/
-            var SListAutor = from i in App.BModelRepo.GetAllS().Cast<Employee>()
+            var SListAutor = from i in App.BModelRepo.GetAllS()
                              where i.UserAccountId == 0
                              orderby GetCreatedDate(i)
                              select i;
@@ -87,7 +87,7 @@ namespace AldeNor
             // Загружаем те что есть в локалке
             if (Autor != null)
             {
-                var SListClientV = from i in App.BModelRepo.GetAllS().Cast<Employee>()
+                var SListClientV = from i in App.BModelRepo.GetAllS()
                                    where (i.UserAccountId == Autor.Id) && (i.IsOwn == 1)
                                    orderby GetCreatedDate(i)
                                    select i;
@@ -137,7 +137,7 @@ namespace AldeNor
                                     List<Booking>? PoList = System.Text.Json.JsonSerializer.Deserialize<List<Booking>>(await response2.Content.ReadAsStringAsync(), AppGlobals.options);
                                     if (PoList != null)
                                     {
-                                        var PodpiskaValid = PoList.Cast<Booking>()
+                                        var PodpiskaValid = PoList
                                             .Where(i => i.TelefUser == AppGlobals.Autor.TelefUser)
                                             .Where(i => i.Confirmed == 0 || i.Confirmed == 1)
                                             .Where(i => i.DateTimeDelete.Year == DateTime.Now.Year);
@@ -165,7 +165,7 @@ namespace AldeNor
                                                         await DisplayAlert("Не Отлично!", "Не прошла операция " + responsePo.StatusCode.ToString(), "OK");
                                                     }
                                                     #endregion
-                                                    var Scount = from i in App.BModelRepo.GetAllS().Cast<Employee>()
+                                                    var Scount = from i in App.BModelRepo.GetAllS()
                                                                  where i.Id == itemS.Id
                                                                  select i;
                                                     foreach (var SItem in Scount)
@@ -199,7 +199,7 @@ namespace AldeNor
                                             else
                                          if (fPodpiskaValid.Confirmed == 1)
                                             {
-                                                var Scount = from i in App.BModelRepo.GetAllS().Cast<Employee>()
+                                                var Scount = from i in App.BModelRepo.GetAllS()
                                                              where i.Id == itemS.Id
                                                              select i;
                                                 foreach (var SItem in Scount)
@@ -240,7 +240,7 @@ namespace AldeNor
                                     List<Booking>? PoList = System.Text.Json.JsonSerializer.Deserialize<List<Booking>>(await response2.Content.ReadAsStringAsync(), AppGlobals.options);
                                     if (PoList != null)
                                     {
-                                        var PodpiskaValid = PoList.Cast<Booking>()
+                                        var PodpiskaValid = PoList
                                             .Where(i => i.TelefUser == AppGlobals.Autor.TelefUser)
                                             .Where(i => i.Confirmed == 10 || i.Confirmed == 1)
 
@@ -314,7 +314,7 @@ namespace AldeNor
                                                         }
 
 
-                                                        var Scount = from i in App.BModelRepo.GetAllS().Cast<Employee>()
+                                                        var Scount = from i in App.BModelRepo.GetAllS()
                                                                      where i.Id == itemS.Id
                                                                      select i;
                                                         foreach (var SItem in Scount)
@@ -352,7 +352,7 @@ namespace AldeNor
                                              if (fPodpiskaValid.Confirmed == 1)
                                                 {
                                                     var Scount =
-                                                        from i in App.BModelRepo.GetAllS().Cast<Employee>()
+                                                        from i in App.BModelRepo.GetAllS()
                                                         where i.Id == itemS.Id
                                                         select i;
                                                     foreach (var SItem in Scount)
@@ -390,7 +390,7 @@ namespace AldeNor
             { 
                 if(Preferences.Default.Get("SmenschikOsnovnoi", "") != "") 
                 {
-                    var SList = (from i in AppGlobals.Workers.Cast<Employee>()
+                    var SList = (from i in AppGlobals.Workers
                                  where i.EmployeeKey.ToString() == Preferences.Default.Get("SmenschikOsnovnoi", "")
                                  select i).ToList();
                     if (SList.Count() != 0)

@@ -25,7 +25,7 @@ public partial class MainPage : ContentPage
         AppGlobals.ReloadAkkaunt = false;
         AppGlobals.RegistrationAkkaunt = false;
         if (!Microsoft.Maui.Storage.Preferences.Default.Get<bool>("ShabloniStandartnie", false)) { //Стандартные графики
-            List<ShiftKind> sht = App.BModelRepo.GetAllSht().Cast<ShiftKind>().Where(todo => todo.ShiftKindKey == 1 || todo.ShiftKindKey == 2 || todo.ShiftKindKey == 3).ToList();
+            List<ShiftKind> sht = App.BModelRepo.GetAllSht().Where(todo => todo.ShiftKindKey == 1 || todo.ShiftKindKey == 2 || todo.ShiftKindKey == 3).ToList();
             if (sht.Count()==0) {
                 ShiftKind Sht1 = new ShiftKind { ShiftKindKey = 1, Unikal = Guid.NewGuid(), Nazvanie = "скользящий", Opisanie = "Скользящие, они же непрерывные графики. Они обычно используются на непрерывных производствах, работающих в выходные недельные и праздничные дни. Выходные дни предоставляются по скользящему графику." };
                 App.BModelRepo.AddSht(Sht1);

@@ -101,7 +101,7 @@ public partial class NEGrafiki2 : ContentPage
                     await DisplayAlert("Внимание!", "Введите название графика!", "OK");
                     return;
                 }
-                if (App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.Nazvanie == GrafikNazvanie.Text).Any())
+                if (App.BModelRepo.GetAllG().Where(todoG => todoG.Nazvanie == GrafikNazvanie.Text).Any())
                 {
                     await DisplayAlert("Внимание!", "График с таким названием уже существует!", "OK");
                     return;
@@ -140,7 +140,7 @@ public partial class NEGrafiki2 : ContentPage
                 NewG.DenPoShab = int.Parse(PickerDenPoShabNew.SelectedItem.ToString());
                 App.BModelRepo.AddG(NewG);
                 AppGlobals.G_O.Add(NewG);
-                IEnumerable<WorkGroup> todoG = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.Unikal == NewG.Unikal);
+                IEnumerable<WorkGroup> todoG = App.BModelRepo.GetAllG().Where(todoG => todoG.Unikal == NewG.Unikal);
 
                 SmMassiv = (Shift[,])PlanData.SmMassivGrafik.Clone();
                 for (int i = 0; i < SmMassiv.GetLength(0); i++)
@@ -226,7 +226,7 @@ public partial class NEGrafiki2 : ContentPage
                 //ИЗМЕНЕНИЯ В СМЕНАХ
                 //Получить все сохранённые смены графика
                 List<Shift> todoSmOld = new List<Shift>();
-                foreach (Shift todoSm in App.BModelRepo.GetAllSm().Cast<Shift>().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey))
+                foreach (Shift todoSm in App.BModelRepo.GetAllSm().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey))
                 {
                     todoSmOld.Add(todoSm);
                 }
@@ -297,7 +297,7 @@ public partial class NEGrafiki2 : ContentPage
                 //ИЗМЕНЕНИЯ В БРИГАДАХ
                 //Получить все сохранённые бригады графика
                 List<Brigade> todoBOld = new List<Brigade>();
-                foreach (Brigade todoB in App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.WorkGroupId == EditG.WorkGroupKey))
+                foreach (Brigade todoB in App.BModelRepo.GetAllB().Where(todoB => todoB.WorkGroupId == EditG.WorkGroupKey))
                 {
                     todoBOld.Add(todoB);
                 }
@@ -365,7 +365,7 @@ public partial class NEGrafiki2 : ContentPage
                 //ИЗМЕНЕНИЯ В ВЫХОДНЫХ
                 //Получить все сохранённые выходные графика
                 List<DayOff> todoVOld = new List<DayOff>();
-                foreach (DayOff todoV in App.BModelRepo.GetAllV().Cast<DayOff>().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey))
+                foreach (DayOff todoV in App.BModelRepo.GetAllV().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey))
                 {
                     todoVOld.Add(todoV);
                 }
@@ -420,7 +420,7 @@ public partial class NEGrafiki2 : ContentPage
                 string DD = Grafik.Nazvanie;
                 while (povtor)
                 {
-                    if (App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.Nazvanie == DD).Any())
+                    if (App.BModelRepo.GetAllG().Where(todoG => todoG.Nazvanie == DD).Any())
                     {
                         povtor = true;
                         solveProb++;
@@ -456,7 +456,7 @@ public partial class NEGrafiki2 : ContentPage
                 NewG.DenPoShab = int.Parse(PickerDenPoShabStandart.SelectedItem.ToString());
                 App.BModelRepo.AddG(NewG);
                 AppGlobals.G_O.Add(NewG);
-                IEnumerable<WorkGroup> todoG = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.Unikal == NewG.Unikal);
+                IEnumerable<WorkGroup> todoG = App.BModelRepo.GetAllG().Where(todoG => todoG.Unikal == NewG.Unikal);
 
                 SmMassiv = (Shift[,])PlanData.SmMassivGrafik.Clone();
                 for (int i = 0; i < SmMassiv.GetLength(0); i++)

@@ -96,7 +96,7 @@ public partial class NEGrafiki2 : ContentPage
             int DestDenPoShabStringIndex = DenPoShabString.IndexOf(DestDenPoShabString);
             PickerDenPoShabNew.SelectedIndex = DestDenPoShabStringIndex;
 
-            var DestSmList = App.BModelRepo.GetAllSm().Cast<Shift>().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey);
+            var DestSmList = App.BModelRepo.GetAllSm().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey);
             SmMassiv = new Shift[EditG.KSmen, 10];
             CalendarState.SmMassivGrafik = new Shift[EditG.KSmen, 10];
             foreach (var item in DestSmList)
@@ -105,7 +105,7 @@ public partial class NEGrafiki2 : ContentPage
                 CalendarState.SmMassivGrafik[item.Nomer - 1, item.DayNumber] = item;
             }
 
-            var DestBList = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.WorkGroupId == EditG.WorkGroupKey);
+            var DestBList = App.BModelRepo.GetAllB().Where(todoB => todoB.WorkGroupId == EditG.WorkGroupKey);
             BMassiv = new Brigade[EditG.KBrigad];
             CalendarState.BMassivGrafik = new Brigade[EditG.KBrigad];
             foreach (Brigade item in DestBList)
@@ -114,7 +114,7 @@ public partial class NEGrafiki2 : ContentPage
                 CalendarState.BMassivGrafik[item.Nomer - 1] = item;
             }
 
-            var DestVList = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey);
+            var DestVList = App.BModelRepo.GetAllV().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey);
             VMassiv = new DayOff[7];
             CalendarState.VMassivGrafik = new DayOff[7];
             if (EditG.ShiftKindId != 1)

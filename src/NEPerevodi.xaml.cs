@@ -49,14 +49,14 @@ public partial class NEPerevodi : ContentPage
 			PerevodTipPicker.SelectedIndex = EditP.Kind;
 			if (EditP.Kind == 0)
 			{
-				var GBList = from todoB in App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.BrigadeKey == EditP.BrigadeId)
-							 join todoG in App.BModelRepo.GetAllG().Cast<WorkGroup>() on todoB.WorkGroupId equals todoG.WorkGroupKey
+				var GBList = from todoB in App.BModelRepo.GetAllB().Where(todoB => todoB.BrigadeKey == EditP.BrigadeId)
+							 join todoG in App.BModelRepo.GetAllG() on todoB.WorkGroupId equals todoG.WorkGroupKey
 							 select todoG;
 				var itemGrafik = AppGlobals.G_O.FirstOrDefault(x => x.WorkGroupKey == GBList.First().WorkGroupKey);
 				int indexGrafik = AppGlobals.G_O.IndexOf(itemGrafik); ;
 				PerevodGrafikPicker.SelectedIndex = indexGrafik;
 
-				var BList = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.BrigadeKey == EditP.BrigadeId);
+				var BList = App.BModelRepo.GetAllB().Where(todoB => todoB.BrigadeKey == EditP.BrigadeId);
 				var itemBrigada = AppGlobals.B_O.FirstOrDefault(x => x.BrigadeKey == BList.First().BrigadeKey);
 				int indexBrigada = AppGlobals.B_O.IndexOf(itemBrigada); ;
 				PerevodBrigadaPicker.SelectedIndex = indexBrigada;
@@ -115,7 +115,7 @@ public partial class NEPerevodi : ContentPage
 						PerevodGrafikPicker.SelectedIndex = indexGrafik;
 					}
 
-					var BList = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.BrigadeKey == d.BrigadaIdB);
+					var BList = App.BModelRepo.GetAllB().Where(todoB => todoB.BrigadeKey == d.BrigadaIdB);
 					if (BList.Count() != 0)
 					{
 						var itemBrigada = AppGlobals.B_O.FirstOrDefault(x => x.BrigadeKey == BList.First().BrigadeKey);
@@ -171,7 +171,7 @@ public partial class NEPerevodi : ContentPage
 	{
 		if (PerevodGrafikPicker.SelectedIndex != -1)
 		{
-			var BList = from todoB in App.BModelRepo.GetAllB().Cast<Brigade>()
+			var BList = from todoB in App.BModelRepo.GetAllB()
 						.Where(todoB => todoB.WorkGroupId == ((WorkGroup)PerevodGrafikPicker.SelectedItem).WorkGroupKey) select todoB;
 			AppGlobals.B_O.Clear();
 			foreach (var item in BList)

@@ -91,7 +91,7 @@ public partial class NEShabloni : ContentPage
 			}
 
 
-            if (App.BModelRepo.GetAllSh().Cast<ShiftPattern>().Where(todoSh => todoSh.Nazvanie == ShablonNazvanie.Text).Any())
+            if (App.BModelRepo.GetAllSh().Where(todoSh => todoSh.Nazvanie == ShablonNazvanie.Text).Any())
             {
                 await DisplayAlert("Внимание!", "Шаблон с таким названием уже существует!", "OK");
                 return;

@@ -144,7 +144,7 @@ public partial class NESmenaOsobaia : ContentPage
 				else { NewSmo.KonetsGal = 0; }
 				if (await DisplayAlert("Внимание!", $"Создать новую особую смену для {((Employee)SmeschikPicker.SelectedItem).Nazvanie} \nна дату {SmenaODatePicker.Date.Value.ToString("D", myDTFI)}", "Да", "Нет"))
 				{
-					IEnumerable<ScheduledShift> SmoList = App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(todoSmo => todoSmo.EmployeeId == NewSmo.EmployeeId).Where(todoSmo => DateTime.Parse(todoSmo.Data, my_ru_Ru) == DateTime.Parse(NewSmo.Data, my_ru_Ru));
+					IEnumerable<ScheduledShift> SmoList = App.BModelRepo.GetAllSmo().Where(todoSmo => todoSmo.EmployeeId == NewSmo.EmployeeId).Where(todoSmo => DateTime.Parse(todoSmo.Data, my_ru_Ru) == DateTime.Parse(NewSmo.Data, my_ru_Ru));
 					if (SmoList.Count() != 0)
 					{
 						string S12 = "";
@@ -213,7 +213,7 @@ public partial class NESmenaOsobaia : ContentPage
 				else { EditSmo.KonetsGal = 0; }
 				if (await DisplayAlert("Внимание!", $"Изменить особую смену для {((Employee)SmeschikPicker.SelectedItem).Nazvanie} \nна дату {SmenaODatePicker.Date.Value.ToString("D", myDTFI)}", "Да", "Нет"))
 				{
-					IEnumerable<ScheduledShift> SmoList = App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(todoSmo => todoSmo.EmployeeId == EditSmo.EmployeeId).Where(todoSmo => todoSmo.ScheduledShiftKey != EditSmo.ScheduledShiftKey).Where(todoSmo => DateTime.Parse(todoSmo.Data, my_ru_Ru) == DateTime.Parse(EditSmo.Data, my_ru_Ru));
+					IEnumerable<ScheduledShift> SmoList = App.BModelRepo.GetAllSmo().Where(todoSmo => todoSmo.EmployeeId == EditSmo.EmployeeId).Where(todoSmo => todoSmo.ScheduledShiftKey != EditSmo.ScheduledShiftKey).Where(todoSmo => DateTime.Parse(todoSmo.Data, my_ru_Ru) == DateTime.Parse(EditSmo.Data, my_ru_Ru));
 					if (SmoList.Count() != 0)
 					{
 						string S12 = "";

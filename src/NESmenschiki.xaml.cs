@@ -100,7 +100,7 @@ public partial class NESmenschiki : ContentPage
             else
 
             { // Если вводили имя то проверяем на уникальность
-                var dds = App.BModelRepo.GetAllS().Cast<Employee>().Where(todoS => todoS.Nazvanie == SmenschikNazvanie.Text);
+                var dds = App.BModelRepo.GetAllS().Where(todoS => todoS.Nazvanie == SmenschikNazvanie.Text);
                 if (dds.Any())
                 {
                     await DisplayAlert("Внимание!", "Работник с таким названием уже существует!", "OK");
@@ -128,7 +128,7 @@ public partial class NESmenschiki : ContentPage
                     AppGlobals.Workers.Add(NewS);
 
                     // Проверяем все прилетуло и выводим данные о новом сменщике
-                    var SListNew = App.BModelRepo.GetAllS().Cast<Employee>().Where(todoS => todoS.Nazvanie == NewS.Nazvanie);
+                    var SListNew = App.BModelRepo.GetAllS().Where(todoS => todoS.Nazvanie == NewS.Nazvanie);
                     sb.Append("Создали работника - " + SListNew.First().Nazvanie + "\n");
 
                     // Очищаем поля для ввода данных о новом сменщике
@@ -185,7 +185,7 @@ public partial class NESmenschiki : ContentPage
                                 var TargetName = Grafik.Nazvanie;
                                 while (NazvanieZaniato)
                                 {
-                                    var GListTargetName = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoG => todoG.Nazvanie == TargetName);
+                                    var GListTargetName = App.BModelRepo.GetAllG().Where(todoG => todoG.Nazvanie == TargetName);
                                     if (GListTargetName.Any())
                                     {
                                         NazvanieZaniato = true;
@@ -204,7 +204,7 @@ public partial class NESmenschiki : ContentPage
                                 AppGlobals.G_O.Add(Grafik);
 
                                 // А теперь все остальное
-                                var GListR = App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todoS => todoS.Nazvanie == Grafik.Nazvanie);
+                                var GListR = App.BModelRepo.GetAllG().Where(todoS => todoS.Nazvanie == Grafik.Nazvanie);
 
                                 // Записываем смены
                                 for (int Gs = 0; Gs < SmStMassiv.GetLength(0); Gs++)
@@ -262,7 +262,7 @@ public partial class NESmenschiki : ContentPage
                                     }
                                     else
                                     {
-                                        var BListStandart = App.BModelRepo.GetAllB().Cast<Brigade>().Where(IsSameBrigade);
+                                        var BListStandart = App.BModelRepo.GetAllB().Where(IsSameBrigade);
 
                                         NewP = new Assignment();
                                         NewP.Unikal = Guid.NewGuid();
@@ -309,7 +309,7 @@ public partial class NESmenschiki : ContentPage
                                                 string contentKa = await responseKa.Content.ReadAsStringAsync();
                                                 List<CalendarYear> getKa = JsonSerializer.Deserialize<List<CalendarYear>>(contentKa, AppGlobals.options);
                                                 getKa.OrderBy(todoKa => todoKa.Kind);
-                                                var removeKa = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todoKa => todoKa.WorkGroupId == GListR.First().WorkGroupKey);
+                                                var removeKa = App.BModelRepo.GetAllPr().Where(todoKa => todoKa.WorkGroupId == GListR.First().WorkGroupKey);
                                                 foreach (var item in removeKa) { App.BModelRepo.DeletePrAsyncOb(item); }
 
                                                 foreach (var itemKaServer in getKa)
@@ -346,7 +346,7 @@ public partial class NESmenschiki : ContentPage
                                                                 if (GListR.First().ShiftKindId == 2 || GListR.First().ShiftKindId == 3)
                                                                 {
                                                                     bool dosovp = false;
-                                                                    foreach (var itemv in App.BModelRepo.GetAllV().Cast<DayOff>().Where(todoV => todoV.WorkGroupId == GListR.First().WorkGroupKey))
+                                                                    foreach (var itemv in App.BModelRepo.GetAllV().Where(todoV => todoV.WorkGroupId == GListR.First().WorkGroupKey))
                                                                     {
                                                                         if ((int)DateTime.Parse(dayVihod.Data, my_ru_Ru).DayOfWeek == itemv.DayNumber)
                                                                         {
@@ -581,7 +581,7 @@ public partial class NESmenschiki : ContentPage
     {
         if (PerevodGrafikPicker.SelectedIndex != -1)
         {
-            var brigadi = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.WorkGroupId == ((WorkGroup)PerevodGrafikPicker.SelectedItem).WorkGroupKey).OrderBy(todoB => todoB.Nomer);
+            var brigadi = App.BModelRepo.GetAllB().Where(todoB => todoB.WorkGroupId == ((WorkGroup)PerevodGrafikPicker.SelectedItem).WorkGroupKey).OrderBy(todoB => todoB.Nomer);
             AppGlobals.B_O.Clear();
             foreach (var item in brigadi)
             {
@@ -611,7 +611,7 @@ public partial class NESmenschiki : ContentPage
 
             CalendarState.Smeschenie = EditG.DenPoShab;
 
-            var dds = App.BModelRepo.GetAllSm().Cast<Shift>().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey);
+            var dds = App.BModelRepo.GetAllSm().Where(todoSm => todoSm.WorkGroupId == EditG.WorkGroupKey);
 
             SmMassiv = new Shift[EditG.KSmen, 10];
             CalendarState.SmMassivGrafik = new Shift[EditG.KSmen, 10];
@@ -631,7 +631,7 @@ public partial class NESmenschiki : ContentPage
                 CalendarState.BMassivGrafik[itemBri.Nomer - 1] = itemBri;
             }
 
-            var dvd = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey);
+            var dvd = App.BModelRepo.GetAllV().Where(todoV => todoV.WorkGroupId == EditG.WorkGroupKey);
 
             VMassiv = new DayOff[7];
             CalendarState.VMassivGrafik = new DayOff[7];

@@ -64,7 +64,7 @@ public partial class Nastroiki : ContentPage
                 AppGlobals.G_O.Add(Grafik);
 
 
-                IEnumerable<WorkGroup> GalleryItems_G = from todo in App.BModelRepo.GetAllG().Cast<WorkGroup>() where todo.IsOwn == 0 where todo.WorkGroupKey == Grafik.WorkGroupKey select todo;
+                IEnumerable<WorkGroup> GalleryItems_G = from todo in App.BModelRepo.GetAllG() where todo.IsOwn == 0 where todo.WorkGroupKey == Grafik.WorkGroupKey select todo;
                 WorkGroup GNewR = new();
                 GNewR = GalleryItems_G.First();
 
@@ -158,7 +158,7 @@ public partial class Nastroiki : ContentPage
                     Nomer = 1
                 };
                 App.BModelRepo.AddB(Brigada);
-                IEnumerable<Brigade> GalleryItems_B = from todo in App.BModelRepo.GetAllB().Cast<Brigade>() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 1 select todo;
+                IEnumerable<Brigade> GalleryItems_B = from todo in App.BModelRepo.GetAllB() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 1 select todo;
                 Brigade B1 = new();
                 B1 = GalleryItems_B.First();
 
@@ -223,7 +223,7 @@ public partial class Nastroiki : ContentPage
                 AppGlobals.G_O.Add(Grafik);
 
 
-                GalleryItems_G = from todo in App.BModelRepo.GetAllG().Cast<WorkGroup>() where todo.IsOwn == 0 where todo.WorkGroupKey == Grafik.WorkGroupKey select todo;
+                GalleryItems_G = from todo in App.BModelRepo.GetAllG() where todo.IsOwn == 0 where todo.WorkGroupKey == Grafik.WorkGroupKey select todo;
                 GNewR = GalleryItems_G.First();
 
                 Smena = new Shift
@@ -322,7 +322,7 @@ public partial class Nastroiki : ContentPage
 
 
 
-                GalleryItems_B = from todo in App.BModelRepo.GetAllB().Cast<Brigade>() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 1 select todo;
+                GalleryItems_B = from todo in App.BModelRepo.GetAllB() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 1 select todo;
                 Brigade B2 = new();
                 B2 = GalleryItems_B.First();
 
@@ -375,7 +375,7 @@ public partial class Nastroiki : ContentPage
                 AppGlobals.G_O.Add(Grafik);
 
 
-                GalleryItems_G = from todo in App.BModelRepo.GetAllG().Cast<WorkGroup>() where todo.IsOwn == 0 where todo.WorkGroupKey == Grafik.WorkGroupKey select todo;
+                GalleryItems_G = from todo in App.BModelRepo.GetAllG() where todo.IsOwn == 0 where todo.WorkGroupKey == Grafik.WorkGroupKey select todo;
                 GNewR = GalleryItems_G.First();
 
                 Smena = new Shift
@@ -443,7 +443,7 @@ public partial class Nastroiki : ContentPage
                     Nomer = 1
                 };
                 App.BModelRepo.AddB(Brigada);
-                GalleryItems_B = from todo in App.BModelRepo.GetAllB().Cast<Brigade>() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 1 select todo;
+                GalleryItems_B = from todo in App.BModelRepo.GetAllB() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 1 select todo;
                 Brigade B3 = new();
                 B3 = GalleryItems_B.First();
 
@@ -482,7 +482,7 @@ public partial class Nastroiki : ContentPage
                 };
                 App.BModelRepo.AddB(Brigada);
 
-                GalleryItems_B = from todo in App.BModelRepo.GetAllB().Cast<Brigade>() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 4 select todo;
+                GalleryItems_B = from todo in App.BModelRepo.GetAllB() where todo.IsOwn == 0 where todo.WorkGroupId == GNewR.WorkGroupKey where todo.Nomer == 4 select todo;
                 Brigade B4 = new();
                 B4 = GalleryItems_B.First();
 
@@ -510,7 +510,7 @@ public partial class Nastroiki : ContentPage
                 App.BModelRepo.AddS(Smenschik);
                 AppGlobals.Workers.Add(Smenschik);
 
-                IEnumerable<Employee> GalleryItems_SF = from todo in App.BModelRepo.GetAllS().Cast<Employee>() where todo.Unikal == Smenschik.Unikal where todo.IsOwn == 0 select todo;
+                IEnumerable<Employee> GalleryItems_SF = from todo in App.BModelRepo.GetAllS() where todo.Unikal == Smenschik.Unikal where todo.IsOwn == 0 select todo;
                 Employee SNew = new();
                 SNew = GalleryItems_SF.First();
 
@@ -572,7 +572,7 @@ public partial class Nastroiki : ContentPage
                 App.BModelRepo.AddS(Smenschik);
                 AppGlobals.Workers.Add(Smenschik);
 
-                GalleryItems_SF = from todo in App.BModelRepo.GetAllS().Cast<Employee>() where todo.Unikal == Smenschik.Unikal where todo.IsOwn == 0 select todo;
+                GalleryItems_SF = from todo in App.BModelRepo.GetAllS() where todo.Unikal == Smenschik.Unikal where todo.IsOwn == 0 select todo;
                 SNew = GalleryItems_SF.First();
 
                 Privyazka = new()
@@ -621,7 +621,7 @@ public partial class Nastroiki : ContentPage
         {
             if (await DisplayAlert("Внимание!", "Будет удалён демонстрационный пример из базы данных. Согласны?", "Хорошо", "Отмена"))
             {
-                foreach (var item in App.BModelRepo.GetAllG().Cast<WorkGroup>().Where(todo => todo.IsOwn == 0 ))
+                foreach (var item in App.BModelRepo.GetAllG().Where(todo => todo.IsOwn == 0 ))
                 {
                     App.BModelRepo.DeleteG(item);
                     var removed_item = AppGlobals.G_O.FirstOrDefault(x => x.WorkGroupKey == item.WorkGroupKey);
@@ -630,7 +630,7 @@ public partial class Nastroiki : ContentPage
 
                 }
                 //Удаляем сменщиков
-                foreach (var item in App.BModelRepo.GetAllS().Cast<Employee>().Where(todo => todo.IsOwn == 0 ))
+                foreach (var item in App.BModelRepo.GetAllS().Where(todo => todo.IsOwn == 0 ))
                 {
                     App.BModelRepo.DeleteS(item);
                     var removedSmenschik = AppGlobals.Workers.FirstOrDefault(x => x.EmployeeKey == item.EmployeeKey);
@@ -681,7 +681,7 @@ public partial class Nastroiki : ContentPage
         {
             if (Preferences.Default.Get("SmenschikOsnovnoi", "") != "")
             {
-                IEnumerable<Employee> SList = from todoS in App.BModelRepo.GetAllS().Cast<Employee>() where todoS.EmployeeKey.ToString() == Preferences.Default.Get("SmenschikOsnovnoi", "") select todoS;
+                IEnumerable<Employee> SList = from todoS in App.BModelRepo.GetAllS() where todoS.EmployeeKey.ToString() == Preferences.Default.Get("SmenschikOsnovnoi", "") select todoS;
                 if (SList.Count() != 0)
                 {
                     var removedSmenschik = AppGlobals.Workers.FirstOrDefault(x => x.EmployeeKey == SList.First().EmployeeKey);
@@ -709,7 +709,7 @@ public partial class Nastroiki : ContentPage
         {
             if (Preferences.Default.Get("GrafikOsnovnoi", "") != "")
             {
-                IEnumerable<WorkGroup> GList = from todoG in App.BModelRepo.GetAllG().Cast<WorkGroup>() where todoG.WorkGroupKey.ToString() == Preferences.Default.Get("GrafikOsnovnoi", "") select todoG;
+                IEnumerable<WorkGroup> GList = from todoG in App.BModelRepo.GetAllG() where todoG.WorkGroupKey.ToString() == Preferences.Default.Get("GrafikOsnovnoi", "") select todoG;
                 if (GList.Count() != 0)
                 {
                     var removedGrafik = AppGlobals.G_O.FirstOrDefault(x => x.WorkGroupKey == GList.First().WorkGroupKey);

@@ -132,7 +132,7 @@ public partial class Perevodi : ContentPage
       // Keeps only the selected worker's assignments, ordered by the Sozdan string parsed with
       // ru-RU conventions (day before month). The query is deferred, so the loops below each rerun
       // the read and the sort.
-      var query = from todo in App.BModelRepo.GetAllP().Cast<Assignment>().Where(todo => todo.EmployeeId == ((Employee)SmeschikPicker.SelectedItem).EmployeeKey)
+      var query = from todo in App.BModelRepo.GetAllP().Where(todo => todo.EmployeeId == ((Employee)SmeschikPicker.SelectedItem).EmployeeKey)
                   orderby DateTime.Parse(todo.Sozdan, my_ru_Ru)
                   select todo;
 
@@ -143,7 +143,7 @@ public partial class Perevodi : ContentPage
       }
 
       //Добавили смены
-      var query3 = from todo in App.BModelRepo.GetAllSmo().Cast<ScheduledShift>().Where(todo => todo.EmployeeId == ((Employee)SmeschikPicker.SelectedItem).EmployeeKey)
+      var query3 = from todo in App.BModelRepo.GetAllSmo().Where(todo => todo.EmployeeId == ((Employee)SmeschikPicker.SelectedItem).EmployeeKey)
                    select todo;
 
       // The scheduled-shift cache for this worker is rebuilt alongside P_O, and the edit and
@@ -284,7 +284,7 @@ public partial class Perevodi : ContentPage
           // by ScheduledShiftId.
           if (((AssignmentShift)PerevodiListViev.SelectedItem).Kind != 1000)
           {
-            var query = from todo in AppGlobals.P_O.Cast<Assignment>()
+            var query = from todo in AppGlobals.P_O
                         where todo.AssignmentKey == ((AssignmentShift)PerevodiListViev.SelectedItem).AssignmentKey
                         select todo;
 
@@ -292,7 +292,7 @@ public partial class Perevodi : ContentPage
           }
           else
           {
-            var query = from todo in AppGlobals.Smo_O.Cast<ScheduledShift>()
+            var query = from todo in AppGlobals.Smo_O
                         where todo.ScheduledShiftKey == ((AssignmentShift)PerevodiListViev.SelectedItem).ScheduledShiftId
                         select todo;
 
@@ -338,7 +338,7 @@ public partial class Perevodi : ContentPage
             CalendarState.KalendarCanvasReset = true;
             if (((AssignmentShift)PerevodiListViev.SelectedItem).Kind != 1000)
             {
-              var query = from todo in AppGlobals.P_O.Cast<Assignment>()
+              var query = from todo in AppGlobals.P_O
                           where todo.AssignmentKey == ((AssignmentShift)PerevodiListViev.SelectedItem).AssignmentKey
                           select todo;
 
@@ -353,7 +353,7 @@ public partial class Perevodi : ContentPage
             }
             else
             {
-              var query3 = from todo in AppGlobals.Smo_O.Cast<ScheduledShift>()
+              var query3 = from todo in AppGlobals.Smo_O
                            where todo.ScheduledShiftKey == ((AssignmentShift)PerevodiListViev.SelectedItem).ScheduledShiftId
                            select todo;
 

@@ -59,7 +59,7 @@ public partial class Prazdniki : ContentPage
     {
         if (GrafikPicker.SelectedIndex != -1)
         {
-            var items = from todo in App.BModelRepo.GetAllPr().Cast<Holiday>()
+            var items = from todo in App.BModelRepo.GetAllPr()
                         where todo.WorkGroupId == ((WorkGroup)GrafikPicker.SelectedItem).WorkGroupKey
                         orderby (DateTime.Parse(todo.Data, my_ru_Ru))
                         select todo;
@@ -114,7 +114,7 @@ public partial class Prazdniki : ContentPage
                 {
                     var Ka_Server = JsonSerializer.Deserialize<List<CalendarYear>>(await responseKa.Content.ReadAsStringAsync(), AppGlobals.options);
                                        
-                    var items_Prs = from todo in App.BModelRepo.GetAllPr().Cast<Holiday>()
+                    var items_Prs = from todo in App.BModelRepo.GetAllPr()
                                 where todo.WorkGroupId == ((WorkGroup)GrafikPicker.SelectedItem).WorkGroupKey
                                 select todo;
                     var newPrs = new List<Holiday>();
@@ -149,7 +149,7 @@ public partial class Prazdniki : ContentPage
                                     if (((WorkGroup)GrafikPicker.SelectedItem).ShiftKindId == 2 || ((WorkGroup)GrafikPicker.SelectedItem).ShiftKindId == 3)
                                     {
                                         bool Binf = false;
-                                        var itemsV = from todoV in App.BModelRepo.GetAllV().Cast<DayOff>()
+                                        var itemsV = from todoV in App.BModelRepo.GetAllV()
                                                         where todoV.WorkGroupId == ((WorkGroup)GrafikPicker.SelectedItem).WorkGroupKey
                                                         select todoV;
                                         foreach (DayOff todoV in itemsV)

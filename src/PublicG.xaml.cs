@@ -22,7 +22,7 @@ public partial class PublicG : ContentPage
 
         if (GEditSave != null)
         {
-            var GList = from todoG in ((List<WorkGroup>)App.BModelRepo.GetAllG()).Cast<WorkGroup>() where todoG.WorkGroupKey == GEditSave.WorkGroupKey select todoG;
+            var GList = from todoG in App.BModelRepo.GetAllG() where todoG.WorkGroupKey == GEditSave.WorkGroupKey select todoG;
             WorkGroup s = AppGlobals.G_O.FirstOrDefault(x => x.WorkGroupKey == GList.First().WorkGroupKey);
             int i = AppGlobals.G_O.IndexOf(s!);
             GrafikPicker.SelectedIndex = i;
@@ -160,7 +160,7 @@ public partial class PublicG : ContentPage
             itemGp.Id = gppd!.Id;
 
             var uriSmp = new Uri(string.Format(AppGlobals.UriHostApi + "Smps", string.Empty));
-            var ListSmp = from todoSm in ((List<Shift>)App.BModelRepo.GetAllSm()).Cast<Shift>() where todoSm.WorkGroupId == itemG.WorkGroupKey select todoSm;
+            var ListSmp = from todoSm in App.BModelRepo.GetAllSm() where todoSm.WorkGroupId == itemG.WorkGroupKey select todoSm;
             foreach (var itemSm in ListSmp)
             {
                 var itemSmp = new OrganizationShift
@@ -195,7 +195,7 @@ public partial class PublicG : ContentPage
             }
 
             var uriBp = new Uri(string.Format(AppGlobals.UriHostApi + "Bps", string.Empty));
-            var ListBrigada = from todoB in ((List<Brigade>)App.BModelRepo.GetAllB()).Cast<Brigade>() where todoB.WorkGroupId == itemG.WorkGroupKey select todoB;
+            var ListBrigada = from todoB in App.BModelRepo.GetAllB() where todoB.WorkGroupId == itemG.WorkGroupKey select todoB;
             foreach (var itemB in ListBrigada)
             {
                 var itemBp = new OrganizationUnit
@@ -219,7 +219,7 @@ public partial class PublicG : ContentPage
             }
 
             var uriPrp = new Uri(string.Format(AppGlobals.UriHostApi + "Prps", string.Empty));
-            var ListPriznak = from todoB in ((List<Holiday>)App.BModelRepo.GetAllPr()).Cast<Holiday>() where todoB.WorkGroupId == itemG.WorkGroupKey select todoB;
+            var ListPriznak = from todoB in App.BModelRepo.GetAllPr() where todoB.WorkGroupId == itemG.WorkGroupKey select todoB;
             foreach (var itemPr in ListPriznak)
             {
                 var itemPrp = new OrganizationHoliday
@@ -246,7 +246,7 @@ public partial class PublicG : ContentPage
             }
 
             var uriVp = new Uri(string.Format(AppGlobals.UriHostApi + "Vps", string.Empty));
-            var ListVihodnoi = from todoB in ((List<DayOff>)App.BModelRepo.GetAllV()).Cast<DayOff>() where todoB.WorkGroupId == itemG.WorkGroupKey select todoB;
+            var ListVihodnoi = from todoB in App.BModelRepo.GetAllV() where todoB.WorkGroupId == itemG.WorkGroupKey select todoB;
             foreach (var itemV in ListVihodnoi)
             {
                 var itemVp = new OrganizationDayOff

@@ -41,7 +41,7 @@ public partial class Rekomendasii : ContentPage
         //Добавление записей в коллекцию
         if (Clases.AppGlobals.Autor != null)
         {
-            IOrderedEnumerable<Employee> SListClientV  = App.BModelRepo.GetAllS().Cast<Employee>().
+            IOrderedEnumerable<Employee> SListClientV  = App.BModelRepo.GetAllS().
                  Where(todoS => todoS.UserAccountId == Clases.AppGlobals.Autor.Id).OrderBy(todoS => DateTime.Parse(todoS.Sozdan, my_ru_Ru));
             foreach (var item in SListClientV)
             {

@@ -59,10 +59,10 @@ public partial class SmeniEnter : ContentPage
     {
         if (ReadBaza)
         {
-            var zaprosG = from todoG in App.BModelRepo!.GetAllG().Cast<WorkGroup>()
+            var zaprosG = from todoG in App.BModelRepo!.GetAllG()
                         where todoG.WorkGroupKey == SmElement.WorkGroupId
                         select todoG;
-            var zaprosSm = from todoSm in App.BModelRepo!.GetAllSm().Cast<Shift>()
+            var zaprosSm = from todoSm in App.BModelRepo!.GetAllSm()
                          where todoSm.WorkGroupId == SmElement.WorkGroupId
                          where todoSm.Nomer == SmElement.Nomer
                          select todoSm;
@@ -330,7 +330,7 @@ public partial class SmeniEnter : ContentPage
                 }
             }
 
-            var zapros = from todo in App.BModelRepo!.GetAllSm().Cast<Shift>()
+            var zapros = from todo in App.BModelRepo!.GetAllSm()
                        where todo.WorkGroupId == GEdit.WorkGroupKey
                        where todo.Nomer == EditSm.Nomer
                        select todo;

@@ -95,7 +95,7 @@ public partial class Smenschiki : ContentPage
                                         var todoPo = System.Text.Json.JsonSerializer.Deserialize<List<Booking>>(PoJsonString, Clases.AppGlobals.options);
                                         if (todoPo != null)
                                         {
-                                            var PolitOsnovnoi = from todoPo1 in todoPo.Cast<Booking>()
+                                            var PolitOsnovnoi = from todoPo1 in todoPo
                                                                 where (todoPo1.NachaloParam != null)
                                                                 where (todoPo1.KonetsParam != null)
                                                                 where (DateTime.Parse(todoPo1.NachaloParam, my_ru_Ru) <= DateTime.Now) &

@@ -191,7 +191,7 @@ public partial class Statistika : ContentPage
     {
         if (GrafikPicker.SelectedIndex != -1)
         {
-            IEnumerable<Brigade> newList = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todoB => todoB.WorkGroupId == ((WorkGroup)GrafikPicker.SelectedItem).WorkGroupKey);
+            IEnumerable<Brigade> newList = App.BModelRepo.GetAllB().Where(todoB => todoB.WorkGroupId == ((WorkGroup)GrafikPicker.SelectedItem).WorkGroupKey);
             ListB.Clear();
             foreach (Brigade i in newList)
             {

@@ -18,7 +18,7 @@ namespace AldeNor.Clases
             WorkGroup EditG = itemG;
             // приводим ref в соответствие
             App.BModelRepo.EditG_IdOb(EditG);
-            WorkGroup ZaprosGForIdG = App.BModelRepo.GetAllG().Cast<WorkGroup>().FirstOrDefault(x => x.Id == EditG.Id);
+            WorkGroup ZaprosGForIdG = App.BModelRepo.GetAllG().FirstOrDefault(x => x.Id == EditG.Id);
 
             if (EditS == null || EditS.UserAccountId == 0 || EditS.UserAccountId == AppGlobals.Autor.Id)// є дані в таблиці Г з заголовкого документу,
                                                                               //робимо рівні поля з поточним рядком в обох ОЗП
@@ -44,7 +44,7 @@ namespace AldeNor.Clases
                 List<Shift> SmsServerToParentG = JsonSerializer.Deserialize<List<Shift>>(await responseSm2.Content.ReadAsStringAsync(), AppGlobals.options);
 
                 IEnumerable<Shift> SmsClient =
-                    App.BModelRepo.GetAllSm().Cast<Shift>().Where(todo => todo.WorkGroupRef == itemG.Id);
+                    App.BModelRepo.GetAllSm().Where(todo => todo.WorkGroupRef == itemG.Id);
 
                 List<Shift> SmsClientToParentG = new List<Shift>();
                 foreach (Shift itemSm in SmsClient) { SmsClientToParentG.Add(itemSm); }
@@ -121,7 +121,7 @@ namespace AldeNor.Clases
                 List<Brigade> BsServerToParentG = JsonSerializer.Deserialize<List<Brigade>>(await responseB4.Content.ReadAsStringAsync(), AppGlobals.options);
 
                 IEnumerable<Brigade> BsClient =
-                    App.BModelRepo.GetAllB().Cast<Brigade>().Where(todo => todo.WorkGroupRef == itemG.Id);
+                    App.BModelRepo.GetAllB().Where(todo => todo.WorkGroupRef == itemG.Id);
 
                 List<Brigade> BsClientToParentG = new List<Brigade>();
                 foreach (Brigade itemB in BsClient) { BsClientToParentG.Add(itemB); }
@@ -199,7 +199,7 @@ namespace AldeNor.Clases
                 List<Holiday> PrsServerToParentG = JsonSerializer.Deserialize<List<Holiday>>(await responsePr4.Content.ReadAsStringAsync(), AppGlobals.options);
 
                 IEnumerable<Holiday> PrsClient =
-                    App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todo => todo.WorkGroupRef == itemG.Id);
+                    App.BModelRepo.GetAllPr().Where(todo => todo.WorkGroupRef == itemG.Id);
 
                 List<Holiday> PrsClientToParentG = new List<Holiday>();
                 foreach (Holiday itemPr in PrsClient) { PrsClientToParentG.Add(itemPr); }
@@ -276,7 +276,7 @@ namespace AldeNor.Clases
                 List<DayOff> VsServerToParentG = JsonSerializer.Deserialize<List<DayOff>>(await responseV4.Content.ReadAsStringAsync(), AppGlobals.options);
 
                 IEnumerable<DayOff> VsClient =
-                    App.BModelRepo.GetAllV().Cast<DayOff>().Where(todo => todo.WorkGroupRef == itemG.Id);
+                    App.BModelRepo.GetAllV().Where(todo => todo.WorkGroupRef == itemG.Id);
 
                 List<DayOff> VsClientToParentG = new List<DayOff>();
                 foreach (DayOff itemV in VsClient) { VsClientToParentG.Add(itemV); }
@@ -358,7 +358,7 @@ namespace AldeNor.Clases
 
             //получаем G с полями AuId и IdG - по нему будем получать данные из дочерних таблиц Sm B Pr V
 
-            WorkGroup ZaprosGForIdG = App.BModelRepo.GetAllG().Cast<WorkGroup>().FirstOrDefault(x => x.Id == EditG.Id);
+            WorkGroup ZaprosGForIdG = App.BModelRepo.GetAllG().FirstOrDefault(x => x.Id == EditG.Id);
 
             HttpResponseMessage responseSm2 = await AppGlobals.httpClient.GetAsync(AppGlobals.UriHostApi + "Sm_GId/" + itemG.Id.ToString());
             if (responseSm2.IsSuccessStatusCode) // если удачно переняты данные для Sm по parentG.IdG
@@ -457,7 +457,7 @@ namespace AldeNor.Clases
 
             //если изменился код Г - его Id - то его надо сохранить во всех дочерних таблицах G-ое - Sm B Pr V
             // в каждую запись в IdG записать его новый Id
-            IEnumerable<Shift> SmsIG = App.BModelRepo.GetAllSm().Cast<Shift>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+            IEnumerable<Shift> SmsIG = App.BModelRepo.GetAllSm().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
             foreach (Shift itemSm in SmsIG)
             {
                 itemSm.WorkGroupRef = dataGPut.Id;
@@ -468,7 +468,7 @@ namespace AldeNor.Clases
 
             }
 
-            IEnumerable<Brigade> BsIG = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+            IEnumerable<Brigade> BsIG = App.BModelRepo.GetAllB().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
             foreach (Brigade itemB in BsIG)
             {
                 itemB.WorkGroupRef = dataGPut.Id;
@@ -479,7 +479,7 @@ namespace AldeNor.Clases
 
             }
 
-            IEnumerable<Holiday> PrsIG = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+            IEnumerable<Holiday> PrsIG = App.BModelRepo.GetAllPr().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
             foreach (Holiday itemPr in PrsIG)
             {
                 itemPr.WorkGroupRef = dataGPut.Id;
@@ -487,7 +487,7 @@ namespace AldeNor.Clases
                 App.BModelRepo.EditPrOb(itemPr);
             }
 
-            IEnumerable<DayOff> VsIG = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+            IEnumerable<DayOff> VsIG = App.BModelRepo.GetAllV().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
             foreach (DayOff itemV in VsIG)
             {
                 itemV.WorkGroupRef = dataGPut.Id;
@@ -503,7 +503,7 @@ namespace AldeNor.Clases
 
                 //в переменную SmsClient присваиваем все данные из БД клиента
                 IEnumerable<Shift> SmsClient =
-                    App.BModelRepo.GetAllSm().Cast<Shift>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+                    App.BModelRepo.GetAllSm().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
 
                 //из БД клиента создаем список, с которым работать проще
                 List<Shift> SmsClientToDataGPut = new List<Shift>();
@@ -594,7 +594,7 @@ namespace AldeNor.Clases
 
                 //в переменную BsClient присваиваем все данные из БД клиента
                 IEnumerable<Brigade> BsClient =
-                    App.BModelRepo.GetAllB().Cast<Brigade>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+                    App.BModelRepo.GetAllB().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
 
                 //из БД клиента создаем список, с которым работать проще
                 List<Brigade> BsClientToDataGPut = new List<Brigade>();
@@ -676,7 +676,7 @@ namespace AldeNor.Clases
                     //теперь может и не быть в серверной таблице B
                     //поэтому в записях P проставляем новый Id записи B
 
-                    foreach (Assignment itemP in App.BModelRepo.GetAllP().Cast<Assignment>().Where(todo => todo.BrigadeId == itemB.BrigadeKey))
+                    foreach (Assignment itemP in App.BModelRepo.GetAllP().Where(todo => todo.BrigadeId == itemB.BrigadeKey))
                     {
                         itemP.BrigadeRef = BServer.Id;
                         App.BModelRepo.EditPOb(itemP);
@@ -700,7 +700,7 @@ namespace AldeNor.Clases
 
                 //в переменную PrsClient присваиваем все данные из БД клиента
                 IEnumerable<Holiday> PrsClient =
-                    App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+                    App.BModelRepo.GetAllPr().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
 
                 //из БД клиента создаем список, с которым работать проще
                 List<Holiday> PrsClientToDataGPut = new List<Holiday>();
@@ -791,7 +791,7 @@ namespace AldeNor.Clases
 
                 //в переменную VsClient присваиваем все данные из БД клиента
                 IEnumerable<DayOff> VsClient =
-                    App.BModelRepo.GetAllV().Cast<DayOff>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+                    App.BModelRepo.GetAllV().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
 
                 //из БД клиента создаем список, с которым работать проще
                 List<DayOff> VsClientToDataGPut = new List<DayOff>();
@@ -894,7 +894,7 @@ namespace AldeNor.Clases
             await responseGPost.Content.ReadAsStringAsync();
             WorkGroup EditG = await responseGPost.Content.ReadFromJsonAsync<WorkGroup>();
 
-            WorkGroup EditGAsyncG = App.BModelRepo.GetAllG().Cast<WorkGroup>().FirstOrDefault(x => x.WorkGroupKey == itemG.WorkGroupKey);
+            WorkGroup EditGAsyncG = App.BModelRepo.GetAllG().FirstOrDefault(x => x.WorkGroupKey == itemG.WorkGroupKey);
 
             EditGAsyncG.UserAccountId = EditG.UserAccountId;
             EditGAsyncG.Id = EditG.Id;
@@ -913,7 +913,7 @@ namespace AldeNor.Clases
 
 
 
-            IEnumerable<Shift> Sms4 = App.BModelRepo.GetAllSm().Cast<Shift>().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
+            IEnumerable<Shift> Sms4 = App.BModelRepo.GetAllSm().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
 
             foreach (Shift itemSm in Sms4)
             {
@@ -926,7 +926,7 @@ namespace AldeNor.Clases
 
             }
 
-            IEnumerable<Brigade> Bs4 = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
+            IEnumerable<Brigade> Bs4 = App.BModelRepo.GetAllB().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
 
             foreach (Brigade itemB in Bs4)
             {
@@ -938,7 +938,7 @@ namespace AldeNor.Clases
 
             }
 
-            IEnumerable<Holiday> Prs4 = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
+            IEnumerable<Holiday> Prs4 = App.BModelRepo.GetAllPr().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
 
             foreach (Holiday itemPr in Prs4)
             {
@@ -948,7 +948,7 @@ namespace AldeNor.Clases
             }
 
 
-            IEnumerable<DayOff> Vs4 = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
+            IEnumerable<DayOff> Vs4 = App.BModelRepo.GetAllV().Where(todo => todo.WorkGroupId == EditGAsyncG.WorkGroupKey);
 
             foreach (DayOff itemV in Vs4)
             {
@@ -964,7 +964,7 @@ namespace AldeNor.Clases
             Uri uriSm = new Uri(string.Format(AppGlobals.UriHostApi + "Sms", string.Empty));
 
             //выбираем записи Sm с нужным IdG
-            IEnumerable<Shift> ListSm = App.BModelRepo.GetAllSm().Cast<Shift>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+            IEnumerable<Shift> ListSm = App.BModelRepo.GetAllSm().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
 
             foreach (Shift item in ListSm)
             {
@@ -993,7 +993,7 @@ namespace AldeNor.Clases
             Uri uriB = new Uri(string.Format(AppGlobals.UriHostApi + "B", string.Empty));
 
             //выбираем записи B с нужным IdG
-            IEnumerable<Brigade> ListB = App.BModelRepo.GetAllB().Cast<Brigade>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);//это значит - берем ВСЕ записи с нужным G
+            IEnumerable<Brigade> ListB = App.BModelRepo.GetAllB().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);//это значит - берем ВСЕ записи с нужным G
 
             foreach (Brigade item in ListB)
             {
@@ -1018,7 +1018,7 @@ namespace AldeNor.Clases
                 //вверху мы в серверную таблицу B добавляем строку с новым Id
                 // тут мы переходим в таблицу P - для последующих записей вносим новый Id записи B
 
-                foreach (Assignment itemP in App.BModelRepo.GetAllP().Cast<Assignment>().Where(todo => todo.BrigadeId == item.BrigadeKey))
+                foreach (Assignment itemP in App.BModelRepo.GetAllP().Where(todo => todo.BrigadeId == item.BrigadeKey))
                 {
                     itemP.BrigadeRef = EditB.Id;
                     App.BModelRepo.EditPOb(itemP);
@@ -1033,7 +1033,7 @@ namespace AldeNor.Clases
             Uri uriPr = new Uri(string.Format(AppGlobals.UriHostApi + "Prs", string.Empty));
 
             //выбираем записи Pr с нужным IdG
-            IEnumerable<Holiday> ListPr = App.BModelRepo.GetAllPr().Cast<Holiday>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+            IEnumerable<Holiday> ListPr = App.BModelRepo.GetAllPr().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
 
             foreach (Holiday item in ListPr)
             {
@@ -1063,7 +1063,7 @@ namespace AldeNor.Clases
             Uri uriV = new Uri(string.Format(AppGlobals.UriHostApi + "V", string.Empty));
 
             //выбираем записи V с нужным IdG
-            IEnumerable<DayOff> ListV = App.BModelRepo.GetAllV().Cast<DayOff>().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
+            IEnumerable<DayOff> ListV = App.BModelRepo.GetAllV().Where(todo => todo.WorkGroupId == itemG.WorkGroupKey);
 
             foreach (DayOff item in ListV)
             {

@@ -195,7 +195,7 @@ public class BModel
             // Single needs exactly one match. With no brigade of that BrigadeKey, or with two of
             // them (say both have key 7), it throws InvalidOperationException; the catch records
             // it and no row is updated.
-            Brigade BListEd = (await App.BModelRepo.GetAllBAsync()).Cast<Brigade>().Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
+            Brigade BListEd = (await App.BModelRepo.GetAllBAsync()).Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -316,7 +316,7 @@ public class BModel
 
             // Matches on BrigadeKey; zero or several matches make Single throw, and the edit is
             // then dropped with only a StatusMessage entry to show for it.
-            Brigade BListEd = (App.BModelRepo.GetAllB()).Cast<Brigade>().Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
+            Brigade BListEd = (App.BModelRepo.GetAllB()).Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -432,7 +432,7 @@ public class BModel
 
             // Loads every work group just to find one. Single throws when the WorkGroupKey is
             // absent or duplicated, which ends the edit with nothing written.
-            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsync()).Cast<WorkGroup>().Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
+            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsync()).Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -617,7 +617,7 @@ public class BModel
 
             // Single fails on a missing or duplicated WorkGroupKey; the failure is caught below
             // and no update happens.
-            WorkGroup GListEd = (App.BModelRepo.GetAllG()).Cast<WorkGroup>().Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
+            WorkGroup GListEd = (App.BModelRepo.GetAllG()).Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -793,7 +793,7 @@ public class BModel
 
             // Single on AssignmentKey: an absent or repeated key throws, the catch records it, and
             // the update below never runs.
-            Assignment PListEd = (await App.BModelRepo.GetAllPAsync()).Cast<Assignment>().Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
+            Assignment PListEd = (await App.BModelRepo.GetAllPAsync()).Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -900,7 +900,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение перевод");
 
             // A missing or duplicated AssignmentKey makes Single throw, and no row changes.
-            Assignment PListEd = (App.BModelRepo.GetAllP()).Cast<Assignment>().Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
+            Assignment PListEd = (App.BModelRepo.GetAllP()).Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -1014,7 +1014,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение праздник");
 
             // Single on HolidayKey throws for zero or several matches, which cancels the edit.
-            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsync()).Cast<Holiday>().Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
+            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsync()).Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -1122,7 +1122,7 @@ public class BModel
 
             // The whole holiday table is read to locate one row, and Single rejects a missing or
             // duplicated key.
-            Holiday PrListEd = (App.BModelRepo.GetAllPr()).Cast<Holiday>().Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
+            Holiday PrListEd = (App.BModelRepo.GetAllPr()).Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -1234,7 +1234,7 @@ public class BModel
 
             // Single throws when no employee or more than one has this EmployeeKey, and the edit
             // is then abandoned.
-            Employee SListEd = (await App.BModelRepo.GetAllSAsync()).Cast<Employee>().Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
+            Employee SListEd = (await App.BModelRepo.GetAllSAsync()).Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -1362,7 +1362,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение сменщик");
 
             // A missing or duplicated EmployeeKey makes Single throw and leaves the row unchanged.
-            Employee SListEd = (App.BModelRepo.GetAllS()).Cast<Employee>().Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
+            Employee SListEd = (App.BModelRepo.GetAllS()).Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -1494,7 +1494,7 @@ public class BModel
 
             // Single on ShiftPatternKey throws for a missing or duplicated key, and nothing is
             // written.
-            ShiftPattern ShListEd = (await App.BModelRepo.GetAllShAsync()).Cast<ShiftPattern>().Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
+            ShiftPattern ShListEd = (await App.BModelRepo.GetAllShAsync()).Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
             ShListEd.Unikal = ShEdit.Unikal;
             ShListEd.Sozdan = ShEdit.Sozdan;
             ShListEd.Izmenen = ShEdit.Izmenen;
@@ -1602,7 +1602,7 @@ public class BModel
 
             // A full read of the pattern table precedes the match; zero or several matches make
             // Single throw.
-            ShiftPattern ShListEd = (App.BModelRepo.GetAllSh()).Cast<ShiftPattern>().Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
+            ShiftPattern ShListEd = (App.BModelRepo.GetAllSh()).Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
             ShListEd.Unikal = ShEdit.Unikal;
             ShListEd.Sozdan = ShEdit.Sozdan;
             ShListEd.Izmenen = ShEdit.Izmenen;
@@ -1715,7 +1715,7 @@ public class BModel
 
             // Single on ShiftKindKey throws for zero or several matches, which stops the edit
             // before the update.
-            ShiftKind ShtListEd = (await App.BModelRepo.GetAllShtAsync()).Cast<ShiftKind>().Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
+            ShiftKind ShtListEd = (await App.BModelRepo.GetAllShtAsync()).Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
             ShtListEd.Unikal = ShtEdit.Unikal;
             ShtListEd.Nazvanie = ShtEdit.Nazvanie;
             ShtListEd.Opisanie = ShtEdit.Opisanie;
@@ -1831,7 +1831,7 @@ public class BModel
 
             // The whole kind table is read to locate one row; Single rejects an absent or
             // duplicated key.
-            ShiftKind ShtListEd = (App.BModelRepo.GetAllSht()).Cast<ShiftKind>().Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
+            ShiftKind ShtListEd = (App.BModelRepo.GetAllSht()).Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
             ShtListEd.Unikal = ShtEdit.Unikal;
             ShtListEd.Nazvanie = ShtEdit.Nazvanie;
             ShtListEd.Opisanie = ShtEdit.Opisanie;
@@ -1947,7 +1947,7 @@ public class BModel
 
             // Single on ShiftKey throws for a missing or duplicated key; the update is then
             // skipped.
-            Shift SmListEd = (await App.BModelRepo.GetAllSmAsync()).Cast<Shift>().Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
+            Shift SmListEd = (await App.BModelRepo.GetAllSmAsync()).Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -2059,7 +2059,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Reads the whole shift table first; zero or several matches make Single throw.
-            Shift SmListEd = (App.BModelRepo.GetAllSm()).Cast<Shift>().Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
+            Shift SmListEd = (App.BModelRepo.GetAllSm()).Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -2180,7 +2180,7 @@ public class BModel
 
             // Single on ScheduledShiftKey throws for zero or several matches, which ends the edit
             // without a write.
-            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsync()).Cast<ScheduledShift>().Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
+            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsync()).Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -2296,7 +2296,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена особой");
 
             // A full read precedes the match; Single rejects an absent or duplicated key.
-            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmo()).Cast<ScheduledShift>().Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
+            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmo()).Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -2413,7 +2413,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // Single on DayOffKey throws for a missing or repeated key and the update is skipped.
-            DayOff VListEd = (await App.BModelRepo.GetAllVAsync()).Cast<DayOff>().Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
+            DayOff VListEd = (await App.BModelRepo.GetAllVAsync()).Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
@@ -2513,7 +2513,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // The full day-off table is read; zero or several matches make Single throw.
-            DayOff VListEd = (App.BModelRepo.GetAllV()).Cast<DayOff>().Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
+            DayOff VListEd = (App.BModelRepo.GetAllV()).Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
@@ -2622,7 +2622,7 @@ public class BModel
 
             // Cast does not change the element type here. Single still requires exactly one
             // brigade with the given BrigadeKey and throws otherwise.
-            Brigade BListEd = (await App.BModelRepo.GetAllBAsyncOb()).Cast<Brigade>().Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
+            Brigade BListEd = (await App.BModelRepo.GetAllBAsyncOb()).Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -2661,7 +2661,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение бригада");
 
             // Single on Id throws when no brigade, or more than one, has that Id.
-            Brigade BListEd = (await App.BModelRepo.GetAllBAsyncOb()).Cast<Brigade>().Where(todo => todo.Id == BEdit.Id).Single();
+            Brigade BListEd = (await App.BModelRepo.GetAllBAsyncOb()).Where(todo => todo.Id == BEdit.Id).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -2698,7 +2698,7 @@ public class BModel
 
             // The match uses ==, so the result depends on how Unikal's type defines equality. A
             // duplicated Unikal makes Single throw and stops the edit.
-            Brigade BListEd = (await App.BModelRepo.GetAllBAsyncOb()).Cast<Brigade>().Where(todo => todo.Unikal == BEdit.Unikal).Single();
+            Brigade BListEd = (await App.BModelRepo.GetAllBAsyncOb()).Where(todo => todo.Unikal == BEdit.Unikal).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -2806,7 +2806,7 @@ public class BModel
 
             // A full read into a new collection just to find one row; Single throws for zero or
             // several matches.
-            Brigade BListEd = (App.BModelRepo.GetAllBOb()).Cast<Brigade>().Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
+            Brigade BListEd = (App.BModelRepo.GetAllBOb()).Where(todo => todo.BrigadeKey == BEdit.BrigadeKey).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -2844,7 +2844,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение бригада");
 
             // Exactly one brigade must have this Id, or Single throws and the edit is dropped.
-            Brigade BListEd = (App.BModelRepo.GetAllBOb()).Cast<Brigade>().Where(todo => todo.Id == BEdit.Id).Single();
+            Brigade BListEd = (App.BModelRepo.GetAllBOb()).Where(todo => todo.Id == BEdit.Id).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -2881,7 +2881,7 @@ public class BModel
 
             // Single requires Unikal to be unique among all brigades; a duplicate ends the edit in
             // the catch.
-            Brigade BListEd = (App.BModelRepo.GetAllBOb()).Cast<Brigade>().Where(todo => todo.Unikal == BEdit.Unikal).Single();
+            Brigade BListEd = (App.BModelRepo.GetAllBOb()).Where(todo => todo.Unikal == BEdit.Unikal).Single();
             BListEd.Unikal = BEdit.Unikal;
             BListEd.Sozdan = BEdit.Sozdan;
             BListEd.Izmenen = BEdit.Izmenen;
@@ -2986,7 +2986,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение график");
 
             // Single throws for a missing or duplicated WorkGroupKey; nothing is then written.
-            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsyncOb()).Cast<WorkGroup>().Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
+            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsyncOb()).Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -3035,7 +3035,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение график");
 
             // Exactly one work group must carry this Id, or the edit fails inside Single.
-            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsyncOb()).Cast<WorkGroup>().Where(todo => todo.Id == GEdit.Id).Single();
+            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsyncOb()).Where(todo => todo.Id == GEdit.Id).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -3084,7 +3084,7 @@ public class BModel
 
             // A Unikal shared by two work groups makes Single throw and leaves both rows
             // unchanged.
-            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsyncOb()).Cast<WorkGroup>().Where(todo => todo.Unikal == GEdit.Unikal).Single();
+            WorkGroup GListEd = (await App.BModelRepo.GetAllGAsyncOb()).Where(todo => todo.Unikal == GEdit.Unikal).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -3254,7 +3254,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение график");
 
             // Single on WorkGroupKey; zero or several matches end the edit in the catch.
-            WorkGroup GListEd = (App.BModelRepo.GetAllGOb()).Cast<WorkGroup>().Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
+            WorkGroup GListEd = (App.BModelRepo.GetAllGOb()).Where(todo => todo.WorkGroupKey == GEdit.WorkGroupKey).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -3300,7 +3300,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение график");
 
             // Fails in Single when the Id is absent or shared by more than one work group.
-            WorkGroup GListEd = (App.BModelRepo.GetAllGOb()).Cast<WorkGroup>().Where(todo => todo.Id == GEdit.Id).Single();
+            WorkGroup GListEd = (App.BModelRepo.GetAllGOb()).Where(todo => todo.Id == GEdit.Id).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -3346,7 +3346,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение график");
 
             // Requires Unikal to be unique among work groups.
-            WorkGroup GListEd = (App.BModelRepo.GetAllGOb()).Cast<WorkGroup>().Where(todo => todo.Unikal == GEdit.Unikal).Single();
+            WorkGroup GListEd = (App.BModelRepo.GetAllGOb()).Where(todo => todo.Unikal == GEdit.Unikal).Single();
             GListEd.Unikal = GEdit.Unikal;
             GListEd.Sozdan = GEdit.Sozdan;
             GListEd.Izmenen = GEdit.Izmenen;
@@ -3509,7 +3509,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение перевод");
 
             // Single throws if the AssignmentKey is missing or duplicated.
-            Assignment PListEd = (await App.BModelRepo.GetAllPAsyncOb()).Cast<Assignment>().Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
+            Assignment PListEd = (await App.BModelRepo.GetAllPAsyncOb()).Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -3550,7 +3550,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение перевод");
 
             // Exactly one assignment must carry this Id.
-            Assignment PListEd = (await App.BModelRepo.GetAllPAsyncOb()).Cast<Assignment>().Where(todo => todo.Id == PEdit.Id).Single();
+            Assignment PListEd = (await App.BModelRepo.GetAllPAsyncOb()).Where(todo => todo.Id == PEdit.Id).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -3589,7 +3589,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение перевод");
 
             // A duplicated Unikal makes Single throw and the edit is dropped.
-            Assignment PListEd = (await App.BModelRepo.GetAllPAsyncOb()).Cast<Assignment>().Where(todo => todo.Unikal == PEdit.Unikal).Single();
+            Assignment PListEd = (await App.BModelRepo.GetAllPAsyncOb()).Where(todo => todo.Unikal == PEdit.Unikal).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -3693,7 +3693,7 @@ public class BModel
 
             // A full read, then Single on AssignmentKey; a missing or repeated key aborts the
             // edit.
-            Assignment PListEd = (App.BModelRepo.GetAllPOb()).Cast<Assignment>().Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
+            Assignment PListEd = (App.BModelRepo.GetAllPOb()).Where(todo => todo.AssignmentKey == PEdit.AssignmentKey).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -3731,7 +3731,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение перевод");
 
             // Zero or several assignments with this Id make Single throw.
-            Assignment PListEd = (App.BModelRepo.GetAllPOb()).Cast<Assignment>().Where(todo => todo.Id == PEdit.Id).Single();
+            Assignment PListEd = (App.BModelRepo.GetAllPOb()).Where(todo => todo.Id == PEdit.Id).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -3769,7 +3769,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение перевод");
 
             // Requires Unikal to be unique among assignments.
-            Assignment PListEd = (App.BModelRepo.GetAllPOb()).Cast<Assignment>().Where(todo => todo.Unikal == PEdit.Unikal).Single();
+            Assignment PListEd = (App.BModelRepo.GetAllPOb()).Where(todo => todo.Unikal == PEdit.Unikal).Single();
             PListEd.Unikal = PEdit.Unikal;
             PListEd.Sozdan = PEdit.Sozdan;
             PListEd.Izmenen = PEdit.Izmenen;
@@ -3876,7 +3876,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение праздник");
 
             // Single on HolidayKey throws for a missing or duplicated key.
-            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsyncOb()).Cast<Holiday>().Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
+            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsyncOb()).Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -3915,7 +3915,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение праздник");
 
             // Exactly one holiday must have this Id.
-            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsyncOb()).Cast<Holiday>().Where(todo => todo.Id == PrEdit.Id).Single();
+            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsyncOb()).Where(todo => todo.Id == PrEdit.Id).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -3953,7 +3953,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение праздник");
 
             // A Unikal shared by two holidays ends the edit in the catch.
-            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsyncOb()).Cast<Holiday>().Where(todo => todo.Unikal == PrEdit.Unikal).Single();
+            Holiday PrListEd = (await App.BModelRepo.GetAllPrAsyncOb()).Where(todo => todo.Unikal == PrEdit.Unikal).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -4057,7 +4057,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение праздник");
 
             // A full read, then Single on HolidayKey.
-            Holiday PrListEd = (App.BModelRepo.GetAllPrOb()).Cast<Holiday>().Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
+            Holiday PrListEd = (App.BModelRepo.GetAllPrOb()).Where(todo => todo.HolidayKey == PrEdit.HolidayKey).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -4095,7 +4095,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение праздник");
 
             // Fails if no holiday, or more than one, has this Id.
-            Holiday PrListEd = (App.BModelRepo.GetAllPrOb()).Cast<Holiday>().Where(todo => todo.Id == PrEdit.Id).Single();
+            Holiday PrListEd = (App.BModelRepo.GetAllPrOb()).Where(todo => todo.Id == PrEdit.Id).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -4132,7 +4132,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение праздник");
 
             // Requires a unique Unikal among holidays.
-            Holiday PrListEd = (App.BModelRepo.GetAllPrOb()).Cast<Holiday>().Where(todo => todo.Unikal == PrEdit.Unikal).Single();
+            Holiday PrListEd = (App.BModelRepo.GetAllPrOb()).Where(todo => todo.Unikal == PrEdit.Unikal).Single();
             PrListEd.Unikal = PrEdit.Unikal;
             PrListEd.Sozdan = PrEdit.Sozdan;
             PrListEd.Izmenen = PrEdit.Izmenen;
@@ -4238,7 +4238,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение сменщик");
 
             // Single throws when the EmployeeKey is absent or duplicated.
-            Employee SListEd = (await App.BModelRepo.GetAllSAsyncOb()).Cast<Employee>().Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
+            Employee SListEd = (await App.BModelRepo.GetAllSAsyncOb()).Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -4276,7 +4276,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение сменщик");
 
             // Exactly one employee must have this Id.
-            Employee SListEd = (await App.BModelRepo.GetAllSAsyncOb()).Cast<Employee>().Where(todo => todo.Id == SEdit.Id).Single();
+            Employee SListEd = (await App.BModelRepo.GetAllSAsyncOb()).Where(todo => todo.Id == SEdit.Id).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -4313,7 +4313,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение сменщик");
 
             // Requires a unique Unikal among employees.
-            Employee SListEd = (await App.BModelRepo.GetAllSAsyncOb()).Cast<Employee>().Where(todo => todo.Unikal == SEdit.Unikal).Single();
+            Employee SListEd = (await App.BModelRepo.GetAllSAsyncOb()).Where(todo => todo.Unikal == SEdit.Unikal).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -4437,7 +4437,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение сменщик");
 
             // A full read, then Single on EmployeeKey.
-            Employee SListEd = (App.BModelRepo.GetAllSOb()).Cast<Employee>().Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
+            Employee SListEd = (App.BModelRepo.GetAllSOb()).Where(todo => todo.EmployeeKey == SEdit.EmployeeKey).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -4473,7 +4473,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение сменщик");
 
             // Fails when the Id is absent or shared.
-            Employee SListEd = (App.BModelRepo.GetAllSOb()).Cast<Employee>().Where(todo => todo.Id == SEdit.Id).Single();
+            Employee SListEd = (App.BModelRepo.GetAllSOb()).Where(todo => todo.Id == SEdit.Id).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -4509,7 +4509,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение сменщик");
 
             // Requires Unikal to be unique among employees.
-            Employee SListEd = (App.BModelRepo.GetAllSOb()).Cast<Employee>().Where(todo => todo.Unikal == SEdit.Unikal).Single();
+            Employee SListEd = (App.BModelRepo.GetAllSOb()).Where(todo => todo.Unikal == SEdit.Unikal).Single();
             SListEd.Unikal = SEdit.Unikal;
             SListEd.Sozdan = SEdit.Sozdan;
             SListEd.Izmenen = SEdit.Izmenen;
@@ -4634,7 +4634,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение шаблон");
 
             // Single on ShiftPatternKey throws for zero or several matches.
-            ShiftPattern ShListEd = (await App.BModelRepo.GetAllShAsyncOb()).Cast<ShiftPattern>().Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
+            ShiftPattern ShListEd = (await App.BModelRepo.GetAllShAsyncOb()).Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
             ShListEd.Unikal = ShEdit.Unikal;
             ShListEd.Sozdan = ShEdit.Sozdan;
             ShListEd.Izmenen = ShEdit.Izmenen;
@@ -4741,7 +4741,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение шаблон");
 
             // A full read, then Single on ShiftPatternKey.
-            ShiftPattern ShListEd = (App.BModelRepo.GetAllShOb()).Cast<ShiftPattern>().Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
+            ShiftPattern ShListEd = (App.BModelRepo.GetAllShOb()).Where(todo => todo.ShiftPatternKey == ShEdit.ShiftPatternKey).Single();
             ShListEd.Unikal = ShEdit.Unikal;
             ShListEd.Sozdan = ShEdit.Sozdan;
             ShListEd.Izmenen = ShEdit.Izmenen;
@@ -4849,7 +4849,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение тип шаблон");
 
             // Single throws for a missing or duplicated ShiftKindKey.
-            ShiftKind ShtListEd = (await App.BModelRepo.GetAllShtAsyncOb()).Cast<ShiftKind>().Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
+            ShiftKind ShtListEd = (await App.BModelRepo.GetAllShtAsyncOb()).Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
             ShtListEd.Unikal = ShtEdit.Unikal;
             ShtListEd.Nazvanie = ShtEdit.Nazvanie;
             ShtListEd.Opisanie = ShtEdit.Opisanie;
@@ -4957,7 +4957,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение тип шаблон");
 
             // A full read, then Single on ShiftKindKey.
-            ShiftKind ShtListEd = (App.BModelRepo.GetAllShtOb()).Cast<ShiftKind>().Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
+            ShiftKind ShtListEd = (App.BModelRepo.GetAllShtOb()).Where(todo => todo.ShiftKindKey == ShtEdit.ShiftKindKey).Single();
             ShtListEd.Unikal = ShtEdit.Unikal;
             ShtListEd.Nazvanie = ShtEdit.Nazvanie;
             ShtListEd.Opisanie = ShtEdit.Opisanie;
@@ -5066,7 +5066,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Single on ShiftKey throws for zero or several matches.
-            Shift SmListEd = (await App.BModelRepo.GetAllSmAsyncOb()).Cast<Shift>().Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
+            Shift SmListEd = (await App.BModelRepo.GetAllSmAsyncOb()).Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -5113,7 +5113,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Exactly one shift must have this Id.
-            Shift SmListEd = (await App.BModelRepo.GetAllSmAsyncOb()).Cast<Shift>().Where(todo => todo.Id == SmEdit.Id).Single();
+            Shift SmListEd = (await App.BModelRepo.GetAllSmAsyncOb()).Where(todo => todo.Id == SmEdit.Id).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -5159,7 +5159,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Requires a unique Unikal among shifts.
-            Shift SmListEd = (await App.BModelRepo.GetAllSmAsyncOb()).Cast<Shift>().Where(todo => todo.Unikal == SmEdit.Unikal).Single();
+            Shift SmListEd = (await App.BModelRepo.GetAllSmAsyncOb()).Where(todo => todo.Unikal == SmEdit.Unikal).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -5270,7 +5270,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // A full read, then Single on ShiftKey.
-            Shift SmListEd = (App.BModelRepo.GetAllSmOb()).Cast<Shift>().Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
+            Shift SmListEd = (App.BModelRepo.GetAllSmOb()).Where(todo => todo.ShiftKey == SmEdit.ShiftKey).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -5315,7 +5315,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Fails when the Id is missing or duplicated.
-            Shift SmListEd = (App.BModelRepo.GetAllSmOb()).Cast<Shift>().Where(todo => todo.Id == SmEdit.Id).Single();
+            Shift SmListEd = (App.BModelRepo.GetAllSmOb()).Where(todo => todo.Id == SmEdit.Id).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -5360,7 +5360,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Requires Unikal to be unique among shifts.
-            Shift SmListEd = (App.BModelRepo.GetAllSmOb()).Cast<Shift>().Where(todo => todo.Unikal == SmEdit.Unikal).Single();
+            Shift SmListEd = (App.BModelRepo.GetAllSmOb()).Where(todo => todo.Unikal == SmEdit.Unikal).Single();
             SmListEd.Unikal = SmEdit.Unikal;
             SmListEd.Sozdan = SmEdit.Sozdan;
             SmListEd.Izmenen = SmEdit.Izmenen;
@@ -5475,7 +5475,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Single on ScheduledShiftKey throws for zero or several matches.
-            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsyncOb()).Cast<ScheduledShift>().Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
+            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsyncOb()).Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -5522,7 +5522,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Exactly one scheduled shift must have this Id.
-            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsyncOb()).Cast<ScheduledShift>().Where(todo => todo.Id == SmoEdit.Id).Single();
+            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsyncOb()).Where(todo => todo.Id == SmoEdit.Id).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -5568,7 +5568,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Requires a unique Unikal among scheduled shifts.
-            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsyncOb()).Cast<ScheduledShift>().Where(todo => todo.Unikal == SmoEdit.Unikal).Single();
+            ScheduledShift SmoListEd = (await App.BModelRepo.GetAllSmoAsyncOb()).Where(todo => todo.Unikal == SmoEdit.Unikal).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -5681,7 +5681,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // A full read, then Single on ScheduledShiftKey.
-            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmoOb()).Cast<ScheduledShift>().Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
+            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmoOb()).Where(todo => todo.ScheduledShiftKey == SmoEdit.ScheduledShiftKey).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -5726,7 +5726,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Fails when the Id is absent or shared.
-            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmoOb()).Cast<ScheduledShift>().Where(todo => todo.Id == SmoEdit.Id).Single();
+            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmoOb()).Where(todo => todo.Id == SmoEdit.Id).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -5771,7 +5771,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение смена");
 
             // Requires Unikal to be unique among scheduled shifts.
-            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmoOb()).Cast<ScheduledShift>().Where(todo => todo.Unikal == SmoEdit.Unikal).Single();
+            ScheduledShift SmoListEd = (App.BModelRepo.GetAllSmoOb()).Where(todo => todo.Unikal == SmoEdit.Unikal).Single();
             SmoListEd.Unikal = SmoEdit.Unikal;
             SmoListEd.Sozdan = SmoEdit.Sozdan;
             SmoListEd.Izmenen = SmoEdit.Izmenen;
@@ -5885,7 +5885,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // Single on DayOffKey throws for a missing or duplicated key.
-            DayOff VListEd = (await App.BModelRepo.GetAllVAsyncOb()).Cast<DayOff>().Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
+            DayOff VListEd = (await App.BModelRepo.GetAllVAsyncOb()).Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
@@ -5920,7 +5920,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // Exactly one day off must carry this Id.
-            DayOff VListEd = (await App.BModelRepo.GetAllVAsyncOb()).Cast<DayOff>().Where(todo => todo.Id == VEdit.Id).Single();
+            DayOff VListEd = (await App.BModelRepo.GetAllVAsyncOb()).Where(todo => todo.Id == VEdit.Id).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
@@ -5954,7 +5954,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // Requires a unique Unikal among days off.
-            DayOff VListEd = (await App.BModelRepo.GetAllVAsyncOb()).Cast<DayOff>().Where(todo => todo.Unikal == VEdit.Unikal).Single();
+            DayOff VListEd = (await App.BModelRepo.GetAllVAsyncOb()).Where(todo => todo.Unikal == VEdit.Unikal).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
@@ -6052,7 +6052,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // A full read, then Single on DayOffKey.
-            DayOff VListEd = (App.BModelRepo.GetAllVOb()).Cast<DayOff>().Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
+            DayOff VListEd = (App.BModelRepo.GetAllVOb()).Where(todo => todo.DayOffKey == VEdit.DayOffKey).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
@@ -6085,7 +6085,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // Fails when the Id is missing or duplicated.
-            DayOff VListEd = (App.BModelRepo.GetAllVOb()).Cast<DayOff>().Where(todo => todo.Id == VEdit.Id).Single();
+            DayOff VListEd = (App.BModelRepo.GetAllVOb()).Where(todo => todo.Id == VEdit.Id).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
@@ -6118,7 +6118,7 @@ public class BModel
                 throw new Exception("Требуется не пустое значение выходной");
 
             // Requires Unikal to be unique among days off.
-            DayOff VListEd = (App.BModelRepo.GetAllVOb()).Cast<DayOff>().Where(todo => todo.Unikal == VEdit.Unikal).Single();
+            DayOff VListEd = (App.BModelRepo.GetAllVOb()).Where(todo => todo.Unikal == VEdit.Unikal).Single();
             VListEd.Unikal = VEdit.Unikal;
             VListEd.Sozdan = VEdit.Sozdan;
             VListEd.Izmenen = VEdit.Izmenen;
