@@ -27,7 +27,7 @@ namespace AldeNor.Clases
                 GrafikNazvanie = ZaprosGrafika.ZaprosGNazvanie;
                 GrafikOpisanie = ZaprosGrafika.ZaprosGOpisanie;
 
-                var SpisokPraznikov = from todoPr in App.BModelRepo.GetAllPr() where todoPr.WorkGroupId == ZaprosGrafika.ZaprosGIdG orderby DateTime.Parse(todoPr.Data, my_ru_Ru) select new { ZaprosPrData = todoPr.Data, ZaprosPrIdG = todoPr.WorkGroupId, ZaprosPrNazvanie = todoPr.Nazvanie, ZaprosPrOpisanie = todoPr.Opisanie, ZaprosPrTip = todoPr.Kind, ZaprosPrVichodnoi = todoPr.Vichodnoi };
+                var SpisokPraznikov = from todoPr in App.BModelRepo.GetAllPr() where todoPr.WorkGroupId == ZaprosGrafika.ZaprosGIdG where DateTime.Parse(todoPr.Data, my_ru_Ru) >= DateTime.Parse(ZaprosGrafika.ZaprosGOtschet, my_ru_Ru) orderby DateTime.Parse(todoPr.Data, my_ru_Ru) select new { ZaprosPrData = todoPr.Data, ZaprosPrIdG = todoPr.WorkGroupId, ZaprosPrNazvanie = todoPr.Nazvanie, ZaprosPrOpisanie = todoPr.Opisanie, ZaprosPrTip = todoPr.Kind, ZaprosPrVichodnoi = todoPr.Vichodnoi };
 
                 var SpisokVihodnih = from todoV in App.BModelRepo.GetAllV() where todoV.WorkGroupId == ZaprosGrafika.ZaprosGIdG orderby todoV.DayNumber select new { ZaprosVDen = todoV.DayNumber };
 

@@ -93,7 +93,7 @@ public class ShiftDay
                     GrafikOpisanie = ZaprosG.Last().ZaprosGOpisanie;
 
                     var ZaprosPr = App.BModelRepo.GetAllPr()
-                    .Where(todoPr => todoPr.WorkGroupId == ZaprosG.Last().ZaprosGIdG)
+                    .Where(todoPr => todoPr.WorkGroupId == ZaprosG.Last().ZaprosGIdG && System.DateTime.Parse(todoPr.Data, my_ru_Ru) >= System.DateTime.Parse(ZaprosG.Last().ZaprosGOtschet, my_ru_Ru))
                     .OrderBy(todoPr => System.DateTime.Parse(todoPr.Data, my_ru_Ru))
                     .Select(todoPr =>
                      new

@@ -410,14 +410,14 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Equal((true, false), (before.ZaprosNePustoi, before.Smena));
         Assert.False(GrafikSmena(new DateTime(2024, 1, 5), g, b1));
 
-        // праздники 01-08.01 стоят до начала графика 09.01: день шаблона всё равно берётся по кругу
+        // праздники 01-08.01 стоят до начала графика 09.01 и его отсчёт не сдвигают
         g = Group(2, 3, 3, "100010001", "09.01.2024");
         for (int day = 1; day <= 8; day++)
             App.BModelRepo.AddPr(new Holiday { Unikal = Guid.NewGuid(), WorkGroupId = g.WorkGroupKey, Data = new DateTime(2024, 1, day).ToString(Ru), Kind = 1, Vichodnoi = 1 });
         b1 = Brigada(g, 1);
         s1 = Worker(b1, "01.01.2024");
         days = Enumerable.Range(9, 6).Select(d => new DateTime(2024, 1, d));
-        Assert.Equal("--Р--Р", Smeny(s1));
+        Assert.Equal("Р--Р--", Smeny(s1));
         Assert.Equal(Smeny(s1), Brigady(b1));
     }
 
