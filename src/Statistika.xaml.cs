@@ -113,10 +113,12 @@ public partial class Statistika : ContentPage
             {
                 CalendarState.SmencchikGrafikStatistika = true;
                 CalendarState.SmencchikStatistika = (Employee)SmeschikPicker.SelectedItem;
-                if (((Employee)SmeschikPicker.SelectedItem).UserAccountId != Clases.AppGlobals.Autor.Id)
+                if (Clases.AppGlobals.Autor != null && ((Employee)SmeschikPicker.SelectedItem).UserAccountId != Clases.AppGlobals.Autor.Id)
                 {
                     if (Clases.AppGlobals.PoList.Count() != 0)
                     {
+                        CalendarState.VremiaStatistikaPoNachalo = DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru);
+                        CalendarState.VremiaStatistikaPoKonets = DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru);
                         foreach (var i in Clases.AppGlobals.PoList)
                         {
                             if (i.EmployeeId == ((Employee)SmeschikPicker.SelectedItem).Id)

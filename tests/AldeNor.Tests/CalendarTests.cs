@@ -214,6 +214,12 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Equal(Hours(o, 0), Hours(o, 1));                  // Саша = Железнодорожный, Бригада № 1
         Assert.Contains("Дата начала больше даты окончания!", o);
         Assert.DoesNotContain("ОШИБКА", o);
+
+        // без сервера никто не вошёл в аккаунт: статистика работника та же
+        string offline = Stend.Phone(Stend.NewDataFolder(), "http://127.0.0.1:9/api/", Demo.Concat(new[]
+            { "tab Статистика", "pick SmeschikPicker 1", "date datePickerMesiats " + D(m.AddDays(9)), "tap Vichislit", "draw StatistikaCanvas" }).ToArray());
+        Assert.Equal(Hours(o, 0), Hours(offline, 0));
+        Assert.DoesNotContain("ОШИБКА", offline);
     }
 
     [Fact]
