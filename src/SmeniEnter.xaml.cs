@@ -320,7 +320,8 @@ public partial class SmeniEnter : ContentPage
         if (!await EnterMassiv(EditSm.Nomer, OsobiiDenLast)) { return; }
         if (SaveBaza)
         {
-            CalendarState.SmMassivGrafik = (Shift[,])SmMassiv.Clone();
+            if (CalendarState.SmMassivGrafik?[0, 0]?.WorkGroupId == GEdit.WorkGroupKey) //общая сетка этого графика: меняем только строку этой смены
+                for (int i = 0; i < SmMassiv.GetLength(1); i++) CalendarState.SmMassivGrafik[EditSm.Nomer - 1, i] = SmMassiv[EditSm.Nomer - 1, i];
             List<Shift> ChanSm = new List<Shift>();
             for (int i = 0; i < SmMassiv.GetLength(1); i++)
             {

@@ -123,10 +123,11 @@ public class CalendarTests : IClassFixture<CalendarServer>
         string folder = Stend.NewDataFolder();
         DateTime d = Weekday(2);
         string o = RunDemo(folder, Tap(d),
-            "answer Список графиков", "tap GrafikToolbarItem", "show", "back",
+            "answer Список графиков", "tap GrafikToolbarItem", "show", "select GrafikiListViev 0", "back",
             "answer Добавить", "tap GrafikToolbarItem", "back",
             "answer Изменить", "tap GrafikToolbarItem", "back",
-            "answer Изменить смену", "tap GrafikToolbarItem", "show", "back",
+            "answer Изменить смену", "tap GrafikToolbarItem", "show", "type SmenaNazvanie Новая", "tap SmenaButtonVvod",
+            "answer Список графиков", "tap GrafikToolbarItem", "draw SmeniGrafikCanvas", "back",
             "answer Производственный календарь", "tap GrafikToolbarItem", "answer Добавить", "tap PrazdnikToolbarItem",
             "date PrazdnikdatePicker " + D(d), "type PrazdnikOpisanie Тестовый праздник", "tap PrazdnikButtonAdd", "back",
             "draw KalendarCanvas", "draw KalendarDenCanvas",
@@ -139,6 +140,9 @@ public class CalendarTests : IClassFixture<CalendarServer>
         Assert.Contains("ПЕРЕХОД: Добавить (NEGrafiki2)", o);
         Assert.Contains("ПЕРЕХОД: Изменить  (NEGrafiki2)", o);
         Assert.Contains("Entry SmenaNazvanie: Смена № ", o);
+        string smeni = o.Split("> draw SmeniGrafikCanvas")[1].Split("\n> ")[0];     // вторая смена графика на месте рядом с изменённой
+        Assert.Contains("\"Новая\"", smeni);
+        Assert.Contains("\"Смена № ", smeni);
         Assert.Contains(Cell("■", "#FF0000", d), o);            // праздник
         Assert.Contains(Long(d) + "   Выходной по календарю", o);
         Assert.Contains("Тестовый праздник", o);
