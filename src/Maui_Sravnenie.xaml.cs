@@ -39,7 +39,7 @@ public partial class Sravnenie : ContentPage
                     CalendarState.VremiaSravneniePoNachalo.Add(DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru));
                     CalendarState.VremiaSravneniePoKonets.Add(DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru));
                 }
-                else if (x.UserAccountId == AppGlobals.Autor.Id)
+                else if (AppGlobals.Autor == null || x.UserAccountId == AppGlobals.Autor.Id)
                 {
                     CalendarState.VremiaSravneniePoNachalo.Add(DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru));
                     CalendarState.VremiaSravneniePoKonets.Add(DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru));
@@ -48,14 +48,15 @@ public partial class Sravnenie : ContentPage
                 {
                     if (AppGlobals.PoList.Count() != 0)
                     {
-
-                        foreach (Booking pp in AppGlobals.PoList) //!!!!Может упасть при добавление новой должности, где нет соттветсвующей записи в Пооказателе
+                        CalendarState.VremiaSravneniePoNachalo.Add(DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru));
+                        CalendarState.VremiaSravneniePoKonets.Add(DateTime.Parse("01.01.0001 00:00:00", my_ru_Ru));
+                        foreach (Booking pp in AppGlobals.PoList) //у каждого работника одна запись окна подписки, без подписки - пустое окно
                         {
 
                             if (pp.EmployeeId == x.Id)
                             {
-                                CalendarState.VremiaSravneniePoNachalo.Add(DateTime.Parse(pp.NachaloKalendar, my_ru_Ru));
-                                CalendarState.VremiaSravneniePoKonets.Add(DateTime.Parse(pp.KonetsKalendar, my_ru_Ru));
+                                CalendarState.VremiaSravneniePoNachalo[^1] = DateTime.Parse(pp.NachaloKalendar, my_ru_Ru);
+                                CalendarState.VremiaSravneniePoKonets[^1] = DateTime.Parse(pp.KonetsKalendar, my_ru_Ru);
 
                             }
                         }
