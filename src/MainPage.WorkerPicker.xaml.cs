@@ -49,6 +49,8 @@ namespace AldeNor
                     SmenschikFromClient.IsEnabled = false;
                     if (AppGlobals.PoList.Count() != 0)
                     {
+                        CalendarState.VremiaKalendarPoNachalo = DateTime.Parse("01.01.0001 00:00:00", RuDateFormat);
+                        CalendarState.VremiaKalendarPoKonets = DateTime.Parse("01.01.0001 00:00:00", RuDateFormat);
                         foreach (var item in AppGlobals.PoList)
                         {
                             if (item.EmployeeId == ((Employee)SmeschikPicker.SelectedItem).Id)
@@ -294,7 +296,7 @@ namespace AldeNor
                                                         catch (Exception ex)
                                                         {
                                                             await DisplayAlert("Не Отлично!", "Не прошла операция " + ex.Message, "OK");
-                                                            return;
+                                                            continue;
                                                         }
 
                                                         // перезагрузка PO
