@@ -62,7 +62,7 @@ public partial class NEPerevodi : ContentPage
 				PerevodBrigadaPicker.SelectedIndex = indexBrigada;
 			}
 			PerevoddatePickerNachalo.Date = DateTime.Parse(EditP.Otschet, my_ru_Ru);
-			if (EditP.Okonchan == DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString())
+			if (EditP.Okonchan == DateTime.Parse("12/31/9999 11:59:59 PM", my_en_US).ToString(my_ru_Ru))
 				PerevodSwitchPervod.IsToggled = false;
 			else
 			{
