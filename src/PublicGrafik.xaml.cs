@@ -197,6 +197,11 @@ public partial class PublicGrafik : ContentPage
                                                             var content1 = await response.Content.ReadAsStringAsync();
                                                             ListVp = JsonSerializer.Deserialize<List<OrganizationDayOff>>(content1, AppGlobals.options);
                                                         }
+                                                        else
+                                                        {
+                                                            await DisplayAlert("Ошибка!", "Не удалось получить выходные дни графика из серверной базы.", "OK");
+                                                            return;
+                                                        }
                                                         foreach (OrganizationDayOff itemVp in ListVp)
                                                         {
                                                             if ((int)DateTime.Parse(NewPrp.Data, my_ru_Ru).DayOfWeek == (int)itemVp.DayNumber)
