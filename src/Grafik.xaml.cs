@@ -126,10 +126,11 @@ public partial class Grafik : ContentPage
 
             if (((WorkGroup)GrafikPicker.SelectedItem).IsOwn == 0) { GrafikFromServer.IsEnabled = false; GrafikFromClient.IsEnabled = false; }
             else if (((WorkGroup)GrafikPicker.SelectedItem).UserAccountId == 0) { GrafikFromServer.IsEnabled = false; GrafikFromClient.IsEnabled = true; }
-            else if (((WorkGroup)GrafikPicker.SelectedItem).UserAccountId == AppGlobals.Autor.Id)
+            else if (AppGlobals.Autor != null && ((WorkGroup)GrafikPicker.SelectedItem).UserAccountId == AppGlobals.Autor.Id)
             {
                 GrafikFromServer.IsEnabled = true; GrafikFromClient.IsEnabled = true;
             }
+            else { GrafikFromServer.IsEnabled = false; GrafikFromClient.IsEnabled = false; }
 
 
 
